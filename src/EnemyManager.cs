@@ -384,7 +384,7 @@ public class EnemyManager : MonoBehaviour {
     /// <param name="_exitPos"></param>
     /// <param name="_playerPos"></param>
     /// <returns>生成の成功判定</returns>
-    public bool CheckWallEnemy(int _surface,int _x, int _y, Vector2 _exitPos, Vector2 _playerPos,int _forceRnd = -1,bool _isBox = true)
+    public bool CheckWallEnemy(int _surface,int _x, int _y, Vector2 _exitPos = default, Vector2 _playerPos = default,int _forceRnd = -1,bool _isBox = true)
     {
         if (Vector2.Distance(_exitPos, new Vector2Int(_x, _y)) < 1.5f || Vector2.Distance(_playerPos, new Vector2Int(_x, _y)) < 1.5f)
         {

@@ -426,7 +426,7 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    public void ScreenChange(ScreenEnum _screen,bool _isStartBlack, float _waitTime)//画面遷移
+    public void ScreenChange(ScreenEnum _screen,bool _isStartBlack = false, float _waitTime = 0)//画面遷移
     {
         // The flag is cleared only at the end of WaitScreenChange, so requests made during a
         // transition are dropped, not queued.

@@ -33,7 +33,7 @@ public class JumpTrack : MonoBehaviour
 		this.m_visibleDistance = 20;
 	}
 
-	public void UpdateTrack(float _speed, Vector2 _vector, float _gravity, int _type)
+	public void UpdateTrack(float _speed, Vector2 _vector, float _gravity, int _type = 0)
 	{
 		this.vector = _vector;
 		if (this.m_track.Length == 0)

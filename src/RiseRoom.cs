@@ -360,7 +360,7 @@ public class RiseRoom : MonoBehaviour
         if (m_height > m_startHurdleYpos && m_height < m_targetYpos - 20 && !m_ischeckTrap)
         {
             int _x = Random.Range(m_leftWallPos + 2, m_rightWallPos - 1);
-            m_ischeckTrap = TrapManager.I.CheckAirTrapRise(_x, 1, m_mapData, m_height * wallDirection);
+            m_ischeckTrap = TrapManager.I.CheckAirTrapRise(_x, 1, m_mapData, m_height * wallDirection, true);
         }
         else
         {

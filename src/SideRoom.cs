@@ -453,7 +453,7 @@ public class SideRoom : MonoBehaviour
         if (m_sideOffset > m_startHurdleXpos && !m_ischeckTrap && _flag)
         {
             int _pos = rnd.Range(m_downWallPos + 2, m_upWallPos - 1);
-            m_ischeckTrap = TrapManager.I.CheckAirTrapRise(1, _pos, m_mapData, m_sideOffset * wallDirection);
+            m_ischeckTrap = TrapManager.I.CheckAirTrapRise(1, _pos, m_mapData, m_sideOffset * wallDirection, false);
             Debug.Log(_pos + ":" + m_sideOffset);
         }
         else

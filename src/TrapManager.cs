@@ -91,7 +91,7 @@ public class TrapManager : MonoBehaviour
 	}
 
 
-	public void SetTrap(Type _type, Vector2 _pos, float _scale, int _angle, bool _isCheckErace)
+	public void SetTrap(Type _type, Vector2 _pos, float _scale = 1, int _angle = 0, bool _isCheckErace = false)
 	{
 		float ratio = 1;
 		bool isScaleRot = false;
@@ -276,7 +276,7 @@ public class TrapManager : MonoBehaviour
 			m_trap[i].gameObject.SetActive(false);
 	}
 
-	public void CheckWallTrap(int _surface, int _x, int _y, Vector2 _exitPos, Vector2 _playerPos, int[][] _mapData, bool _isRise, int _waterDepth)
+	public void CheckWallTrap(int _surface, int _x, int _y, Vector2 _exitPos, Vector2 _playerPos, int[][] _mapData, bool _isRise, int _waterDepth = 0)
     {
 		// A tile closer than 1.5 tiles to the exit or the player gets no wall hazard.
 		if (Vector2.Distance(_exitPos, new Vector2Int(_x, _y)) < 1.5f
