@@ -223,7 +223,8 @@ namespace UnityEngine
     /// </summary>
     public static class Placeholders
     {
-        public static int ArrayLength { get; set; } = 0;
+        /// <summary>How many blank assets an array of an asset type (Sprite[], Material[], ...) holds.</summary>
+        public static int AssetArrayLength { get; set; } = 256;
 
         internal static void Fill(Component c)
         {
@@ -236,7 +237,13 @@ namespace UnityEngine
                     if (f.GetValue(c) != null) continue;
                     var ft = f.FieldType;
                     if (ft.IsArray && IsEngine(ft.GetElementType()))
-                        f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    {
+                        var et = ft.GetElementType();
+                        bool asset = !typeof(Component).IsAssignableFrom(et) && et != typeof(GameObject);
+                        var arr = Array.CreateInstance(et, asset ? AssetArrayLength : 0);
+                        for (int i = 0; i < arr.Length; i++) arr.SetValue(Make(et, f.Name + i, null), i);
+                        f.SetValue(c, arr);
+                    }
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsEngine(ft.GetGenericArguments()[0]))
                         f.SetValue(c, Activator.CreateInstance(ft));
                     else if (IsEngine(ft))

@@ -53,7 +53,13 @@ namespace UnityEngine
     }
     public class Font : Object { }
     public class AudioClip : Object { public float length { get; set; } = 1; }
-    public class RuntimeAnimatorController : Object { public AnimationClip[] animationClips { get; set; } = new AnimationClip[0]; }
+    /// <summary>The asset behind an Animator: the transitions that the scene's controller holds, each taken when its state has played once.</summary>
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+        internal readonly Dictionary<int, string> m_exits = new Dictionary<int, string>();
+        public void AddTransition(string from, string to) => m_exits[Animator.StringToHash(from)] = to;
+    }
     public class AnimationClip : Object { public float length { get; set; } = 1; }
     public class Mesh : Object { }
     public class PhysicsMaterial2D : Object { public float friction { get; set; } = 0.4f; public float bounciness { get; set; } }
@@ -147,8 +153,12 @@ namespace UnityEngine
         public void Play(string state) => Play(state, -1, 0);
         public void Play(string state, int layer) => Play(state, layer, 0);
         public void Play(string state, int layer, float normalizedTime) { currentStateName = state; Play(StringToHash(state), layer, normalizedTime); currentStateName = state; }
-        public void Play(int hash, int layer = -1, float normalizedTime = 0) { m_hash = hash; m_time = float.IsNegativeInfinity(normalizedTime) ? 0 : normalizedTime; }
-        public void Update(float deltaTime) { m_time += deltaTime * speed; }
+        public void Play(int hash, int layer = -1, float normalizedTime = 0) { if (hash != m_hash) currentStateName = ""; m_hash = hash; m_time = float.IsNegativeInfinity(normalizedTime) ? 0 : normalizedTime; }
+        public void Update(float deltaTime)
+        {
+            m_time += deltaTime * speed;
+            if (m_time >= 1 && runtimeAnimatorController != null && runtimeAnimatorController.m_exits.TryGetValue(m_hash, out var next)) Play(next);
+        }
         public void Rebind() { m_time = 0; }
         public void CrossFade(string state, float duration, int layer, float normalizedTime) => Play(state, layer, normalizedTime);
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => new AnimatorStateInfo { m_hash = m_hash, m_time = m_time, m_length = 1 };
@@ -169,7 +179,7 @@ namespace UnityEngine
             s_all.RemoveAll(a => a.m_destroyed);
             foreach (var a in s_all.ToArray())
                 if (a.enabled && a.gameObject != null && a.gameObject.activeInHierarchy)
-                    a.m_time += (a.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * a.speed;
+                    a.Update((a.updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime));
         }
     }
 
