@@ -37,7 +37,7 @@ public class ItemManager : MonoBehaviour
         m_setItemCount = 0;
     }
 
-    public int SetItem(ItemStatus _itemStatus, Vector2 _position, bool _isGravity, bool _isEnd, int _villageItemId = -1)
+    public int SetItem(ItemStatus _itemStatus, Vector2 _position, bool _isGravity = false, bool _isEnd = false, int _villageItemId = -1)
     {
         // Round-robin search starting just past the last slot filled, so reuse spreads across the
         // pool. With 200 slots and m_setItemCount 198, i runs 198..397 and is wrapped to slots
@@ -139,7 +139,7 @@ public class ItemStatus
     /// Always holds five skills; unused ones default to Skill.Null.
     /// </summary>
     public ItemData.Skill[] skill = new ItemData.Skill[5];
-    public ItemStatus(int _itemDataBaseID, bool _isEquip, int _lv, bool _isCurse, bool _judgement, int _useNum,
+    public ItemStatus(int _itemDataBaseID, bool _isEquip, int _lv, bool _isCurse, bool _judgement = false, int _useNum = 0,
         ItemData.Skill _skill0 = ItemData.Skill.Null,
         ItemData.Skill _skill1 = ItemData.Skill.Null,
         ItemData.Skill _skill2 = ItemData.Skill.Null,
