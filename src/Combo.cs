@@ -173,7 +173,7 @@ public class Combo : MonoBehaviour
 	{
 		while (this.m_timer > 0f)
 		{
-			if (Maingame.I.state == Maingame.StateEnum.Maingame || Maingame.I.state == Maingame.StateEnum.Inventory)
+			if (Maingame.I.state == Maingame.StateEnum.Game || Maingame.I.state == Maingame.StateEnum.Inventory)
 			{
 				this.m_sGauge.fillAmount = this.m_timer / this.m_endTime;
 				this.m_lGauge.fillAmount = this.m_timer / this.m_endTime;

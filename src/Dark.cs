@@ -8,8 +8,8 @@ public class Dark : MonoBehaviour {
 
     public void Init() {
         lightNum = 0.5f;
-        if(GameManager.I.StageNumToWallType(Maingame.I.stageNum) == Wall.TypeEnum.Forest0 ||
-            GameManager.I.StageNumToWallType(Maingame.I.stageNum) == Wall.TypeEnum.Forest1) isDark = true;
+        if(GameManager.I.StageNumToWallType(Maingame.I.stageNum) == Wall.TypeEnum.Water ||
+            GameManager.I.StageNumToWallType(Maingame.I.stageNum) == Wall.TypeEnum.Well) isDark = true;
         else isDark = false;
         gameObject.SetActive(isDark);
     }
@@ -29,7 +29,7 @@ public class Dark : MonoBehaviour {
 
         // Position still tracks the player in other states, but light only drains during play or
         // inventory.
-        if (Maingame.I.state != Maingame.StateEnum.Play && Maingame.I.state != Maingame.StateEnum.Inventory) return;
+        if (Maingame.I.state != Maingame.StateEnum.Game && Maingame.I.state != Maingame.StateEnum.Inventory) return;
 
         // Drains one unit every 20 seconds, so the starting 0.5 empties in 10 seconds.
         lightNum -= Time.deltaTime / 20f;

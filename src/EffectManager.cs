@@ -36,6 +36,7 @@ public class EffectManager : MonoBehaviour {
         LightBig,
         LightSmall,
         PlayerDamage,
+        Null,           //なし (no clip; only a placeholder before a real type is chosen)
     }
     /// <summary>
     /// Fixed pool of 100; when every effect is active the request is dropped silently.

@@ -21,7 +21,7 @@ public class ExitGuide : UnityEngine.MonoBehaviour
         else
         {
             // Shown only when the player has the exit guide skill or it was opened by an item.
-            if (Player.I.status.skillNum[(int)PAL.ExitGuide] >= 1 || m_isItem)
+            if (Player.I.status.skillNum[(int)ItemData.Skill.ExitGuide] >= 1 || m_isItem)
             {
                 gameObject.SetActive(true);
             }
@@ -42,7 +42,7 @@ public class ExitGuide : UnityEngine.MonoBehaviour
         }
         else
         {
-            if (Player.I.status.skillNum[(int)PAL.ExitGuide] >= 1 || m_isItem)
+            if (Player.I.status.skillNum[(int)ItemData.Skill.ExitGuide] >= 1 || m_isItem)
             {
                 gameObject.SetActive(true);
             }

@@ -944,7 +944,7 @@ public class FixedStage : MonoBehaviour
                     }
                     // Only the first trap layer does this: a Needle whose trap-layer cell above
                     // holds 0 becomes the Needle0 variant.
-                    if (trapType == TrapManager.Type.Needle && trapData[x][y - 1] == 0)
+                    if (trapType == TrapManager.Type.Needle1 && trapData[x][y - 1] == 0)
                     {
                         trapType = TrapManager.Type.Needle0;
                     }

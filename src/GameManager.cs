@@ -48,6 +48,16 @@ public class GameManager : MonoBehaviour
         Null,
     }
 
+    // Index into m_postProcessProfile for ChangePostEffect: 0 plain, 1 the jump-charge slow time,
+    // 2 the hit-stop silhouette, 3 the rebirth look.
+    public enum PostEffectMode
+    {
+        Normal,
+        Time,
+        HItStopShilette,
+        Rebirth,
+    }
+
     //メインコンポーネントにアクセスするシングルトン
     private static GameManager m_I;
     /// <summary>

@@ -147,6 +147,14 @@ public class Maingame : MonoBehaviour
         JumpWait,               //ジャンプ準備中
     }
     public StateEnum state;
+
+    // Physics layer numbers, as the code uses them: walls and floors cast against 10, Attack puts
+    // enemy attacks on 12.
+    public enum LayerEnum
+    {
+        GroundBlock = 10,
+        EnemyBullet = 12,
+    }
     public bool isTargetClear;
     public bool m_isEndChangeFloor;
 
@@ -1881,8 +1889,8 @@ public class Maingame : MonoBehaviour
                 // Off rise floors, wall traps need both neighbours along the surface to be empty.
                 if (_isRise || CheckWallSurface(_surface, _x, _y, _mapData))
                 {
-                    _items[(int)TrapManager.Type.Wall0] = 10;
-                    _items[(int)TrapManager.Type.Wall2] = 10;
+                    _items[(int)TrapManager.Type.Needle0] = 10;
+                    _items[(int)TrapManager.Type.NeedleDinamic0] = 10;
                 }
                 else
                 {
@@ -1893,12 +1901,12 @@ public class Maingame : MonoBehaviour
             case Wall.TypeEnum.CastleNight:
                 if (_isRise || CheckWallSurface(_surface, _x, _y, _mapData))
                 {
-                    _items[(int)TrapManager.Type.Wall0] = 10;
-                    _items[(int)TrapManager.Type.Wall1] = 1;
-                    _items[(int)TrapManager.Type.Wall2] = 10;
-                    _items[(int)TrapManager.Type.Wall3] = 1;
+                    _items[(int)TrapManager.Type.Needle0] = 10;
+                    _items[(int)TrapManager.Type.Needle1] = 1;
+                    _items[(int)TrapManager.Type.NeedleDinamic0] = 10;
+                    _items[(int)TrapManager.Type.NeedleDinamic1] = 1;
                     if (_surface == 1 || _surface == 3)
-                        _items[(int)TrapManager.Type.WireDelf] = 100;//天井or床
+                        _items[(int)TrapManager.Type.Terrace] = 100;//天井or床
                 }
                 else {
                     return TrapManager.Type.Null;
@@ -1907,12 +1915,12 @@ public class Maingame : MonoBehaviour
             case Wall.TypeEnum.CastleSunset:
                 if (_isRise || CheckWallSurface(_surface, _x, _y, _mapData))
                 {
-                    _items[(int)TrapManager.Type.Wall0] = 10;
-                    _items[(int)TrapManager.Type.Wall1] = 1;
-                    _items[(int)TrapManager.Type.Wall2] = 10;
-                    _items[(int)TrapManager.Type.Wall3] = 1;
+                    _items[(int)TrapManager.Type.Needle0] = 10;
+                    _items[(int)TrapManager.Type.Needle1] = 1;
+                    _items[(int)TrapManager.Type.NeedleDinamic0] = 10;
+                    _items[(int)TrapManager.Type.NeedleDinamic1] = 1;
                     if (_surface == 1 || _surface == 3)
-                        _items[(int)TrapManager.Type.WireDelf] = 100;//天井or床
+                        _items[(int)TrapManager.Type.Terrace] = 100;//天井or床
                 }
                 else
                 {
@@ -1922,12 +1930,12 @@ public class Maingame : MonoBehaviour
             case Wall.TypeEnum.Water:
                 if (_isRise || CheckWallSurface(_surface, _x, _y, _mapData))
                 {
-                    _items[(int)TrapManager.Type.Wall0] = 10;
-                    _items[(int)TrapManager.Type.Wall1] = 1;
-                    _items[(int)TrapManager.Type.Wall2] = 10;
-                    _items[(int)TrapManager.Type.Wall3] = 1;
+                    _items[(int)TrapManager.Type.Needle0] = 10;
+                    _items[(int)TrapManager.Type.Needle1] = 1;
+                    _items[(int)TrapManager.Type.NeedleDinamic0] = 10;
+                    _items[(int)TrapManager.Type.NeedleDinamic1] = 1;
                     if (_surface == 0)
-                        _items[(int)TrapManager.Type.NeedleCeiling] = 100;//天井or床
+                        _items[(int)TrapManager.Type.Air] = 100;//天井or床
                 }
                 else
                 {
@@ -1937,10 +1945,10 @@ public class Maingame : MonoBehaviour
             default:
                 if (_isRise || CheckWallSurface(_surface, _x, _y, _mapData))
                 {
-                    _items[(int)TrapManager.Type.Wall0] = 10;
-                    _items[(int)TrapManager.Type.Wall1] = 5;
-                    _items[(int)TrapManager.Type.Wall2] = 10;
-                    _items[(int)TrapManager.Type.Wall3] = 5;
+                    _items[(int)TrapManager.Type.Needle0] = 10;
+                    _items[(int)TrapManager.Type.Needle1] = 5;
+                    _items[(int)TrapManager.Type.NeedleDinamic0] = 10;
+                    _items[(int)TrapManager.Type.NeedleDinamic1] = 5;
                 }
                 else
                 {
@@ -1952,12 +1960,12 @@ public class Maingame : MonoBehaviour
         if (_surface == 0)//天井or床
         {
             if (GameManager.I.StageNumToWallType(stageNum) == Wall.TypeEnum.Cave || GameManager.I.StageNumToWallType(stageNum) == Wall.TypeEnum.Well)
-                _items[(int)TrapManager.Type.FallingStoneCeiling] = 10;
+                _items[(int)TrapManager.Type.CreateLight] = 10;
         }
         if (_surface == 1 || _surface == 3)
         {
             if (GameManager.I.StageNumToWallType(stageNum) == Wall.TypeEnum.Cave || GameManager.I.StageNumToWallType(stageNum) == Wall.TypeEnum.Well)
-                _items[(int)TrapManager.Type.FallingStoneSide] = 10;
+                _items[(int)TrapManager.Type.CreateLightSide] = 10;
         }
 
         int __type = GameManager.I.GetRandomIndex(_items);
@@ -1970,12 +1978,12 @@ public class Maingame : MonoBehaviour
         {
             case 0://天井or床
                 // Reads x±1 or y±1, so callers must keep the cell away from the map edge.
-                if (_mapData[_x - 1][_y] != (int)Map.dataType.Null || _mapData[_x + 1][_y] != (int)Map.dataType.Null)
+                if (_mapData[_x - 1][_y] != 0 || _mapData[_x + 1][_y] != 0)
                     return false;
                 break;
             case 1://右or左壁
             case 3:
-                if (_mapData[_x][_y - 1] != (int)Map.dataType.Null || _mapData[_x][_y + 1] != (int)Map.dataType.Null)
+                if (_mapData[_x][_y - 1] != 0 || _mapData[_x][_y + 1] != 0)
                     return false;
                 break;
         }

@@ -49,8 +49,8 @@ public class RandomRoom : MonoBehaviour
 
         //壁が面白い場合、必ず起こる部屋にする
         var _wallType = GameManager.I.StageNumToWallType(Maingame.I.stageNum);
-        if (_wallType == Wall.TypeEnum.Mirror ||
-            _wallType == Wall.TypeEnum.Air)
+        if (_wallType == Wall.TypeEnum.Water ||
+            _wallType == Wall.TypeEnum.Wind)
         {
             _type = TypeEnum.OneRoomVerticalWall;
         }

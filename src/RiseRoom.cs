@@ -124,7 +124,7 @@ public class RiseRoom : MonoBehaviour
 
         m_targetYpos = 100;
 
-        if (Maingame.I.floorType == Maingame.FloorType.Basement)
+        if (Maingame.I.floorType == Maingame.FloorType.Up)
         {
             wallDirection = 1;
         }

@@ -212,27 +212,27 @@ public class SelectCharactor : MonoBehaviour
         yield return new WaitForSecondsRealtime(0.05f);
         PlayerInitStatus _status = status.EnhanceInitStatus(m_selectChara);
         status.HPMaxInit = _status.hp;
-        m_statusNum[0].text = _status.hp.ToString().ConvertToFullWidth();
+        m_statusNum[0].text = StringWidthConverter.ConvertToFullWidth(_status.hp.ToString());
         status.attackInit = _status.attack;
         // Attack, sub attack, defence and luck are shown ten times their stored value, e.g. 1.25
         // shows as 13 after rounding.
-        m_statusNum[1].text = Mathf.RoundToInt(_status.attack * 10 * 1).ToString().ConvertToFullWidth();
+        m_statusNum[1].text = StringWidthConverter.ConvertToFullWidth(Mathf.RoundToInt(_status.attack * 10 * 1).ToString());
         status.subAttackInit = _status.subAttack;
-        m_statusNum[2].text = Mathf.RoundToInt(_status.subAttack * 10 * 1).ToString().ConvertToFullWidth();
+        m_statusNum[2].text = StringWidthConverter.ConvertToFullWidth(Mathf.RoundToInt(_status.subAttack * 10 * 1).ToString());
         status.magicAttackInit = _status.magicAttack;
-        m_statusNum[3].text = Mathf.RoundToInt(_status.magicAttack * 1).ToString().ConvertToFullWidth();
+        m_statusNum[3].text = StringWidthConverter.ConvertToFullWidth(Mathf.RoundToInt(_status.magicAttack * 1).ToString());
         status.deffenceInit = _status.deffence;
-        m_statusNum[4].text = Mathf.RoundToInt(_status.deffence * 10 * 1).ToString().ConvertToFullWidth();
+        m_statusNum[4].text = StringWidthConverter.ConvertToFullWidth(Mathf.RoundToInt(_status.deffence * 10 * 1).ToString());
         status.jumpPowerInit = _status.jumpPower;
-        m_statusNum[5].text = Mathf.RoundToInt(_status.jumpPower * 1).ToString().ConvertToFullWidth();
+        m_statusNum[5].text = StringWidthConverter.ConvertToFullWidth(Mathf.RoundToInt(_status.jumpPower * 1).ToString());
         status.frictionInit = _status.friction;
-        m_statusNum[6].text = Mathf.RoundToInt(_status.friction * 10).ToString().ConvertToFullWidth();
+        m_statusNum[6].text = StringWidthConverter.ConvertToFullWidth(Mathf.RoundToInt(_status.friction * 10).ToString());
         status.tameJumpScale = _status.tameJumpScale;
         status.tameTimeInit = _status.tameTime;
         // Rounds tame time to two decimals: 0.456 becomes 46, then 0.46, shown as "0.46".
-        m_statusNum[7].text = (((Mathf.RoundToInt(_status.tameTime * 10 * 10) / 10f) / 10f).ToString("F2")).ConvertToFullWidth();
+        m_statusNum[7].text = StringWidthConverter.ConvertToFullWidth((((Mathf.RoundToInt(_status.tameTime * 10 * 10) / 10f) / 10f).ToString("F2")));
         status.luckInit = _status.luck;
-        m_statusNum[8].text = Mathf.RoundToInt(_status.luck * 10 * 1).ToString().ConvertToFullWidth();
+        m_statusNum[8].text = StringWidthConverter.ConvertToFullWidth(Mathf.RoundToInt(_status.luck * 10 * 1).ToString());
         status.HPhealSpeedInit = _status.HPhealSpeed;
         status.jumpNumMaxInit = _status.jumpNumMax;
         status.extraLife = _status.extraLife;
@@ -243,8 +243,8 @@ public class SelectCharactor : MonoBehaviour
         status.nextExpScale = _status.nextExpScale;
         status.attackNumMaxInit = _status.attackNumMax;
         status.InventorySizeInit = _status.inventorySize;
-        m_statusNum[9].text = Mathf.RoundToInt(_status.attackNumMax * 1).ToString().ConvertToFullWidth();
-        m_statusNum[10].text = Mathf.RoundToInt(_status.inventorySize * 1).ToString().ConvertToFullWidth();
+        m_statusNum[9].text = StringWidthConverter.ConvertToFullWidth(Mathf.RoundToInt(_status.attackNumMax * 1).ToString());
+        m_statusNum[10].text = StringWidthConverter.ConvertToFullWidth(Mathf.RoundToInt(_status.inventorySize * 1).ToString());
         string _name = "SelectChara" + m_selectChara.ToString();
         m_charaName.text = LocalizationManager.I.GetLocalizedString(_name);
         m_charaNameShadow.text = LocalizationManager.I.GetLocalizedString(_name);

@@ -28,7 +28,7 @@ public class SetRebirth : MonoBehaviour
     private void OnEnable()
     {
         // The maximum is shown in full-width digits inside the localized format string.
-        m_upRebirthText.text = string.Format(LocalizationManager.I.GetLocalizedString("UpRebirth"), MainMenu.I.rebirthNumMax.ToString().ConvertToFullWidth());
+        m_upRebirthText.text = string.Format(LocalizationManager.I.GetLocalizedString("UpRebirth"), StringWidthConverter.ConvertToFullWidth(MainMenu.I.rebirthNumMax.ToString()));
 
         ChangeRebirthNum(0);
     }
@@ -54,7 +54,7 @@ public class SetRebirth : MonoBehaviour
         }
         else
         {
-            m_rebirthText.text = string.Format(LocalizationManager.I.GetLocalizedString("RebirthNum"), MainMenu.I.rebirthNum.ToString().ConvertToFullWidth());
+            m_rebirthText.text = string.Format(LocalizationManager.I.GetLocalizedString("RebirthNum"), StringWidthConverter.ConvertToFullWidth(MainMenu.I.rebirthNum.ToString()));
         }
 
         // Passing 0 asks MainMenu to refresh with the already clamped value.

@@ -163,12 +163,12 @@ public class StageSelect : MonoBehaviour
 
         if (m_rebirthNum == 0)
         {
-            GameManager.I.ChangePostEffect(GameManager.PostEffectEnum.Default);
+            GameManager.I.ChangePostEffect((int)GameManager.PostEffectMode.Normal);
             m_rebirthNumText.gameObject.SetActive(false);
         }
         else
         {
-            GameManager.I.ChangePostEffect(GameManager.PostEffectEnum.Rebirth);
+            GameManager.I.ChangePostEffect((int)GameManager.PostEffectMode.Rebirth);
             m_rebirthNumText.gameObject.SetActive(false);
         }
         ChangeStage(m_selectStageNum);
@@ -234,7 +234,7 @@ public class StageSelect : MonoBehaviour
         GameManager.I.ChangeSkybox((int)GameManager.I.StageNumToWallType(m_selectStageNum) + 1);
         
         m_startButtonText.text = LocalizationManager.I.GetLocalizedString("SelectStage" + GameManager.I.StageNumToWallType(m_selectStageNum));
-        m_startButtonMissionText.text = string.Format(LocalizationManager.I.GetLocalizedString("SelectStageMission"), (m_selectStageNum + 1).ToString().ConvertToFullWidth());
+        m_startButtonMissionText.text = string.Format(LocalizationManager.I.GetLocalizedString("SelectStageMission"), StringWidthConverter.ConvertToFullWidth((m_selectStageNum + 1).ToString()));
 
         // Best time is stored per loop count and stage, with -1 meaning no record.
         float clearTime = ES3.Load("clearTime" + m_rebirthNum.ToString() + "_" + _stageNum.ToString(), -1.0f);

@@ -64,7 +64,7 @@ public class TimeAttack : MonoBehaviour {
         if (!Maingame.I.m_isEndChangeFloor) {
             return;
         }
-        if (Maingame.I.state != Maingame.StateEnum.Main && Maingame.I.state != Maingame.StateEnum.Inventory && Maingame.I.state != Maingame.StateEnum.JumpWait) {
+        if (Maingame.I.state != Maingame.StateEnum.Game && Maingame.I.state != Maingame.StateEnum.Inventory && Maingame.I.state != Maingame.StateEnum.JumpWait) {
             return;
         }
         // Unscaled time keeps the clock running when timeScale changes. It counts only after the

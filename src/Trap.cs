@@ -103,11 +103,11 @@ public class Trap : MonoBehaviour
 		// Integer stageNum is cast first, so odd stages give halves.
 		float addNum = (float)Maingame.I.stageNum / 2f + 1f;
 		Maingame.FloorType floorType = Maingame.I.StageNumToFloorType();
-		if (floorType == Maingame.FloorType.Infinity || floorType == Maingame.FloorType.Infinity2)
+		if (floorType == Maingame.FloorType.UpInfinity || floorType == Maingame.FloorType.DownInfinity)
 		{
 			addNum = (float)RiseRoomInfinity.I.score / 100f + 1f;
 		}
-		else if (floorType == Maingame.FloorType.SideInfinity || floorType == Maingame.FloorType.SideInfinity2)
+		else if (floorType == Maingame.FloorType.RightInfinity || floorType == Maingame.FloorType.LeftInfinity)
 		{
 			addNum = (float)SideRoomInfinity.I.score / 100f + 1f;
 		}
@@ -225,7 +225,7 @@ public class Trap : MonoBehaviour
 		this.m_simpleAnimation.GetStateIndex((int)this.type).speed = 0f;
 		// Waits until the floor change has ended and the game is in Play or Inventory, so nothing
 		// fires during a transition.
-		while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Play && Maingame.I.state != Maingame.StateEnum.Inventory))
+		while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Game && Maingame.I.state != Maingame.StateEnum.Inventory))
 		{
 			yield return null;
 		}
@@ -473,7 +473,7 @@ public class Trap : MonoBehaviour
 
 	private IEnumerator CreateLight(Vector3 _offsetPos)
 	{
-		while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Play && Maingame.I.state != Maingame.StateEnum.Inventory))
+		while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Game && Maingame.I.state != Maingame.StateEnum.Inventory))
 		{
 			yield return null;
 		}
