@@ -392,7 +392,7 @@ public class RiseRoom : MonoBehaviour
             {
                 Vector2Int _pos = new Vector2Int(_x * 60, (m_height + 1) * 60 * wallDirection);
 
-                item _item = Inventory.I.DropItem(Inventory.DropItemType.Stage);
+                ItemStatus _item = Inventory.I.DropItem(Inventory.DropItemType.Stage);
 
                 ItemManager.I.SetItem(_item, _pos);
             }
