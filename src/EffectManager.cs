@@ -36,7 +36,7 @@ public class EffectManager : MonoBehaviour {
         LightBig,
         LightSmall,
         PlayerDamage,
-        Null,           //なし (no clip; only a placeholder before a real type is chosen)
+        Null,           //なし (placeholder before a type is chosen; has no clip)
     }
     /// <summary>
     /// Fixed pool of 100; when every effect is active the request is dropped silently.
