@@ -71,6 +71,7 @@ public class ItemData
         ConditionAstringent,
         ConditionGrenade,
         SoulEnhance,
+        ExitGuide,
         //ここから下はキャラクター固有のスキルなので装備品には付かない
         Parry,
         Hang,
@@ -128,6 +129,7 @@ public class ItemData
         SKILL_ALL,  //ConditionAstringent
         SKILL_LATE, //ConditionGrenade
         SKILL_LATE, //SoulEnhance
+        SKILL_LATE, //ExitGuide
         SKILL_NONE, //Parry
         SKILL_NONE, //Hang
         SKILL_NONE, //EnhanceSoul
