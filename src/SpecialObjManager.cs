@@ -95,7 +95,7 @@ public class SpecialObjManager : MonoBehaviour
     {
         const float posz = -110;
 
-        if(GameManager.I.language == GameManager.LanguageEnum.Ja)
+        if(GameManager.I.language == GameManager.languageEnum.Japanese)
         {
             _type += 8;
         }
