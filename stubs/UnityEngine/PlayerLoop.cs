@@ -65,7 +65,7 @@ namespace UnityEngine
             catch (TargetInvocationException ex) { Report(ex.InnerException); }
         }
 
-        internal static void Report(Exception ex)
+        public static void Report(Exception ex)
         {
             Exceptions.Add(ex);
             Debug.LogException(ex);
