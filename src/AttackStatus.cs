@@ -50,7 +50,9 @@ public class AttackStatus
         FrictionUp,     //摩擦上昇              プレイヤー
 
         Water,          //水面
-        Air             //空中
+        Air,            //空中
+
+        Die             //死亡（敵には状態異常として付与しない）
     }
 
     public float attack;

@@ -137,8 +137,8 @@ public class Bullet : MonoBehaviour
         //おまけ
         switch (_owner)
         {
-            case AttackStatus.OwnerEnum.PlayerKnife:
-            case AttackStatus.OwnerEnum.PlayerSword:
+            case AttackStatus.OwnerEnum.PlayerBullet:
+            case AttackStatus.OwnerEnum.Player:
 
                 switch (type)
                 {
@@ -161,7 +161,6 @@ public class Bullet : MonoBehaviour
 
                 m_lifeTime = 8;
                 break;
-            case AttackStatus.OwnerEnum.PlayerBullet:
             case AttackStatus.OwnerEnum.EnemyBullet:
 
                 m_delayTrailIEnumerator = DelayTrail(1);
@@ -343,8 +342,8 @@ public class Bullet : MonoBehaviour
 
                 switch (m_attack.status.owner)
                 {
-                    case AttackStatus.OwnerEnum.PlayerKnife:
-                    case AttackStatus.OwnerEnum.PlayerSword:
+                    case AttackStatus.OwnerEnum.PlayerBullet:
+                    case AttackStatus.OwnerEnum.Player:
 
                         int _enemyFindCount = 0;
 
@@ -413,7 +412,6 @@ public class Bullet : MonoBehaviour
                             }
                         }
                         break;
-                    case AttackStatus.OwnerEnum.PlayerBullet:
                     case AttackStatus.OwnerEnum.EnemyBullet:
                         //目的地の方向を取得
                         Vector2 _playerVector = (Vector2)(Player.I.transform.position - transform.position);

@@ -29,7 +29,7 @@ public partial class Enemy : MonoBehaviour
             // Checked after the tame rule, so a super critical roll overrides both normal and tame
             // criticals; each skill level adds 10 percent chance, and level 10 or more always
             // succeeds.
-            if (Player.I.status.skillNum[(int)PlayerStatus.skillEnum.DoubleCritical] * 10 > UnityEngine.Random.Range(0, 100)) _isCritical = 2;
+            if (Player.I.status.skillNum[(int)ItemData.Skill.DoubleCritical] * 10 > UnityEngine.Random.Range(0, 100)) _isCritical = 2;
 
 
             int _comboNum = Combo.I.StartCombo(Player.I.status.ComboTime); //攻撃情報
@@ -64,14 +64,14 @@ public partial class Enemy : MonoBehaviour
             }
 
             //スキル
-            Player.I.status.jumpNum += Player.I.status.skillNum[(int)PlayerStatus.skillEnum.CriticalHeel];
+            Player.I.status.jumpNum += Player.I.status.skillNum[(int)ItemData.Skill.CriticalHeel];
             if (Player.I.status.jumpNum > Player.I.status.jumpNumMax)
                 Player.I.status.jumpNum = Player.I.status.jumpNumMax;
 
             // Drain uses the negated damage, so it heals only when damage is negative: skill 2
             // with damage -100 gives 2*100/20 = 10 HP. The -99999999 super critical drains a very
             // large amount.
-            int _KyuuketuHp = Mathf.RoundToInt(Player.I.status.skillNum[(int)PlayerStatus.skillEnum.attackDrain] * -_damage / 20f);
+            int _KyuuketuHp = Mathf.RoundToInt(Player.I.status.skillNum[(int)ItemData.Skill.attackDrain] * -_damage / 20f);
             if (_KyuuketuHp > 0)
                 Player.I.UpdateHp(_KyuuketuHp, true, false);
 

@@ -9,17 +9,6 @@ using TMPro;
 public partial class Enemy : MonoBehaviour
 {
     /// <summary>
-    /// エネミーの状態
-    /// </summary>
-    public enum StateEnum
-    {
-        //生き
-        Alive = 0,
-        //死んだ
-        TrueDie =99
-    }
-
-    /// <summary>
     /// Coroutine for the boss root: spawns body, hands, arms, neck and head at its own position,
     /// drifts while steering toward the player, and on death runs a 5 second darken-and-sink before
     /// hiding every part and dropping items.
@@ -271,7 +260,7 @@ public partial class Enemy : MonoBehaviour
                     // This checks a 4x4 box just below the hand, out to 20 units, against
                     // GroundBlock only. If the hand never reaches the ground, the hand stays in
                     // this state.
-                    if(Physics2D.BoxCast((Vector2)transform.position + Vector2.down * 10.0f, Vector2.one * 4.0f, 0.0f, Vector2.down, 20.0f, 1 << (int)LayerEnum.GroundBlock))
+                    if(Physics2D.BoxCast((Vector2)transform.position + Vector2.down * 10.0f, Vector2.one * 4.0f, 0.0f, Vector2.down, 20.0f, 1 << (int)Maingame.LayerEnum.GroundBlock))
                     {
                         _actionState = 3;
                         rigbody2D.velocity = Vector2.zero;

@@ -171,7 +171,7 @@ public partial class Enemy : MonoBehaviour
         {
             // Clearing the floor or opening the inventory also ends the loop and goes on to the
             // death sequence.
-            if (Maingame.I.state == Maingame.StateEnum.Clear || Maingame.I.state == Maingame.StateEnum.Inventory)
+            if (Maingame.I.state == Maingame.StateEnum.Loading || Maingame.I.state == Maingame.StateEnum.Inventory)
             {
                 break;
             }
@@ -378,7 +378,7 @@ public partial class Enemy : MonoBehaviour
         }
         while (state != StateEnum.Die && state != StateEnum.TrueDie)
         {
-            if (Maingame.I.state == Maingame.StateEnum.Clear || Maingame.I.state == Maingame.StateEnum.Inventory)
+            if (Maingame.I.state == Maingame.StateEnum.Loading || Maingame.I.state == Maingame.StateEnum.Inventory)
             {
                 break;
             }

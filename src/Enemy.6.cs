@@ -36,7 +36,7 @@ public partial class Enemy : MonoBehaviour
 
 		// Hold still until the floor change has finished and the game is in Normal or Inventory
 		// state.
-		while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Normal && Maingame.I.state != Maingame.StateEnum.Inventory))
+		while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Game && Maingame.I.state != Maingame.StateEnum.Inventory))
 		{
 			yield return null;
 		}
@@ -162,7 +162,7 @@ public partial class Enemy : MonoBehaviour
 			transform.position = new Vector3(transform.position.x, transform.position.y -  _rays[_rays.Length - 1].distance + 60, transform.position.z);
 		}
 		yield return null;
-		while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Normal && Maingame.I.state != Maingame.StateEnum.Inventory))
+		while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Game && Maingame.I.state != Maingame.StateEnum.Inventory))
 		{
 			_rays = Physics2D.BoxCastAll(transform.position + Vector3.up * 30, Vector2.one * 40, 0, Vector2.down, 500, 1 << 10 | 1 << 15); ;
 			// With deltaTime at 1/60 this is a 1-in-10 chance per frame to pick a new wobble

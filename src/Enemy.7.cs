@@ -16,7 +16,7 @@ public partial class Enemy : MonoBehaviour
 		rigbody2D.velocity = Vector2.down * 1000;
 		// Hold until the floor change has finished and the game is in Start or Inventory; gravity
 		// keeps building during the wait so the boss drops onto the floor before acting.
-		while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Start && Maingame.I.state != Maingame.StateEnum.Inventory))
+		while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Game && Maingame.I.state != Maingame.StateEnum.Inventory))
 		{
 			rigbody2D.velocity += Vector2.down * status.gravityScale * Time.deltaTime;
 			yield return null;
@@ -337,7 +337,7 @@ public partial class Enemy : MonoBehaviour
 		// power 2 gives 1 second.
 		float _attackTimer = 3 - _power;
 		int _state = 0;
-		while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Start && Maingame.I.state != Maingame.StateEnum.Inventory))
+		while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Game && Maingame.I.state != Maingame.StateEnum.Inventory))
 		{
 			rigbody2D.velocity += Vector2.down * status.gravityScale * Time.deltaTime;
 			rigbody2D.velocity = new Vector2(Mathf.Lerp(rigbody2D.velocity.x, 0, Time.deltaTime * 10), rigbody2D.velocity.y);
@@ -445,7 +445,7 @@ public partial class Enemy : MonoBehaviour
 		// chances.
 		float _attackScale = _power / 2f + 1;
 		m_attackSign.transform.localPosition = new Vector3(5, 10, 0);
-		while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Start && Maingame.I.state != Maingame.StateEnum.Inventory))
+		while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Game && Maingame.I.state != Maingame.StateEnum.Inventory))
 		{
 			rigbody2D.velocity = Vector2.zero;
 			yield return null;
@@ -563,7 +563,7 @@ public partial class Enemy : MonoBehaviour
 		int _state = 0;
 		rigbody2D.velocity = Vector2.down * 1000;
 		m_attackSign.transform.localScale =  Vector3.one *1.3f;
-		while(!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Start && Maingame.I.state != Maingame.StateEnum.Inventory))
+		while(!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Game && Maingame.I.state != Maingame.StateEnum.Inventory))
 		{
 			yield return null;
 		}

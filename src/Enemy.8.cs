@@ -3,15 +3,6 @@ using System.Collections;
 
 public partial class Enemy : MonoBehaviour {
 
-	/// <summary>
-	/// 共通フラグ
-	/// </summary>
-	public enum StateEnum {
-		normal,//通常時
-		Die,//敵消滅判定
-		TrueDie//敵真の消滅判定（死亡アニメーションを終えて非アクティブ化するまでのフラグ）
-	}
-
 	IEnumerator EnemyFly(int _power) {
 		Vector2 _direction = Quaternion.Euler(0,0,Random.Range(0,360)) * Vector3.up;
 		float _rotate = Random.Range(-1f,1f);
@@ -20,7 +11,7 @@ public partial class Enemy : MonoBehaviour {
 		// curves at least one unit per step.
 		_rotate = Mathf.Sign(_rotate) + _rotate;
 		float _randomSpeed = Random.Range(0.5f,1f);
-		while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Playing && Maingame.I.state != Maingame.StateEnum.Inventory)) 
+		while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Game && Maingame.I.state != Maingame.StateEnum.Inventory)) 
 			yield return null;//階層変更のやつ終わるまでと、プレイ中またはインベントリ以外の間はAIを止める
 		while (state != StateEnum.Die){
 			_direction = Quaternion.Euler(0,0,status.speed * Time.deltaTime * 2 * _rotate) * _direction;
@@ -81,7 +72,7 @@ public partial class Enemy : MonoBehaviour {
 		// The sign and the muzzle both sit 60 units below the pivot, matching the hanging body's
 		// lower end.
 		m_attackSign.transform.localPosition = new Vector3(0,-60,0);
-		while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Playing && Maingame.I.state != Maingame.StateEnum.Inventory)) 
+		while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Game && Maingame.I.state != Maingame.StateEnum.Inventory)) 
 			yield return null;//階層変更のやつ終わるまでと、プレイ中またはインベントリ以外の間はAIを止める
 		while (state != StateEnum.Die){
 			if (_timer > _attackTimer){
@@ -170,7 +161,7 @@ public partial class Enemy : MonoBehaviour {
 				yield return null;
 			}
 		}
-		while(Maingame.I.state != Maingame.StateEnum.Playing && Maingame.I.state != Maingame.StateEnum.JumpWait) yield return null;
+		while(Maingame.I.state != Maingame.StateEnum.Game && Maingame.I.state != Maingame.StateEnum.JumpWait) yield return null;
 		//プレイ中またはJumpWaitになるまで待機
 
 		float _timer = 0;
@@ -184,7 +175,7 @@ public partial class Enemy : MonoBehaviour {
 		if (parentTransform != null) transform.position = parentTransform.position + m_parentOffsetPos;
 		//登場演出
 		while (state != StateEnum.TrueDie){
-			while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Playing && Maingame.I.state != Maingame.StateEnum.Inventory && Maingame.I.state != Maingame.StateEnum.JumpWait)) yield return null;//階層変更のやつ終わるまでと、プレイ中・インベントリ・JumpWait以外の間はAIを止める
+			while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Game && Maingame.I.state != Maingame.StateEnum.Inventory && Maingame.I.state != Maingame.StateEnum.JumpWait)) yield return null;//階層変更のやつ終わるまでと、プレイ中・インベントリ・JumpWait以外の間はAIを止める
 
 			if (_isParent) {
 				_direction = Quaternion.Euler(0,0,status.speed * Time.deltaTime * _rotate * 2) * _direction;
@@ -335,7 +326,7 @@ public partial class Enemy : MonoBehaviour {
 		float _rotate = Random.Range(-1f,1f);
 		_rotate = Mathf.Sign(_rotate) + _rotate;
 		float _randomSpeed = Random.Range(0.5f,1f);
-		while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Playing && Maingame.I.state != Maingame.StateEnum.Inventory)) 
+		while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Game && Maingame.I.state != Maingame.StateEnum.Inventory)) 
 			yield return null;//階層変更のやつ終わるまでと、プレイ中またはインベントリ以外の間はAIを止める
 		while (state != StateEnum.Die){
 			_direction = Quaternion.Euler(0,0,status.speed * Time.deltaTime * 2 * _rotate) * _direction;

@@ -4,14 +4,6 @@ using UnityEngine;
 
     public partial class Enemy : MonoBehaviour
     {
-        public enum StateEnum
-        {
-            Wait,
-            Active,
-            Die,
-            TrueDie,
-        }
-
         private IEnumerator EnemyShot(int _power)
         {
             int _actionState = 0;
@@ -32,7 +24,7 @@ using UnityEngine;
             m_attackSign.transform.localScale = Vector3.one * 1.3f;
             // Hold still until the floor change has finished and the game is in Play or Inventory.
             // Velocity is cleared every frame so physics cannot drift the enemy meanwhile.
-            while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Play && Maingame.I.state != Maingame.StateEnum.Inventory))
+            while (!Maingame.I.m_isEndChangeFloor || (Maingame.I.state != Maingame.StateEnum.Game && Maingame.I.state != Maingame.StateEnum.Inventory))
             {
                 rigbody2D.velocity = Vector2.zero;
                 yield return null;

@@ -9,6 +9,17 @@ public partial class Enemy : MonoBehaviour
 
     private float m_speedScale;
 
+    /// <summary>
+    /// エネミーの状態（全パート共通）
+    /// </summary>
+    public enum StateEnum
+    {
+        Wait,       //待機（Init前）
+        Active,     //生き・通常時
+        Die,        //敵消滅判定
+        TrueDie     //敵真の消滅判定（死亡アニメーションを終えて非アクティブ化するまでのフラグ）
+    }
+
     public StateEnum state;
     [SerializeField]
     private GameObject m_hpObj;

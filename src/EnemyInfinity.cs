@@ -156,25 +156,25 @@ public class EnemyInfinity : MonoBehaviour {
         Vector2Int setPos;
         Vector2 _smokeEffectoffset = new Vector2Int(0, 0);
         _rnd[(int)EnemyStatus.TypeEnum.Fly0] = 10;
-        _rnd[(int)EnemyStatus.TypeEnum.Ghost0] = 10;
-        _rnd[(int)EnemyStatus.TypeEnum.Bat0] = 10;
+        _rnd[(int)EnemyStatus.TypeEnum.Parachute0] = 10;
+        _rnd[(int)EnemyStatus.TypeEnum.Hung0] = 10;
         if (m_timer>30)
         {
             _rnd[(int)EnemyStatus.TypeEnum.Fly1] = 10;
-            _rnd[(int)EnemyStatus.TypeEnum.Ghost1] = 10;
-            _rnd[(int)EnemyStatus.TypeEnum.Bat1] = 10;
+            _rnd[(int)EnemyStatus.TypeEnum.Parachute1] = 10;
+            _rnd[(int)EnemyStatus.TypeEnum.Hung1] = 10;
         }
         if (m_timer > 60)
         {
             _rnd[(int)EnemyStatus.TypeEnum.Fly2] = 10;
-            _rnd[(int)EnemyStatus.TypeEnum.Ghost2] = 10;
-            _rnd[(int)EnemyStatus.TypeEnum.Bat2] = 10;
+            _rnd[(int)EnemyStatus.TypeEnum.Parachute2] = 10;
+            _rnd[(int)EnemyStatus.TypeEnum.Hung2] = 10;
         }
         _type = (EnemyStatus.TypeEnum)GameManager.I.GetRandomIndex(_rnd);
 
 
         //天井型の敵は天井から生成
-        if ((int)_type >= (int)EnemyStatus.TypeEnum.Bat0 && (int)_type <= (int)EnemyStatus.TypeEnum.Bat2)
+        if ((int)_type >= (int)EnemyStatus.TypeEnum.Hung0 && (int)_type <= (int)EnemyStatus.TypeEnum.Hung2)
         {
             setPos = new Vector2Int(UnityEngine.Random.Range(-100, 100), 36);
             _smokeEffectoffset = new Vector2(0, -45);

@@ -85,12 +85,12 @@ public class EnemyManager : MonoBehaviour {
                 //向き調整
                 switch (_enemyStatus.type)
                 {
-                    case EnemyStatus.TypeEnum.Dog0:
-                    case EnemyStatus.TypeEnum.Dog1:
-                    case EnemyStatus.TypeEnum.Dog2:
-                    case EnemyStatus.TypeEnum.Slime0:
-                    case EnemyStatus.TypeEnum.Slime1:
-                    case EnemyStatus.TypeEnum.Slime2:
+                    case EnemyStatus.TypeEnum.Chop0:
+                    case EnemyStatus.TypeEnum.Chop1:
+                    case EnemyStatus.TypeEnum.Chop2:
+                    case EnemyStatus.TypeEnum.Cliff0:
+                    case EnemyStatus.TypeEnum.Cliff1:
+                    case EnemyStatus.TypeEnum.Cliff2:
                         switch (_surface)
                         {
                             case 1:
@@ -282,15 +282,15 @@ public class EnemyManager : MonoBehaviour {
                 if (Maingame.I.floorNum >= 4)
                 {
                     _rnd[(int)EnemyStatus.TypeEnum.Fly1] = 3;
-                    _rnd[(int)EnemyStatus.TypeEnum.Ghost1] = 3;
+                    _rnd[(int)EnemyStatus.TypeEnum.Parachute1] = 3;
 
                     _rnd[(int)EnemyStatus.TypeEnum.Fly0] = 10;
-                    _rnd[(int)EnemyStatus.TypeEnum.Ghost0] = 10;
+                    _rnd[(int)EnemyStatus.TypeEnum.Parachute0] = 10;
                 }
                 else
                 {
                     _rnd[(int)EnemyStatus.TypeEnum.Fly0] = 10;
-                    _rnd[(int)EnemyStatus.TypeEnum.Ghost0] = 10;
+                    _rnd[(int)EnemyStatus.TypeEnum.Parachute0] = 10;
                 }
                 break;
             case 1:
@@ -298,64 +298,64 @@ public class EnemyManager : MonoBehaviour {
                 {
                     _rnd[(int)EnemyStatus.TypeEnum.Fly0] = 10;
                     _rnd[(int)EnemyStatus.TypeEnum.Fly1] = 5;
-                    _rnd[(int)EnemyStatus.TypeEnum.Ghost0] = 10;
-                    _rnd[(int)EnemyStatus.TypeEnum.Ghost1] = 5;
+                    _rnd[(int)EnemyStatus.TypeEnum.Parachute0] = 10;
+                    _rnd[(int)EnemyStatus.TypeEnum.Parachute1] = 5;
                 }
                 else
                 {
                     _rnd[(int)EnemyStatus.TypeEnum.Fly0] = 10;
-                    _rnd[(int)EnemyStatus.TypeEnum.Ghost0] = 10;
+                    _rnd[(int)EnemyStatus.TypeEnum.Parachute0] = 10;
                 }
                 break;
             case 2:
                 _rnd[(int)EnemyStatus.TypeEnum.Fly2] = 2;
-                _rnd[(int)EnemyStatus.TypeEnum.Ghost2] = 2;
+                _rnd[(int)EnemyStatus.TypeEnum.Parachute2] = 2;
 
                 _rnd[(int)EnemyStatus.TypeEnum.Fly1] = 5;
-                _rnd[(int)EnemyStatus.TypeEnum.Ghost1] = 5;
+                _rnd[(int)EnemyStatus.TypeEnum.Parachute1] = 5;
 
                 _rnd[(int)EnemyStatus.TypeEnum.Fly0] = 10;
-                _rnd[(int)EnemyStatus.TypeEnum.Ghost0] = 10;
+                _rnd[(int)EnemyStatus.TypeEnum.Parachute0] = 10;
                 break;
 
             case 3:
                 _rnd[(int)EnemyStatus.TypeEnum.Fly2] = 5;
-                _rnd[(int)EnemyStatus.TypeEnum.Ghost2] = 5;
+                _rnd[(int)EnemyStatus.TypeEnum.Parachute2] = 5;
 
                 _rnd[(int)EnemyStatus.TypeEnum.Fly1] = 10;
-                _rnd[(int)EnemyStatus.TypeEnum.Ghost1] = 10;
+                _rnd[(int)EnemyStatus.TypeEnum.Parachute1] = 10;
                 
                 _rnd[(int)EnemyStatus.TypeEnum.Fly0] = 10;
-                _rnd[(int)EnemyStatus.TypeEnum.Ghost0] = 10;
+                _rnd[(int)EnemyStatus.TypeEnum.Parachute0] = 10;
                 break;
 
             case 4:
                 _rnd[(int)EnemyStatus.TypeEnum.Fly2] = 5;
-                _rnd[(int)EnemyStatus.TypeEnum.Ghost2] = 5;
+                _rnd[(int)EnemyStatus.TypeEnum.Parachute2] = 5;
 
                 _rnd[(int)EnemyStatus.TypeEnum.Fly1] = 10;
-                _rnd[(int)EnemyStatus.TypeEnum.Ghost1] = 10;
+                _rnd[(int)EnemyStatus.TypeEnum.Parachute1] = 10;
                 break;
 
             case 5:
                 _rnd[(int)EnemyStatus.TypeEnum.Fly2] = 10;
-                _rnd[(int)EnemyStatus.TypeEnum.Ghost2] = 10;
+                _rnd[(int)EnemyStatus.TypeEnum.Parachute2] = 10;
 
                 _rnd[(int)EnemyStatus.TypeEnum.Fly1] = 10;
-                _rnd[(int)EnemyStatus.TypeEnum.Ghost1] = 10;
+                _rnd[(int)EnemyStatus.TypeEnum.Parachute1] = 10;
                 break;
             case 99996:
             case 99997:
             case 99998:
             case 99999:
                 _rnd[(int)EnemyStatus.TypeEnum.Fly2] = 10;
-                _rnd[(int)EnemyStatus.TypeEnum.Ghost2] = 10;
+                _rnd[(int)EnemyStatus.TypeEnum.Parachute2] = 10;
 
                 _rnd[(int)EnemyStatus.TypeEnum.Fly1] = 10;
-                _rnd[(int)EnemyStatus.TypeEnum.Ghost1] = 10;
+                _rnd[(int)EnemyStatus.TypeEnum.Parachute1] = 10;
 
                 _rnd[(int)EnemyStatus.TypeEnum.Fly0] = 10;
-                _rnd[(int)EnemyStatus.TypeEnum.Ghost0] = 10;
+                _rnd[(int)EnemyStatus.TypeEnum.Parachute0] = 10;
                 break;
         }
 
@@ -434,13 +434,13 @@ public class EnemyManager : MonoBehaviour {
                         if (Maingame.I.floorNum >= 4)
                         {
                             _rndSpawn = 7;
-                            _rnd[(int)EnemyStatus.TypeEnum.Bat1] = 10;
-                            _rnd[(int)EnemyStatus.TypeEnum.Bat0] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Hung1] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Hung0] = 10;
                         }
                         else
                         {
                             _rndSpawn = 5;
-                            _rnd[(int)EnemyStatus.TypeEnum.Bat0] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Hung0] = 10;
                         }
                         break;
                 }
@@ -454,14 +454,14 @@ public class EnemyManager : MonoBehaviour {
                         _rndSpawn = 10;
                         if (Maingame.I.floorNum >= 6)
                         {
-                            _rnd[(int)EnemyStatus.TypeEnum.Flog0] = 10;
-                            _rnd[(int)EnemyStatus.TypeEnum.Flog1] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Fire0] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Fire1] = 10;
                             _rndSpawn = 7;
                         }
                         else
                         {
                             _rndSpawn = 5;
-                            _rnd[(int)EnemyStatus.TypeEnum.Flog0] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Fire0] = 10;
                         }
 
                         _rnd[(int)EnemyStatus.TypeEnum.Box0] = 5;
@@ -475,17 +475,17 @@ public class EnemyManager : MonoBehaviour {
                         if (Maingame.I.floorNum >= 6)
                         {
                             _rndSpawn = 7;
-                            _rnd[(int)EnemyStatus.TypeEnum.Dog0] = 10;
-                            _rnd[(int)EnemyStatus.TypeEnum.Dog1] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Chop0] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Chop1] = 10;
 
-                            _rnd[(int)EnemyStatus.TypeEnum.Slime0] = 10;
-                            _rnd[(int)EnemyStatus.TypeEnum.Slime1] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Cliff0] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Cliff1] = 10;
                         }
                         else
                         {
                             _rndSpawn = 5;
-                            _rnd[(int)EnemyStatus.TypeEnum.Dog0] = 10;
-                            _rnd[(int)EnemyStatus.TypeEnum.Slime0] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Chop0] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Cliff0] = 10;
                         }
                         break;
                     //下面
@@ -494,13 +494,13 @@ public class EnemyManager : MonoBehaviour {
                         if (Maingame.I.floorNum >= 6)
                         {
                             _rndSpawn = 7;
-                            _rnd[(int)EnemyStatus.TypeEnum.Bat1] = 10;
-                            _rnd[(int)EnemyStatus.TypeEnum.Bat0] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Hung1] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Hung0] = 10;
                         }
                         else
                         {
                             _rndSpawn = 5;
-                            _rnd[(int)EnemyStatus.TypeEnum.Bat0] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Hung0] = 10;
                         }
                         break;
                 }
@@ -512,17 +512,17 @@ public class EnemyManager : MonoBehaviour {
                     //上面
                     case 0:
                         _rndSpawn = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Plant2] = 2;
-                        _rnd[(int)EnemyStatus.TypeEnum.Mushroom2] = 2;
-                        _rnd[(int)EnemyStatus.TypeEnum.Flog2] = 2;
+                        _rnd[(int)EnemyStatus.TypeEnum.Arrow2] = 2;
+                        _rnd[(int)EnemyStatus.TypeEnum.Shot2] = 2;
+                        _rnd[(int)EnemyStatus.TypeEnum.Fire2] = 2;
 
-                        _rnd[(int)EnemyStatus.TypeEnum.Plant1] = 5;
-                        _rnd[(int)EnemyStatus.TypeEnum.Mushroom1] = 5;
-                        _rnd[(int)EnemyStatus.TypeEnum.Flog1] = 5;
+                        _rnd[(int)EnemyStatus.TypeEnum.Arrow1] = 5;
+                        _rnd[(int)EnemyStatus.TypeEnum.Shot1] = 5;
+                        _rnd[(int)EnemyStatus.TypeEnum.Fire1] = 5;
 
-                        _rnd[(int)EnemyStatus.TypeEnum.Plant0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Mushroom0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Flog0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Arrow0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Shot0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Fire0] = 10;
 
                         _rnd[(int)EnemyStatus.TypeEnum.Box0] = 5;
                         _rnd[(int)EnemyStatus.TypeEnum.Box1] = 5;
@@ -532,20 +532,20 @@ public class EnemyManager : MonoBehaviour {
                     case 1:
                     case 3:
                         _rndSpawn = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Dog0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Dog1] = 5;
-                        _rnd[(int)EnemyStatus.TypeEnum.Dog2] = 2;
+                        _rnd[(int)EnemyStatus.TypeEnum.Chop0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Chop1] = 5;
+                        _rnd[(int)EnemyStatus.TypeEnum.Chop2] = 2;
 
-                        _rnd[(int)EnemyStatus.TypeEnum.Slime0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Slime1] = 5;
-                        _rnd[(int)EnemyStatus.TypeEnum.Slime2] = 2;
+                        _rnd[(int)EnemyStatus.TypeEnum.Cliff0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Cliff1] = 5;
+                        _rnd[(int)EnemyStatus.TypeEnum.Cliff2] = 2;
                         break;
                     //下面
                     case 2:
                         _rndSpawn = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Bat0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Bat1] = 5;
-                        _rnd[(int)EnemyStatus.TypeEnum.Bat2] = 2;
+                        _rnd[(int)EnemyStatus.TypeEnum.Hung0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Hung1] = 5;
+                        _rnd[(int)EnemyStatus.TypeEnum.Hung2] = 2;
                         break;
                 }
                 break;
@@ -556,17 +556,17 @@ public class EnemyManager : MonoBehaviour {
                     //上面
                     case 0:
                         _rndSpawn = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Plant2] = 5;
-                        _rnd[(int)EnemyStatus.TypeEnum.Mushroom2] = 5;
-                        _rnd[(int)EnemyStatus.TypeEnum.Flog2] = 5;
+                        _rnd[(int)EnemyStatus.TypeEnum.Arrow2] = 5;
+                        _rnd[(int)EnemyStatus.TypeEnum.Shot2] = 5;
+                        _rnd[(int)EnemyStatus.TypeEnum.Fire2] = 5;
 
-                        _rnd[(int)EnemyStatus.TypeEnum.Plant1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Mushroom1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Flog1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Arrow1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Shot1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Fire1] = 10;
 
-                        _rnd[(int)EnemyStatus.TypeEnum.Plant0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Mushroom0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Flog0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Arrow0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Shot0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Fire0] = 10;
 
                         _rnd[(int)EnemyStatus.TypeEnum.Box0] = 5;
                         _rnd[(int)EnemyStatus.TypeEnum.Box1] = 5;
@@ -576,20 +576,20 @@ public class EnemyManager : MonoBehaviour {
                     case 1:
                     case 3:
                         _rndSpawn = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Dog0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Dog1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Dog2] = 5;
+                        _rnd[(int)EnemyStatus.TypeEnum.Chop0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Chop1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Chop2] = 5;
 
-                        _rnd[(int)EnemyStatus.TypeEnum.Slime0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Slime1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Slime2] = 5;
+                        _rnd[(int)EnemyStatus.TypeEnum.Cliff0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Cliff1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Cliff2] = 5;
                         break;
                     //下面
                     case 2:
                         _rndSpawn = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Bat0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Bat1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Bat2] = 5;
+                        _rnd[(int)EnemyStatus.TypeEnum.Hung0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Hung1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Hung2] = 5;
                         break;
                 }
                 break;
@@ -599,13 +599,13 @@ public class EnemyManager : MonoBehaviour {
                     //上面
                     case 0:
                         _rndSpawn = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Plant2] = 5;
-                        _rnd[(int)EnemyStatus.TypeEnum.Mushroom2] = 5;
-                        _rnd[(int)EnemyStatus.TypeEnum.Flog2] = 5;
+                        _rnd[(int)EnemyStatus.TypeEnum.Arrow2] = 5;
+                        _rnd[(int)EnemyStatus.TypeEnum.Shot2] = 5;
+                        _rnd[(int)EnemyStatus.TypeEnum.Fire2] = 5;
 
-                        _rnd[(int)EnemyStatus.TypeEnum.Plant1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Mushroom1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Flog1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Arrow1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Shot1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Fire1] = 10;
 
                         _rnd[(int)EnemyStatus.TypeEnum.Box0] = 5;
                         _rnd[(int)EnemyStatus.TypeEnum.Box1] = 5;
@@ -615,17 +615,17 @@ public class EnemyManager : MonoBehaviour {
                     case 1:
                     case 3:
                         _rndSpawn = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Dog1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Dog2] = 5;
+                        _rnd[(int)EnemyStatus.TypeEnum.Chop1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Chop2] = 5;
 
-                        _rnd[(int)EnemyStatus.TypeEnum.Slime1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Slime2] = 5;
+                        _rnd[(int)EnemyStatus.TypeEnum.Cliff1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Cliff2] = 5;
                         break;
                     //下面
                     case 2:
                         _rndSpawn = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Bat1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Bat2] = 5;
+                        _rnd[(int)EnemyStatus.TypeEnum.Hung1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Hung2] = 5;
                         break;
                 }
                 break;
@@ -635,13 +635,13 @@ public class EnemyManager : MonoBehaviour {
                     //上面
                     case 0:
                         _rndSpawn = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Plant2] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Mushroom2] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Flog2] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Arrow2] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Shot2] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Fire2] = 10;
 
-                        _rnd[(int)EnemyStatus.TypeEnum.Plant1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Mushroom1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Flog1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Arrow1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Shot1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Fire1] = 10;
 
                         _rnd[(int)EnemyStatus.TypeEnum.Box0] = 5;
                         _rnd[(int)EnemyStatus.TypeEnum.Box1] = 5;
@@ -651,17 +651,17 @@ public class EnemyManager : MonoBehaviour {
                     case 1:
                     case 3:
                         _rndSpawn = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Dog1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Dog2] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Chop1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Chop2] = 10;
 
-                        _rnd[(int)EnemyStatus.TypeEnum.Slime1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Slime2] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Cliff1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Cliff2] = 10;
                         break;
                     //下面
                     case 2:
                         _rndSpawn = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Bat1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Bat2] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Hung1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Hung2] = 10;
                         break;
                 }
                 break;
@@ -674,19 +674,19 @@ public class EnemyManager : MonoBehaviour {
                         if (Maingame.I.floorNum >= 4)
                         {
                             _rndSpawn = 10;
-                            _rnd[(int)EnemyStatus.TypeEnum.Plant1] = 10;
-                            _rnd[(int)EnemyStatus.TypeEnum.Plant2] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Arrow1] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Arrow2] = 10;
                         }
                         else if (Maingame.I.floorNum >= 2)
                         {
                             _rndSpawn = 8;
-                            _rnd[(int)EnemyStatus.TypeEnum.Plant0] = 10;
-                            _rnd[(int)EnemyStatus.TypeEnum.Plant1] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Arrow0] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Arrow1] = 10;
                         }
                         else
                         {
                             _rndSpawn = 5;
-                            _rnd[(int)EnemyStatus.TypeEnum.Plant0] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Arrow0] = 10;
                         }
 
                         _rnd[(int)EnemyStatus.TypeEnum.Box0] = 5;
@@ -700,21 +700,21 @@ public class EnemyManager : MonoBehaviour {
                         if (Maingame.I.floorNum >= 4)
                         {
                             _rndSpawn = 10;
-                            _rnd[(int)EnemyStatus.TypeEnum.Dog1] = 10;
-                            _rnd[(int)EnemyStatus.TypeEnum.Dog2] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Chop1] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Chop2] = 10;
                             break;
                         }
                         else if (Maingame.I.floorNum >= 2)
                         {
                             _rndSpawn = 8;
-                            _rnd[(int)EnemyStatus.TypeEnum.Dog0] = 10;
-                            _rnd[(int)EnemyStatus.TypeEnum.Dog1] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Chop0] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Chop1] = 10;
                             break;
                         }
                         else
                         {
                             _rndSpawn = 5;
-                            _rnd[(int)EnemyStatus.TypeEnum.Dog0] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Chop0] = 10;
                             break;
                         }
                     //下面
@@ -723,19 +723,19 @@ public class EnemyManager : MonoBehaviour {
                         if (Maingame.I.floorNum >= 4)
                         {
                             _rndSpawn = 10;
-                            _rnd[(int)EnemyStatus.TypeEnum.Bat1] = 10;
-                            _rnd[(int)EnemyStatus.TypeEnum.Bat2] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Hung1] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Hung2] = 10;
                         }
                         else if (Maingame.I.floorNum >= 2)
                         {
                             _rndSpawn = 8;
-                            _rnd[(int)EnemyStatus.TypeEnum.Bat1] = 10;
-                            _rnd[(int)EnemyStatus.TypeEnum.Bat0] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Hung1] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Hung0] = 10;
                         }
                         else
                         {
                             _rndSpawn = 5;
-                            _rnd[(int)EnemyStatus.TypeEnum.Bat0] = 10;
+                            _rnd[(int)EnemyStatus.TypeEnum.Hung0] = 10;
                         }
                         break;
                 }
@@ -754,31 +754,31 @@ public class EnemyManager : MonoBehaviour {
                     if (RiseRoomInfinity.I.score >= 100)
                     {
                         _rndSpawn = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Plant2] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Mushroom2] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Flog2] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Arrow2] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Shot2] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Fire2] = 10;
 
-                        _rnd[(int)EnemyStatus.TypeEnum.Plant1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Mushroom1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Flog1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Arrow1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Shot1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Fire1] = 10;
                     }
                     else if (RiseRoomInfinity.I.score >= 50)
                     {
                         _rndSpawn = 8;
-                        _rnd[(int)EnemyStatus.TypeEnum.Plant0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Mushroom0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Flog0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Arrow0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Shot0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Fire0] = 10;
 
-                        _rnd[(int)EnemyStatus.TypeEnum.Plant1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Mushroom1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Flog1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Arrow1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Shot1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Fire1] = 10;
                     }
                     else
                     {
                         _rndSpawn = 5;
-                        _rnd[(int)EnemyStatus.TypeEnum.Plant0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Mushroom0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Flog0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Arrow0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Shot0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Fire0] = 10;
                     }
                     break;
                 //左右面
@@ -788,28 +788,28 @@ public class EnemyManager : MonoBehaviour {
                     if (RiseRoomInfinity.I.score >= 100)
                     {
                         _rndSpawn = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Dog2] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Dog1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Chop2] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Chop1] = 10;
 
-                        _rnd[(int)EnemyStatus.TypeEnum.Slime2] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Slime1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Cliff2] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Cliff1] = 10;
                         break;
                     }
                     else if (RiseRoomInfinity.I.score >= 50)
                     {
                         _rndSpawn = 8;
-                        _rnd[(int)EnemyStatus.TypeEnum.Dog0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Dog1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Chop0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Chop1] = 10;
 
-                        _rnd[(int)EnemyStatus.TypeEnum.Slime0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Slime1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Cliff0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Cliff1] = 10;
                         break;
                     }
                     else
                     {
                         _rndSpawn = 5;
-                        _rnd[(int)EnemyStatus.TypeEnum.Dog0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Slime0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Chop0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Cliff0] = 10;
                         break;
                     }
                 //下面
@@ -818,19 +818,19 @@ public class EnemyManager : MonoBehaviour {
                     if (RiseRoomInfinity.I.score >= 100)
                     {
                         _rndSpawn = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Bat2] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Bat1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Hung2] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Hung1] = 10;
                     }
                     else if (RiseRoomInfinity.I.score >= 50)
                     {
                         _rndSpawn = 8;
-                        _rnd[(int)EnemyStatus.TypeEnum.Bat1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Bat0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Hung1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Hung0] = 10;
                     }
                     else
                     {
                         _rndSpawn = 5;
-                        _rnd[(int)EnemyStatus.TypeEnum.Bat0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Hung0] = 10;
                     }
                     break;
             }
@@ -847,31 +847,31 @@ public class EnemyManager : MonoBehaviour {
                     if (SideRoomInfinity.I.score >= 100)
                     {
                         _rndSpawn = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Plant2] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Mushroom2] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Flog2] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Arrow2] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Shot2] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Fire2] = 10;
 
-                        _rnd[(int)EnemyStatus.TypeEnum.Plant1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Mushroom1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Flog1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Arrow1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Shot1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Fire1] = 10;
                     }
                     else if (SideRoomInfinity.I.score >= 50)
                     {
                         _rndSpawn = 8;
-                        _rnd[(int)EnemyStatus.TypeEnum.Plant0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Mushroom0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Flog0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Arrow0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Shot0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Fire0] = 10;
 
-                        _rnd[(int)EnemyStatus.TypeEnum.Plant1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Mushroom1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Flog1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Arrow1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Shot1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Fire1] = 10;
                     }
                     else
                     {
                         _rndSpawn = 5;
-                        _rnd[(int)EnemyStatus.TypeEnum.Plant0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Mushroom0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Flog0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Arrow0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Shot0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Fire0] = 10;
                     }
 
                     _rnd[(int)EnemyStatus.TypeEnum.Box0] = 1;
@@ -885,28 +885,28 @@ public class EnemyManager : MonoBehaviour {
                     if (SideRoomInfinity.I.score >= 100)
                     {
                         _rndSpawn = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Dog2] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Dog1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Chop2] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Chop1] = 10;
 
-                        _rnd[(int)EnemyStatus.TypeEnum.Slime2] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Slime1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Cliff2] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Cliff1] = 10;
                         break;
                     }
                     else if (SideRoomInfinity.I.score >= 50)
                     {
                         _rndSpawn = 8;
-                        _rnd[(int)EnemyStatus.TypeEnum.Dog0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Dog1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Chop0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Chop1] = 10;
 
-                        _rnd[(int)EnemyStatus.TypeEnum.Slime0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Slime1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Cliff0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Cliff1] = 10;
                         break;
                     }
                     else
                     {
                         _rndSpawn = 5;
-                        _rnd[(int)EnemyStatus.TypeEnum.Dog0] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Slime0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Chop0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Cliff0] = 10;
                         break;
                     }
                 //下面
@@ -915,19 +915,19 @@ public class EnemyManager : MonoBehaviour {
                     if (SideRoomInfinity.I.score >= 100)
                     {
                         _rndSpawn = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Bat2] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Bat1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Hung2] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Hung1] = 10;
                     }
                     else if (SideRoomInfinity.I.score >= 50)
                     {
                         _rndSpawn = 8;
-                        _rnd[(int)EnemyStatus.TypeEnum.Bat1] = 10;
-                        _rnd[(int)EnemyStatus.TypeEnum.Bat0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Hung1] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Hung0] = 10;
                     }
                     else
                     {
                         _rndSpawn = 5;
-                        _rnd[(int)EnemyStatus.TypeEnum.Bat0] = 10;
+                        _rnd[(int)EnemyStatus.TypeEnum.Hung0] = 10;
                     }
                     break;
             }
@@ -989,7 +989,7 @@ public class EnemyManager : MonoBehaviour {
         EnemyManager.I.enemyAppearEndNum = 15 + Maingame.I.stageNum * 5;
 
         int[][] _mapData;
-        while (Maingame.I.m_isEndChangeFloor==false || (Maingame.I.state != Maingame.StateEnum.Maingame && Maingame.I.state != Maingame.StateEnum.Inventory) == true)
+        while (Maingame.I.m_isEndChangeFloor==false || (Maingame.I.state != Maingame.StateEnum.Game && Maingame.I.state != Maingame.StateEnum.Inventory) == true)
         {
             yield return (null);
         }

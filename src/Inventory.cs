@@ -880,7 +880,7 @@ public class Inventory : MonoBehaviour
             {
                 
                 // The bag cannot be opened while the Stan condition timer is above zero.
-                if (Player.I.status.abnormalConditionTimer[(int)AttackStatus.AbnormalEnum.Stan] > 0)
+                if (Player.I.status.abnormalConditionTimer[(int)AttackStatus.AbnormalEnum.NoInventory] > 0)
                 {
                     Message.I.StartMessage(LocalizationManager.I.GetLocalizedString("NoToolbag"), false, false);
                     return;
