@@ -475,7 +475,7 @@ public class Bullet : MonoBehaviour
     /// 弾を消滅させる 
     ///</summary>
     ///<param name="_isEffect">エフェクトを出すかどうか</param>
-    public void EraceBullet(bool _isEffect = false)
+    public void EraceBullet(bool _isEffect)
     {
         // This is set first so Update stops steering while the bullet is being removed.
         m_isErace = true;

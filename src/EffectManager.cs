@@ -54,7 +54,7 @@ public class EffectManager : MonoBehaviour {
 
     }
 
-    public void StartEffect(effectType _type, Vector3 _pos, Vector2 _scale, float _angle = 0, bool _isUnscaleTime = false, Transform _traceTranceform = null) {
+    public void StartEffect(effectType _type, Vector3 _pos, Vector2 _scale, float _angle, bool _isUnscaleTime, Transform _traceTranceform = null) {
         for (int i = 0; i < m_effect.Length; i++) {
             //一度全部のエフェクトにアクセスする
             int n = i + m_count;

@@ -33,7 +33,7 @@ public class ParticleManager : MonoBehaviour
 		}
 	}
 
-	public void StartEffect(ParticleManager.TypeEnum _type, Vector3 _pos, Vector2 _scale, float _angle, float _endTime = 2f, Transform _traceTranceform = null)
+	public void StartEffect(ParticleManager.TypeEnum _type, Vector3 _pos, Vector2 _scale, float _angle, float _endTime, Transform _traceTranceform = null)
 	{
 		for (int i = 0; i < this.m_effect.Length; i++)
 		{

@@ -36,7 +36,7 @@ public class Wall : MonoBehaviour
         Water
     }
 
-    public void Init(int _wallNum, TypeEnum _type, int _wallNum2, int _waterDepth = 0, bool _isHideRoad = false)
+    public void Init(int _wallNum, TypeEnum _type, int _wallNum2, int _waterDepth, bool _isHideRoad = false)
     {
         Erace();
         gameObject.SetActive(true);
