@@ -48,6 +48,16 @@ public class GameManager : MonoBehaviour
         Null,
     }
 
+    // Index into m_postProcessProfile for ChangePostEffect: 0 plain, 1 the jump-charge slow time,
+    // 2 the hit-stop silhouette, 3 the rebirth look.
+    public enum PostEffectMode
+    {
+        Normal,
+        Time,
+        HItStopShilette,
+        Rebirth,
+    }
+
     //メインコンポーネントにアクセスするシングルトン
     private static GameManager m_I;
     /// <summary>
@@ -426,7 +436,7 @@ public class GameManager : MonoBehaviour
         }
     }
 
-    public void ScreenChange(ScreenEnum _screen,bool _isStartBlack, float _waitTime)//画面遷移
+    public void ScreenChange(ScreenEnum _screen,bool _isStartBlack = false, float _waitTime = 0)//画面遷移
     {
         // The flag is cleared only at the end of WaitScreenChange, so requests made during a
         // transition are dropped, not queued.
