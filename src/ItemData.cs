@@ -87,6 +87,10 @@ public class ItemData
         HandyMagic,
         SoundWaveCross,
         Loperious,
+        //攻撃時のスキル（Enemy.PlayerAttackが読む）。番号をずらさないよう末尾に置く
+        DoubleCritical,
+        CriticalHeel,
+        attackDrain,
     }
 
     //スキルが出現するステージ（0～10）
@@ -144,6 +148,9 @@ public class ItemData
         SKILL_NONE, //HandyMagic
         SKILL_NONE, //SoundWaveCross
         SKILL_NONE, //Loperious
+        SKILL_NONE, //DoubleCritical
+        SKILL_NONE, //CriticalHeel
+        SKILL_NONE, //attackDrain
     };
 
     public int id;
