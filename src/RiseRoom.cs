@@ -124,7 +124,7 @@ public class RiseRoom : MonoBehaviour
 
         m_targetYpos = 100;
 
-        if (Maingame.I.floorType == Maingame.FloorType.Basement)
+        if (Maingame.I.floorType == Maingame.FloorType.Up)
         {
             wallDirection = 1;
         }
@@ -360,7 +360,7 @@ public class RiseRoom : MonoBehaviour
         if (m_height > m_startHurdleYpos && m_height < m_targetYpos - 20 && !m_ischeckTrap)
         {
             int _x = Random.Range(m_leftWallPos + 2, m_rightWallPos - 1);
-            m_ischeckTrap = TrapManager.I.CheckAirTrapRise(_x, 1, m_mapData, m_height * wallDirection);
+            m_ischeckTrap = TrapManager.I.CheckAirTrapRise(_x, 1, m_mapData, m_height * wallDirection, true);
         }
         else
         {
@@ -392,7 +392,7 @@ public class RiseRoom : MonoBehaviour
             {
                 Vector2Int _pos = new Vector2Int(_x * 60, (m_height + 1) * 60 * wallDirection);
 
-                item _item = Inventory.I.DropItem(Inventory.DropItemType.Stage);
+                ItemStatus _item = Inventory.I.DropItem(Inventory.DropItemType.Stage);
 
                 ItemManager.I.SetItem(_item, _pos);
             }
