@@ -271,7 +271,7 @@ public class CharaEnhance : MonoBehaviour
     {
         int e = m_menuKind[_row];
         m_menuNameText[_row].text = LocalizationManager.I.GetLocalizedString("CharaEnhanceName" + e);
-        m_menuLvText[_row].text = LocalizationManager.I.GetLocalizedString("Lv") + ES3.Load<int>(EnhanceKey(e), 0).ToString().ConvertToFullWidth() + "／" + EnhanceMaxLv(e).ToString().ConvertToFullWidth();
+        m_menuLvText[_row].text = LocalizationManager.I.GetLocalizedString("Lv") + StringWidthConverter.ConvertToFullWidth(ES3.Load<int>(EnhanceKey(e), 0).ToString()) + "／" + StringWidthConverter.ConvertToFullWidth(EnhanceMaxLv(e).ToString());
     }
 
     private void UpdateDetail()
@@ -281,7 +281,7 @@ public class CharaEnhance : MonoBehaviour
         int maxLv = EnhanceMaxLv(e);
         m_nameText.text = LocalizationManager.I.GetLocalizedString("CharaEnhanceName" + e);
         m_exText.text = LocalizationManager.I.GetLocalizedString("CharaEnhanceEx" + e);
-        m_lvText.text = LocalizationManager.I.GetLocalizedString("Lv") + lv.ToString().ConvertToFullWidth() + "／" + maxLv.ToString().ConvertToFullWidth();
+        m_lvText.text = LocalizationManager.I.GetLocalizedString("Lv") + StringWidthConverter.ConvertToFullWidth(lv.ToString()) + "／" + StringWidthConverter.ConvertToFullWidth(maxLv.ToString());
         if (lv >= maxLv)
         {
             m_priceText.text = LocalizationManager.I.GetLocalizedString("CharaEnhanceLimit");
@@ -289,11 +289,11 @@ public class CharaEnhance : MonoBehaviour
         else if (Inventory.I.money < EnhancePrice(lv))
         {
             // Red when the banked money cannot cover it, as the build-up button shows its cost.
-            m_priceText.text = "<color=#FF0548FF>" + EnhancePrice(lv).ToString().ConvertToFullWidth() + "</color>";
+            m_priceText.text = "<color=#FF0548FF>" + StringWidthConverter.ConvertToFullWidth(EnhancePrice(lv).ToString()) + "</color>";
         }
         else
         {
-            m_priceText.text = EnhancePrice(lv).ToString().ConvertToFullWidth();
+            m_priceText.text = StringWidthConverter.ConvertToFullWidth(EnhancePrice(lv).ToString());
         }
     }
 }

@@ -57,18 +57,18 @@ public class CheckStatus : MonoBehaviour
 
         PlayerStatus status = Player.I.status;
         m_charaName.text = LocalizationManager.I.GetLocalizedString("SelectChara" + GameManager.I.useChara.ToString());
-        m_lvText.text = LocalizationManager.I.GetLocalizedString("Lv") + (status.Lv + 1).ToString().ConvertToFullWidth();
-        m_statusNum[0].text = (status.HP.ToString() + "／" + status.HPMax.ToString()).ConvertToFullWidth();
-        m_statusNum[1].text = Mathf.RoundToInt(status.attack * 10).ToString().ConvertToFullWidth();
-        m_statusNum[2].text = Mathf.RoundToInt(status.subAttack * 10).ToString().ConvertToFullWidth();
-        m_statusNum[3].text = Mathf.RoundToInt(status.magicAttack).ToString().ConvertToFullWidth();
-        m_statusNum[4].text = Mathf.RoundToInt(status.deffence * 10).ToString().ConvertToFullWidth();
-        m_statusNum[5].text = Mathf.RoundToInt(status.jumpPower).ToString().ConvertToFullWidth();
-        m_statusNum[6].text = Mathf.RoundToInt(status.friction * 10).ToString().ConvertToFullWidth();
-        m_statusNum[7].text = (((Mathf.RoundToInt(status.tameTime * 10 * 10) / 10f) / 10f).ToString("F2")).ConvertToFullWidth();
-        m_statusNum[8].text = Mathf.RoundToInt(status.luck * 10).ToString().ConvertToFullWidth();
-        m_statusNum[9].text = status.attackNumMax.ToString().ConvertToFullWidth();
-        m_statusNum[10].text = status.InventorySize.ToString().ConvertToFullWidth();
+        m_lvText.text = LocalizationManager.I.GetLocalizedString("Lv") + StringWidthConverter.ConvertToFullWidth((status.Lv + 1).ToString());
+        m_statusNum[0].text = StringWidthConverter.ConvertToFullWidth(status.HP.ToString()) + "／" + StringWidthConverter.ConvertToFullWidth(status.HPMax.ToString());
+        m_statusNum[1].text = StringWidthConverter.ConvertToFullWidth(Mathf.RoundToInt(status.attack * 10).ToString());
+        m_statusNum[2].text = StringWidthConverter.ConvertToFullWidth(Mathf.RoundToInt(status.subAttack * 10).ToString());
+        m_statusNum[3].text = StringWidthConverter.ConvertToFullWidth(Mathf.RoundToInt(status.magicAttack).ToString());
+        m_statusNum[4].text = StringWidthConverter.ConvertToFullWidth(Mathf.RoundToInt(status.deffence * 10).ToString());
+        m_statusNum[5].text = StringWidthConverter.ConvertToFullWidth(Mathf.RoundToInt(status.jumpPower).ToString());
+        m_statusNum[6].text = StringWidthConverter.ConvertToFullWidth(Mathf.RoundToInt(status.friction * 10).ToString());
+        m_statusNum[7].text = StringWidthConverter.ConvertToFullWidth(((Mathf.RoundToInt(status.tameTime * 10 * 10) / 10f) / 10f).ToString("F2"));
+        m_statusNum[8].text = StringWidthConverter.ConvertToFullWidth(Mathf.RoundToInt(status.luck * 10).ToString());
+        m_statusNum[9].text = StringWidthConverter.ConvertToFullWidth(status.attackNumMax.ToString());
+        m_statusNum[10].text = StringWidthConverter.ConvertToFullWidth(status.InventorySize.ToString());
 
         // Page 1: each skill held once, with its count when held more than once.
         List<ItemData.Skill> skill = new List<ItemData.Skill>();
@@ -100,7 +100,7 @@ public class CheckStatus : MonoBehaviour
             skillText += LocalizationManager.I.GetLocalizedString("SkillName" + skill[i]);
             if (skillCount[i] > 1)
             {
-                skillText += " ×" + skillCount[i].ToString().ConvertToFullWidth();
+                skillText += " ×" + StringWidthConverter.ConvertToFullWidth(skillCount[i].ToString());
             }
         }
         m_skillText.text = skillText;

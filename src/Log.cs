@@ -119,7 +119,7 @@ public class Log : MonoBehaviour
                 nums += "\n";
             }
             names += LocalizationManager.I.GetLocalizedString(nameKey[i]);
-            nums += num[i].ConvertToFullWidth();
+            nums += StringWidthConverter.ConvertToFullWidth(num[i]);
         }
         m_logNameText.text = names;
         m_logNumText.text = nums;
@@ -203,7 +203,7 @@ public class Log : MonoBehaviour
         {
             m_enemyNameText.text = "？？？";
         }
-        m_enemyDestroyNumText.text = string.Format(LocalizationManager.I.GetLocalizedString("LogEnemyDestroyNum"), destroyNum.ToString().ConvertToFullWidth());
+        m_enemyDestroyNumText.text = string.Format(LocalizationManager.I.GetLocalizedString("LogEnemyDestroyNum"), StringWidthConverter.ConvertToFullWidth(destroyNum.ToString()));
     }
 
     public void PushBackButton()
