@@ -225,6 +225,8 @@ namespace UnityEngine
     {
         /// <summary>How many blank assets an array of an asset type (Sprite[], Material[], ...) holds.</summary>
         public static int AssetArrayLength { get; set; } = 256;
+        /// <summary>How many blank objects an array of GameObjects or components holds.</summary>
+        public static int ObjectArrayLength { get; set; } = 0;
 
         internal static void Fill(Component c)
         {
@@ -240,8 +242,8 @@ namespace UnityEngine
                     {
                         var et = ft.GetElementType();
                         bool asset = !typeof(Component).IsAssignableFrom(et) && et != typeof(GameObject);
-                        var arr = Array.CreateInstance(et, asset ? AssetArrayLength : 0);
-                        for (int i = 0; i < arr.Length; i++) arr.SetValue(Make(et, f.Name + i, null), i);
+                        var arr = Array.CreateInstance(et, asset ? AssetArrayLength : ObjectArrayLength);
+                        for (int i = 0; i < arr.Length; i++) arr.SetValue(Make(et, f.Name + i, asset ? null : c.gameObject), i);
                         f.SetValue(c, arr);
                     }
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsEngine(ft.GetGenericArguments()[0]))

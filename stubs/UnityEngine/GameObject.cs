@@ -26,6 +26,17 @@ namespace UnityEngine
             foreach (var c in g.transform.m_children.ToArray())
                 foreach (var x in Walk(c.gameObject, includeInactive)) yield return x;
         }
+        /// <summary>
+        /// Opens a scene: the given (inactive) roots become active together, so that every object is
+        /// there to be found before the first Awake runs; then Awake and OnEnable run root by root.
+        /// </summary>
+        public static void Load(IEnumerable<GameObject> roots)
+        {
+            var list = roots.ToList();
+            foreach (var r in list) r.m_activeSelf = true;
+            foreach (var r in list) PlayerLoop.Activated(r);
+        }
+
         /// <summary>Destroys every object: a new, empty scene.</summary>
         public static void Clear()
         {

@@ -107,6 +107,7 @@ namespace UnityEngine
             foreach (var child in st.m_children)
             {
                 var cgo = CloneHierarchy(child.gameObject, map);
+                SceneObjects.s_roots.Remove(cgo);
                 cgo.transform.m_parent = t;
                 t.m_children.Add(cgo.transform);
             }

@@ -1,0 +1,142 @@
+// The first scene, as the editor would have laid it out: the objects that the code finds by name,
+// each with its own class, and the screen prefabs that GameManager instantiates. Engine-type
+// references are blank placeholders (made by the stand-in); references to the game's own classes
+// are linked here. No scene or prefab file is read.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace ProgramStart
+{
+    public static class Scene
+    {
+        const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+        /// <summary>Holds the prefabs: inactive, so nothing in it wakes until it is instantiated.</summary>
+        static GameObject s_assets;
+
+        /// <summary>The engine components that an object of a game class carries beside it in its prefab.</summary>
+        static readonly Dictionary<Type, Type[]> s_parts = new Dictionary<Type, Type[]>
+        {
+            { typeof(Effect), new[] { typeof(SimpleAnimation), typeof(Animator), typeof(SpriteRenderer) } },
+            { typeof(ParticleEffect), new[] { typeof(ParticleSystem) } },
+            { typeof(Soul), new[] { typeof(SimpleAnimation), typeof(SpriteRenderer) } },
+            { typeof(BGObj), new[] { typeof(SimpleAnimation), typeof(SpriteRenderer) } },
+            { typeof(BreakObj), new[] { typeof(SimpleAnimation), typeof(SpriteRenderer), typeof(BoxCollider2D) } },
+            { typeof(RandomSimpleAnimation), new[] { typeof(SimpleAnimation) } },
+            { typeof(Enemy), new[] { typeof(Animator), typeof(Rigidbody2D), typeof(SpriteRenderer), typeof(BoxCollider2D) } },
+            { typeof(Player), new[] { typeof(Animator), typeof(Rigidbody2D), typeof(BoxCollider2D) } },
+            { typeof(Item), new[] { typeof(SpriteRenderer), typeof(BoxCollider2D) } },
+            { typeof(Bullet), new[] { typeof(Rigidbody2D), typeof(SpriteRenderer), typeof(CircleCollider2D) } },
+            { typeof(Wall), new[] { typeof(SpriteRenderer), typeof(BoxCollider2D) } },
+            { typeof(Trap), new[] { typeof(SpriteRenderer), typeof(Animator), typeof(BoxCollider2D) } },
+        };
+
+        public static void Build()
+        {
+            Placeholders.ObjectArrayLength = 8;
+            s_assets = new GameObject("Assets");
+            s_assets.SetActive(false);
+            var roots = new List<GameObject>();
+            GameObject Root(string name, params Type[] types)
+            {
+                var g = Obj(name, null, types);
+                g.SetActive(false);
+                roots.Add(g);
+                return g;
+            }
+
+            Root("LocalizationManager", typeof(LocalizationManager), typeof(_Project.Scripts.LocalizationManagerStarter));
+            Root("SoundManager", typeof(SoundManager));
+            Root("EventSystem", typeof(EventSystem), typeof(JoyStickInput));
+            var camera = Root("CameraNull", typeof(CameraController));
+            Obj("Main Camera", camera.transform, typeof(Camera)).tag = "MainCamera";
+            Root("ItemDataBase", typeof(ItemDataBase));
+            Root("EnemyDataBase", typeof(EnemyDataBase));
+            Root("Inventory", typeof(Inventory), typeof(GetItemMessage));
+            Root("Message", typeof(Message));
+            Root("Tutorial", typeof(Tutorial));
+            Root("EffectManager", typeof(EffectManager));
+            Root("ParticleManager", typeof(ParticleManager));
+            Root("DamageNumberManager", typeof(DamageNumberManager));
+            Root("ScreenFlash", typeof(ScreenFlash));
+            Root("Combo", typeof(Combo));
+            Root("BGObjManager", typeof(BGObjManager));
+            Root("FarObjManager", typeof(FarObjManager));
+            Root("SpecialObjManager", typeof(SpecialObjManager));
+            var gameManager = Root("GameManager", typeof(GameManager));
+
+            // The loading curtain's controller: each animation hands on to the next when it has played once.
+            var loading = new RuntimeAnimatorController { name = "nowLoading" };
+            loading.AddTransition("nowLoadingStart", "nowLoadingWait");
+            gameManager.GetComponent<GameManager>().m_nowloadingAnimator.runtimeAnimatorController = loading;
+
+            var screens = new GameObject[(int)GameManager.ScreenEnum.Null];
+            screens[(int)GameManager.ScreenEnum.Title] = Prefab("Title", typeof(Title));
+            Set(gameManager.GetComponent<GameManager>(), "m_screenObjOriginal", screens);
+
+            foreach (var r in roots) Link(r, roots);
+            foreach (var g in screens) if (g != null) Link(g, roots);
+            SceneObjects.Load(roots);
+        }
+
+        /// <summary>A new object with the given components, under parent.</summary>
+        public static GameObject Obj(string name, Transform parent, params Type[] types)
+        {
+            var g = new GameObject(name);
+            g.SetActive(false);
+            if (parent != null) g.transform.SetParent(parent, false);
+            foreach (var t in types)
+            {
+                if (s_parts.TryGetValue(t, out var parts)) foreach (var p in parts) if (g.GetComponent(p) == null) g.AddComponent(p);
+                g.AddComponent(t);
+            }
+            if (parent != null) g.SetActive(true);
+            return g;
+        }
+
+        /// <summary>A prefab: kept under the inactive asset holder, active itself so that its copies wake.</summary>
+        static GameObject Prefab(string name, params Type[] types) => Obj(name, s_assets.transform, types);
+
+        static void Set(object target, string field, object value)
+        {
+            for (var t = target.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
+                if (f != null) { f.SetValue(target, value); return; }
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        static bool Serialized(FieldInfo f) => !f.IsStatic && (f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute));
+        static bool GameType(Type t) => typeof(MonoBehaviour).IsAssignableFrom(t) && t.Assembly == typeof(GameManager).Assembly;
+
+        /// <summary>
+        /// Links the serialized references of the game's own classes under root, as the editor would:
+        /// to the component of that class in the same hierarchy, else elsewhere in the scene, else to
+        /// a new child object holding it.
+        /// </summary>
+        static void Link(GameObject root, List<GameObject> scene)
+        {
+            foreach (var c in root.GetComponentsInChildren<MonoBehaviour>(true))
+                for (var t = c.GetType(); t != null && GameType(t); t = t.BaseType)
+                    foreach (var f in t.GetFields(Fields | BindingFlags.DeclaredOnly))
+                    {
+                        if (!Serialized(f)) continue;
+                        if (f.FieldType.IsArray && GameType(f.FieldType.GetElementType()) && f.GetValue(c) == null)
+                            f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+                        if (!GameType(f.FieldType) || (f.GetValue(c) as UnityEngine.Object)) continue;
+                        var found = root.GetComponentsInChildren(f.FieldType, true).FirstOrDefault(x => x != c)
+                            ?? scene.Select(g => g.GetComponentsInChildren(f.FieldType, true).FirstOrDefault()).FirstOrDefault(x => x != null)
+                            ?? Obj(f.FieldType.Name, c.transform, f.FieldType).GetComponent(f.FieldType);
+                        f.SetValue(c, found);
+                    }
+        }
+
+        static Component[] GetComponentsInChildren(this GameObject g, Type t, bool includeInactive)
+            => g.GetComponentsInChildren<Component>(includeInactive).Where(t.IsInstanceOfType).ToArray();
+    }
+}
