@@ -37,7 +37,7 @@ namespace ProgramStart
 
         public static void Build()
         {
-            Placeholders.ObjectArrayLength = 8;
+            Placeholders.ObjectArrayLength = 16;
             s_assets = new GameObject("Assets");
             s_assets.SetActive(false);
             var roots = new List<GameObject>();
@@ -65,8 +65,11 @@ namespace ProgramStart
             Root("ScreenFlash", typeof(ScreenFlash));
             Root("Combo", typeof(Combo));
             Root("BGObjManager", typeof(BGObjManager));
-            Root("FarObjManager", typeof(FarObjManager));
+            var far = Root("FarObjManager", typeof(FarObjManager));
+            far.GetComponent<FarObjManager>().m_farObjOriginal = Prefab("farObj", typeof(SimpleAnimation), typeof(SpriteRenderer), typeof(FarObj)).GetComponent<SimpleAnimation>();
+            Set(far.GetComponent<FarObjManager>(), "m_FarNull", Enumerable.Range(0, 4).Select(i => Obj("FarNull" + i, far.transform, typeof(FarNull)).GetComponent<FarNull>()).ToArray());
             Root("SpecialObjManager", typeof(SpecialObjManager));
+            Root("CheckStatus", typeof(CheckStatus));
             var gameManager = Root("GameManager", typeof(GameManager));
 
             // The loading curtain's controller: each animation hands on to the next when it has played once.
@@ -76,11 +79,55 @@ namespace ProgramStart
 
             var screens = new GameObject[(int)GameManager.ScreenEnum.Null];
             screens[(int)GameManager.ScreenEnum.Title] = Prefab("Title", typeof(Title));
+            screens[(int)GameManager.ScreenEnum.MainMenu] = MainMenuScreen();
             Set(gameManager.GetComponent<GameManager>(), "m_screenObjOriginal", screens);
 
             foreach (var r in roots) Link(r, roots);
             foreach (var g in screens) if (g != null) Link(g, roots);
             SceneObjects.Load(roots);
+        }
+
+        /// <summary>The player as both the village and the dungeon hold it, found by the name "Player".</summary>
+        static GameObject PlayerObj(Transform parent)
+        {
+            var player = Obj("Player", parent, typeof(Player), typeof(ScarfController), typeof(WeponSprite));
+            var track = Obj("JumpTrack", player.transform, typeof(JumpTrack));
+            Set(track.GetComponent<JumpTrack>(), "m_trackOriginal", Prefab("track", typeof(SpriteRenderer)));
+            return player;
+        }
+
+        /// <summary>The village: its facilities in a row, the player, and the facility screens.</summary>
+        static GameObject MainMenuScreen()
+        {
+            var root = Prefab("MainMenu", typeof(MainMenu));
+            var t = root.transform;
+            PlayerObj(t);
+            Obj("SelectChara", t, typeof(SelectCharactor));
+            Obj("SetRebirth", t, typeof(SetRebirth));
+            Obj("CharaEnhance", t, typeof(CharaEnhance));
+            Obj("Log", t, typeof(Log));
+            Obj("facilityButton", t, typeof(MainMenuFacilittyButton), typeof(UnityEngine.UI.Button));
+            Obj("buildUpButton", t, typeof(MainMenuBuildUpButton), typeof(UnityEngine.UI.Button));
+            Obj("statusButton", t, typeof(StatusButton), typeof(UnityEngine.UI.Button));
+            Obj("CheckScreenTouch", t, typeof(CheckScreenTouch));
+            var facilities = new List<MainMenuFacility>();
+            for (var type = MainMenuFacility.TypeEnum.Maingame; type < MainMenuFacility.TypeEnum.Null; type++)
+            {
+                var f = Obj("facility" + type, t, typeof(MainMenuFacility)).GetComponent<MainMenuFacility>();
+                f.type = type;
+                f.transform.localPosition = new Vector3(-600 + 200 * (int)type, 0, 0);
+                facilities.Add(f);
+            }
+            var menu = root.GetComponent<MainMenu>();
+            menu.m_facilityObj = facilities.ToArray();
+            // the village street: solid ground along y = 0, and the wall at its end
+            menu.ground = Obj("ground", t, typeof(BoxCollider2D));
+            menu.ground.layer = (int)Maingame.LayerEnum.GroundBlock;
+            menu.ground.transform.localPosition = new Vector3(0, -50, 0);
+            menu.ground.GetComponent<BoxCollider2D>().size = new Vector2(20000, 100);
+            menu.m_endWall.size = new Vector2(100, 2000);
+            menu.m_endWall.gameObject.layer = (int)Maingame.LayerEnum.GroundBlock;
+            return root;
         }
 
         /// <summary>A new object with the given components, under parent.</summary>

@@ -138,7 +138,7 @@ namespace UnityEngine.UI
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
         public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
-        public Sprite sprite { get; set; }
+        public Sprite sprite { get; set; } = new Sprite { name = "blank" };
         public Sprite overrideSprite { get => sprite; set => sprite = value; }
         public Type type { get; set; }
         public FillMethod fillMethod { get; set; }

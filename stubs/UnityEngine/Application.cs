@@ -248,9 +248,31 @@ namespace UnityEngine
                     }
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsEngine(ft.GetGenericArguments()[0]))
                         f.SetValue(c, Activator.CreateInstance(ft));
+                    else if (IsEngine(ft) && typeof(Component).IsAssignableFrom(ft) && c.GetComponent(ft) != null)
+                        f.SetValue(c, c.GetComponent(ft));
                     else if (IsEngine(ft))
                         f.SetValue(c, Make(ft, f.Name, c.gameObject));
+                    else
+                        f.SetValue(c, Blank(ft));
                 }
+        }
+
+        /// <summary>What Unity's serialization gives a field it holds: "" for a string, empty arrays and lists, a new serializable object.</summary>
+        internal static object Blank(Type ft)
+        {
+            if (ft == typeof(string)) return "";
+            if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
+            if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
+            if (ft.IsClass && !typeof(Object).IsAssignableFrom(ft) && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(ft)
+                && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+            {
+                var o = Activator.CreateInstance(ft, true);
+                for (var t = ft; t != null && t != typeof(object); t = t.BaseType)
+                    foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(o) == null && f.FieldType != ft) f.SetValue(o, Blank(f.FieldType));
+                return o;
+            }
+            return null;
         }
 
         static bool IsEngine(Type t) => typeof(Object).IsAssignableFrom(t) && t.Assembly == typeof(Object).Assembly && !t.IsAbstract || t == typeof(Collider2D) || t == typeof(Renderer) || t == typeof(Component);
@@ -266,6 +288,8 @@ namespace UnityEngine
                 if (parent != null) go.transform.SetParent(parent.transform, false);
                 if (t == typeof(GameObject)) return go;
                 if (t == typeof(Transform)) return go.transform;
+                // an animation plays on a sprite
+                if (t == typeof(SimpleAnimation) || t == typeof(Animator)) go.AddComponent<SpriteRenderer>();
                 return go.AddComponent(t == typeof(Component) ? typeof(Transform) : t);
             }
             var o = (Object)Activator.CreateInstance(t, true);

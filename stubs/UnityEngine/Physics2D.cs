@@ -143,6 +143,8 @@ namespace UnityEngine
         public const int AllLayers = -1;
         static readonly HashSet<(Collider2D, Collider2D)> s_contacts = new HashSet<(Collider2D, Collider2D)>();
 
+        const float Skin = 0.01f;
+        static bool Touches(Bounds a, Bounds b) => a.min.x <= b.max.x + Skin && a.max.x >= b.min.x - Skin && a.min.y <= b.max.y + Skin && a.max.y >= b.min.y - Skin;
         internal static bool Overlaps(Bounds a, Bounds b) => a.min.x < b.max.x && a.max.x > b.min.x && a.min.y < b.max.y && a.max.y > b.min.y;
 
         internal static IEnumerable<Collider2D> ActiveColliders(int mask)
@@ -153,9 +155,13 @@ namespace UnityEngine
                         if (c.enabled) yield return c;
         }
 
-        /// <summary>One fixed step: move bodies, then send trigger and collision messages.</summary>
+        /// <summary>
+        /// One fixed step: move bodies (a dynamic body with a solid collider stops at the solid
+        /// colliders of other objects, axis by axis), then send trigger and collision messages.
+        /// </summary>
         internal static void Simulate(float dt)
         {
+            var solids = ActiveColliders(AllLayers).Where(c => !c.isTrigger).ToList();
             foreach (var g in SceneObjects.AllActive().ToList())
                 foreach (var rb in g.GetComponents<Rigidbody2D>())
                 {
@@ -164,7 +170,30 @@ namespace UnityEngine
                     var v = rb.velocity;
                     if ((rb.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0;
                     if ((rb.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0;
-                    rb.transform.position += (Vector3)(v * dt);
+                    var own = rb.bodyType == RigidbodyType2D.Dynamic ? g.GetComponentsInChildren<Collider2D>().Where(c => !c.isTrigger && c.enabled).ToList() : new List<Collider2D>();
+                    var others = own.Count == 0 ? null : solids.Where(c => !c.transform.IsChildOf(g.transform) && c.attachedRigidbody?.bodyType != RigidbodyType2D.Dynamic).ToList();
+                    for (int axis = 0; axis < 2; axis++)
+                    {
+                        float d = v[axis] * dt;
+                        if (d == 0) continue;
+                        var p = rb.transform.position;
+                        p[axis] += d;
+                        rb.transform.position = p;
+                        if (others == null) continue;
+                        foreach (var mine in own)
+                            foreach (var o in others)
+                            {
+                                Bounds a = mine.bounds, b = o.bounds;
+                                if (!Overlaps(a, b)) continue;
+                                float push = d > 0 ? b.min[axis] - a.max[axis] : b.max[axis] - a.min[axis];
+                                if (Math.Abs(push) > Math.Abs(d) + 1e-3f) continue; // was inside before this step: let it out
+                                p = rb.transform.position;
+                                p[axis] += push;
+                                rb.transform.position = p;
+                                v[axis] = 0;
+                                var vel = rb.velocity; vel[axis] = 0; rb.velocity = vel;
+                            }
+                    }
                     if ((rb.constraints & RigidbodyConstraints2D.FreezeRotation) == 0 && rb.angularVelocity != 0) rb.transform.Rotate(0, 0, rb.angularVelocity * dt);
                 }
             var all = ActiveColliders(AllLayers).Select(c => (c, b: c.bounds, rb: c.attachedRigidbody != null)).ToList();
@@ -177,7 +206,8 @@ namespace UnityEngine
                     if (i == j || (all[j].rb && j < i)) continue;
                     var a = all[i]; var b = all[j];
                     if (a.c.gameObject == b.c.gameObject) continue;
-                    if (Overlaps(a.b, b.b)) now.Add((a.c, b.c));
+                    bool solid = !a.c.isTrigger && !b.c.isTrigger;
+                    if (solid ? Touches(a.b, b.b) : Overlaps(a.b, b.b)) now.Add((a.c, b.c));
                 }
             }
             foreach (var p in now) Send(p, s_contacts.Contains(p) ? "Stay" : "Enter");

@@ -88,7 +88,7 @@ namespace UnityEngine
     public enum SpriteDrawMode { Simple, Sliced, Tiled }
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite { get; set; }
+        public Sprite sprite { get; set; } = new Sprite { name = "blank" };
         public Color color { get; set; } = Color.white;
         public bool flipX { get; set; }
         public bool flipY { get; set; }
