@@ -80,6 +80,20 @@ namespace ProgramStart
             var screens = new GameObject[(int)GameManager.ScreenEnum.Null];
             screens[(int)GameManager.ScreenEnum.Title] = Prefab("Title", typeof(Title));
             screens[(int)GameManager.ScreenEnum.MainMenu] = MainMenuScreen();
+            var maingame = MaingameScreen();
+            foreach (var e in new[] { GameManager.ScreenEnum.Maingame, GameManager.ScreenEnum.MaingameContinue, GameManager.ScreenEnum.DebugMaingame,
+                GameManager.ScreenEnum.TutorialMaingame, GameManager.ScreenEnum.EnemyInfinity, GameManager.ScreenEnum.RiseInfinity,
+                GameManager.ScreenEnum.SideInfinity, GameManager.ScreenEnum.DownInfinity })
+                screens[(int)e] = maingame;
+            screens[(int)GameManager.ScreenEnum.StageSelect] = StageSelectScreen();
+            screens[(int)GameManager.ScreenEnum.Settings] = Prefab("Settings", typeof(Settings));
+            screens[(int)GameManager.ScreenEnum.BattleLog] = Prefab("BattleLog");
+            var back = Obj("backButton", screens[(int)GameManager.ScreenEnum.BattleLog].transform, typeof(buttonScript));
+            Set(back.GetComponent<buttonScript>(), "m_transitScreen", GameManager.ScreenEnum.Title);
+            screens[(int)GameManager.ScreenEnum.Event] = Prefab("Event");
+            Obj("EventManager", screens[(int)GameManager.ScreenEnum.Event].transform, typeof(EventManager));
+            foreach (var (name, to) in new[] { ("settingsButton", GameManager.ScreenEnum.Settings), ("battleLogButton", GameManager.ScreenEnum.BattleLog) })
+                Set(Obj(name, screens[(int)GameManager.ScreenEnum.Title].transform, typeof(buttonScript)).GetComponent<buttonScript>(), "m_transitScreen", to);
             Set(gameManager.GetComponent<GameManager>(), "m_screenObjOriginal", screens);
 
             foreach (var r in roots) Link(r, roots);
@@ -94,6 +108,34 @@ namespace ProgramStart
             var track = Obj("JumpTrack", player.transform, typeof(JumpTrack));
             Set(track.GetComponent<JumpTrack>(), "m_trackOriginal", Prefab("track", typeof(SpriteRenderer)));
             return player;
+        }
+
+        /// <summary>The stage select: the start button and one animated sprite a stage.</summary>
+        static GameObject StageSelectScreen()
+        {
+            var root = Prefab("StageSelect", typeof(StageSelect));
+            var select = root.GetComponent<StageSelect>();
+            With<UnityEngine.UI.Button>(Get<Component>(select, "m_startButton").gameObject);
+            foreach (var r in Get<SpriteRenderer[]>(select, "m_stageSpriteRenderer")) With<Animator>(r.gameObject);
+            return root;
+        }
+
+        /// <summary>The dungeon: the player, the managers of what a floor holds, and every kind of room.</summary>
+        static GameObject MaingameScreen()
+        {
+            var root = Prefab("Maingame", typeof(Maingame));
+            var t = root.transform;
+            PlayerObj(t);
+            foreach (var (name, type) in new[] {
+                ("EnemyManager", typeof(EnemyManager)), ("ItemManager", typeof(ItemManager)), ("TrapManager", typeof(TrapManager)),
+                ("BulletManager", typeof(BulletManager)), ("SoulManager", typeof(SoulManager)), ("MinimapObj", typeof(MiniMap)),
+                ("RandomRoom", typeof(RandomRoom)), ("FixedStage", typeof(FixedStage)), ("RiseRoom", typeof(RiseRoom)),
+                ("RiseRoomInfinity", typeof(RiseRoomInfinity)), ("SideRoom", typeof(SideRoom)), ("SideRoomInfinity", typeof(SideRoomInfinity)),
+                ("EnemyInfinity", typeof(EnemyInfinity)), ("BossShooter", typeof(BossShooter)), ("EventManager", typeof(EventManager)),
+                ("CheckScreenTouch", typeof(CheckScreenTouch)), ("TimeAttack", typeof(TimeAttack)), ("Dark", typeof(Dark)),
+                ("ExitGuide", typeof(ExitGuide)), ("StatusUI", typeof(StatusUI)) })
+                Obj(name, t, type);
+            return root;
         }
 
         /// <summary>The village: its facilities in a row, the player, and the facility screens.</summary>
@@ -113,8 +155,11 @@ namespace ProgramStart
             var facilities = new List<MainMenuFacility>();
             for (var type = MainMenuFacility.TypeEnum.Maingame; type < MainMenuFacility.TypeEnum.Null; type++)
             {
-                var f = Obj("facility" + type, t, typeof(MainMenuFacility)).GetComponent<MainMenuFacility>();
+                var f = Obj("facility" + type, t, typeof(BoxCollider2D), typeof(MainMenuFacility)).GetComponent<MainMenuFacility>();
                 f.type = type;
+                var area = f.GetComponent<BoxCollider2D>();
+                area.isTrigger = true;
+                area.size = new Vector2(120, 200);
                 f.transform.localPosition = new Vector3(-600 + 200 * (int)type, 0, 0);
                 facilities.Add(f);
             }
@@ -148,6 +193,19 @@ namespace ProgramStart
         /// <summary>A prefab: kept under the inactive asset holder, active itself so that its copies wake.</summary>
         static GameObject Prefab(string name, params Type[] types) => Obj(name, s_assets.transform, types);
 
+        static T Get<T>(object target, string field)
+        {
+            for (var t = target.GetType(); t != null; t = t.BaseType)
+            {
+                var f = t.GetField(field, Fields | BindingFlags.DeclaredOnly);
+                if (f != null) return (T)f.GetValue(target);
+            }
+            throw new MissingFieldException(target.GetType().Name, field);
+        }
+
+        /// <summary>Gives a placeholder object the component that the code expects beside it.</summary>
+        static T With<T>(GameObject g) where T : Component => g.GetComponent<T>() ?? g.AddComponent<T>();
+
         static void Set(object target, string field, object value)
         {
             for (var t = target.GetType(); t != null; t = t.BaseType)
@@ -176,7 +234,16 @@ namespace ProgramStart
                         if (f.FieldType.IsArray && GameType(f.FieldType.GetElementType()) && f.GetValue(c) == null)
                             f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
                         if (!GameType(f.FieldType) || (f.GetValue(c) as UnityEngine.Object)) continue;
-                        var found = root.GetComponentsInChildren(f.FieldType, true).FirstOrDefault(x => x != c)
+                        if (f.Name.IndexOf("original", StringComparison.OrdinalIgnoreCase) >= 0)
+                        {
+                            // a prefab that the owner copies
+                            var prefab = Prefab(f.FieldType.Name, f.FieldType);
+                            Link(prefab, scene);
+                            f.SetValue(c, prefab.GetComponent(f.FieldType));
+                            continue;
+                        }
+                        var found = c.gameObject.GetComponentsInChildren(f.FieldType, true).FirstOrDefault(x => x != c)
+                            ?? root.GetComponentsInChildren(f.FieldType, true).FirstOrDefault(x => x != c)
                             ?? scene.Select(g => g.GetComponentsInChildren(f.FieldType, true).FirstOrDefault()).FirstOrDefault(x => x != null)
                             ?? Obj(f.FieldType.Name, c.transform, f.FieldType).GetComponent(f.FieldType);
                         f.SetValue(c, found);
