@@ -263,10 +263,9 @@ namespace UnityEngine
             if (ft == typeof(string)) return "";
             if (ft.IsArray) return Array.CreateInstance(ft.GetElementType(), 0);
             if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) return Activator.CreateInstance(ft);
-            if (ft.IsClass && !typeof(Object).IsAssignableFrom(ft) && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(ft)
-                && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+            if (ft.IsClass && !typeof(Object).IsAssignableFrom(ft) && ft.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(ft))
             {
-                var o = Activator.CreateInstance(ft, true);
+                var o = New(ft);
                 for (var t = ft; t != null && t != typeof(object); t = t.BaseType)
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                         if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && f.GetValue(o) == null && f.FieldType != ft) f.SetValue(o, Blank(f.FieldType));
@@ -275,16 +274,26 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>A new object as Unity's serializer makes it: by its parameterless constructor, else with no constructor run.</summary>
+        internal static object New(Type t) =>
+            t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true)
+                : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
+
         static bool IsEngine(Type t) => typeof(Object).IsAssignableFrom(t) && t.Assembly == typeof(Object).Assembly && !t.IsAbstract || t == typeof(Collider2D) || t == typeof(Renderer) || t == typeof(Component);
 
-        /// <summary>A blank object of an engine type, named n; GameObjects and components hang under parent.</summary>
+        /// <summary>
+        /// A blank object of an engine type, named n; GameObjects and components hang under parent.
+        /// A placeholder object holds whatever engine component the code asks it for, as the
+        /// editor's object would have.
+        /// </summary>
         public static Object Make(Type t, string n, GameObject parent)
         {
             if (t == typeof(Collider2D)) t = typeof(BoxCollider2D);
             if (t == typeof(Renderer)) t = typeof(SpriteRenderer);
             if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
             {
-                var go = new GameObject(n);
+                var go = new GameObject(n) { m_placeholder = true };
                 if (parent != null) go.transform.SetParent(parent.transform, false);
                 if (t == typeof(GameObject)) return go;
                 if (t == typeof(Transform)) return go.transform;

@@ -49,6 +49,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> m_components = new List<Component>();
         internal bool m_activeSelf = true;
+        internal bool m_placeholder;
         Transform m_transform;
 
         public GameObject() : this("New Game Object") { }
@@ -112,7 +113,13 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public Component GetComponent(Type type) => m_components.FirstOrDefault(c => !c.m_destroyed && type.IsInstanceOfType(c));
+        public Component GetComponent(Type type)
+        {
+            var c = m_components.FirstOrDefault(x => !x.m_destroyed && type.IsInstanceOfType(x));
+            if (c == null && m_placeholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && type.Assembly == typeof(Object).Assembly && !m_destroyed)
+                c = AddComponent(type);
+            return c;
+        }
         public Component GetComponent(string type) => m_components.FirstOrDefault(c => !c.m_destroyed && c.GetType().Name == type);
         public bool TryGetComponent<T>(out T component) { component = GetComponent<T>(); return component != null && !(component is Object o && !o); }
         public T[] GetComponents<T>() => m_components.Where(c => !c.m_destroyed).OfType<T>().ToArray();

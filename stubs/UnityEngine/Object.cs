@@ -89,7 +89,7 @@ namespace UnityEngine
 
         static GameObject CloneHierarchy(GameObject src, Dictionary<object, object> map)
         {
-            var go = new GameObject(src.name, false);
+            var go = new GameObject(src.name, false) { m_placeholder = src.m_placeholder };
             go.tag = src.tag; go.layer = src.layer;
             go.m_activeSelf = src.m_activeSelf;
             map[src] = go;
@@ -147,9 +147,9 @@ namespace UnityEngine
                 foreach (var e in (IList)v) nl.Add(CopyValue(e, map));
                 return nl;
             }
-            if (type.IsDefined(typeof(SerializableAttribute), false) && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+            if (type.IsDefined(typeof(SerializableAttribute), false))
             {
-                var n = Activator.CreateInstance(type, true);
+                var n = Placeholders.New(type);
                 map[v] = n;
                 for (var t = type; t != null && t != typeof(object); t = t.BaseType)
                     foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
