@@ -19,12 +19,19 @@ namespace UnityEngine
                 foreach (var g in Walk(r, includeInactive)) yield return g;
         }
         internal static IEnumerable<GameObject> AllActive() => All(false);
-        static IEnumerable<GameObject> Walk(GameObject g, bool includeInactive)
+        static IEnumerable<GameObject> Walk(GameObject root, bool includeInactive)
         {
-            if (!g || (!includeInactive && !g.activeSelf)) yield break;
-            yield return g;
-            foreach (var c in g.transform.m_children.ToArray())
-                foreach (var x in Walk(c.gameObject, includeInactive)) yield return x;
+            // depth first, parents before their children, children in order (a stack, not nested iterators)
+            var stack = new Stack<GameObject>();
+            stack.Push(root);
+            while (stack.Count > 0)
+            {
+                var g = stack.Pop();
+                if (!g || (!includeInactive && !g.activeSelf)) continue;
+                yield return g;
+                var children = g.transform.m_children;
+                for (int i = children.Count - 1; i >= 0; i--) stack.Push(children[i].gameObject);
+            }
         }
         /// <summary>
         /// Opens a scene: the given (inactive) roots become active together, so that every object is

@@ -18,6 +18,7 @@ namespace UnityEngine
 
     public class Rigidbody2D : Component
     {
+        public Rigidbody2D() { Physics2D.s_bodies.Add(this); }
         public Vector2 velocity { get; set; }
         public float angularVelocity { get; set; }
         public float gravityScale { get; set; } = 1;
@@ -46,11 +47,21 @@ namespace UnityEngine
 
     public abstract class Collider2D : Behaviour
     {
+        protected Collider2D() { Physics2D.s_colliders.Add(this); }
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
         public PhysicsMaterial2D sharedMaterial { get; set; }
         public bool usedByEffector { get; set; }
-        public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
+        public Rigidbody2D attachedRigidbody
+        {
+            get
+            {
+                // the body on this object or its nearest parent; asking makes none (not even on a placeholder)
+                for (var t = transform; t != null; t = t.m_parent)
+                    foreach (var c in t.gameObject.m_components) if (!c.m_destroyed && c is Rigidbody2D rb) return rb;
+                return null;
+            }
+        }
         internal abstract Vector2 LocalSize { get; }
         public Bounds bounds
         {
@@ -147,12 +158,18 @@ namespace UnityEngine
         static bool Touches(Bounds a, Bounds b) => a.min.x <= b.max.x + Skin && a.max.x >= b.min.x - Skin && a.min.y <= b.max.y + Skin && a.max.y >= b.min.y - Skin;
         internal static bool Overlaps(Bounds a, Bounds b) => a.min.x < b.max.x && a.max.x > b.min.x && a.min.y < b.max.y && a.max.y > b.min.y;
 
-        internal static IEnumerable<Collider2D> ActiveColliders(int mask)
+        /// <summary>Every collider made and not yet destroyed, in the order they were made.</summary>
+        internal static readonly List<Collider2D> s_colliders = new List<Collider2D>();
+        /// <summary>Every body made and not yet destroyed, in the order they were made.</summary>
+        internal static readonly List<Rigidbody2D> s_bodies = new List<Rigidbody2D>();
+
+        internal static List<Collider2D> ActiveColliders(int mask)
         {
-            foreach (var g in SceneObjects.AllActive())
-                if ((mask & (1 << g.layer)) != 0)
-                    foreach (var c in g.GetComponents<Collider2D>())
-                        if (c.enabled) yield return c;
+            s_colliders.RemoveAll(c => c.m_destroyed);
+            var list = new List<Collider2D>();
+            foreach (var c in s_colliders)
+                if (c.enabled && c.gameObject != null && (mask & (1 << c.gameObject.layer)) != 0 && c.gameObject.activeInHierarchy) list.Add(c);
+            return list;
         }
 
         /// <summary>
@@ -161,42 +178,48 @@ namespace UnityEngine
         /// </summary>
         internal static void Simulate(float dt)
         {
-            var solids = ActiveColliders(AllLayers).Where(c => !c.isTrigger).ToList();
-            foreach (var g in SceneObjects.AllActive().ToList())
-                foreach (var rb in g.GetComponents<Rigidbody2D>())
+            // each solid with its body, and the box of those without one (nothing moves them in this step)
+            var solids = ActiveColliders(AllLayers).Where(c => !c.isTrigger).Select(c => { var r = c.attachedRigidbody; return (c, rb: r, b: r == null ? new Box(c.bounds) : default); }).ToList();
+            s_bodies.RemoveAll(b => b.m_destroyed);
+            foreach (var rb in s_bodies.Where(b => b.gameObject != null && b.gameObject.activeInHierarchy).ToList())
+            {
+                var g = rb.gameObject;
+                if (!rb.simulated || rb.bodyType == RigidbodyType2D.Static) continue;
+                if (rb.bodyType == RigidbodyType2D.Dynamic) rb.velocity += gravity * rb.gravityScale * dt;
+                var v = rb.velocity;
+                if ((rb.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0;
+                if ((rb.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0;
+                var own = rb.bodyType == RigidbodyType2D.Dynamic ? g.GetComponentsInChildren<Collider2D>().Where(c => !c.isTrigger && c.enabled).ToList() : new List<Collider2D>();
+                var others = own.Count == 0 ? null : solids.Where(x => !x.c.transform.IsChildOf(g.transform) && x.rb?.bodyType != RigidbodyType2D.Dynamic).ToList();
+                for (int axis = 0; axis < 2; axis++)
                 {
-                    if (!rb.simulated || rb.bodyType == RigidbodyType2D.Static) continue;
-                    if (rb.bodyType == RigidbodyType2D.Dynamic) rb.velocity += gravity * rb.gravityScale * dt;
-                    var v = rb.velocity;
-                    if ((rb.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0;
-                    if ((rb.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0;
-                    var own = rb.bodyType == RigidbodyType2D.Dynamic ? g.GetComponentsInChildren<Collider2D>().Where(c => !c.isTrigger && c.enabled).ToList() : new List<Collider2D>();
-                    var others = own.Count == 0 ? null : solids.Where(c => !c.transform.IsChildOf(g.transform) && c.attachedRigidbody?.bodyType != RigidbodyType2D.Dynamic).ToList();
-                    for (int axis = 0; axis < 2; axis++)
+                    float d = v[axis] * dt;
+                    if (d == 0) continue;
+                    var p = rb.transform.position;
+                    p[axis] += d;
+                    rb.transform.position = p;
+                    if (others == null) continue;
+                    foreach (var mine in own)
                     {
-                        float d = v[axis] * dt;
-                        if (d == 0) continue;
-                        var p = rb.transform.position;
-                        p[axis] += d;
-                        rb.transform.position = p;
-                        if (others == null) continue;
-                        foreach (var mine in own)
-                            foreach (var o in others)
-                            {
-                                Bounds a = mine.bounds, b = o.bounds;
-                                if (!Overlaps(a, b)) continue;
-                                float push = d > 0 ? b.min[axis] - a.max[axis] : b.max[axis] - a.min[axis];
-                                if (Math.Abs(push) > Math.Abs(d) + 1e-3f) continue; // was inside before this step: let it out
-                                p = rb.transform.position;
-                                p[axis] += push;
-                                rb.transform.position = p;
-                                v[axis] = 0;
-                                var vel = rb.velocity; vel[axis] = 0; rb.velocity = vel;
-                            }
+                        var a = new Box(mine.bounds);
+                        foreach (var o in others)
+                        {
+                            var b = o.rb == null ? o.b : new Box(o.c.bounds);
+                            if (!Overlaps(a, b)) continue;
+                            float push = d > 0 ? b.Min(axis) - a.Max(axis) : b.Max(axis) - a.Min(axis);
+                            if (Math.Abs(push) > Math.Abs(d) + 1e-3f) continue; // was inside before this step: let it out
+                            p = rb.transform.position;
+                            p[axis] += push;
+                            rb.transform.position = p;
+                            v[axis] = 0;
+                            var vel = rb.velocity; vel[axis] = 0; rb.velocity = vel;
+                            a = new Box(mine.bounds);
+                        }
                     }
-                    if ((rb.constraints & RigidbodyConstraints2D.FreezeRotation) == 0 && rb.angularVelocity != 0) rb.transform.Rotate(0, 0, rb.angularVelocity * dt);
                 }
-            var all = ActiveColliders(AllLayers).Select(c => (c, b: c.bounds, rb: c.attachedRigidbody != null)).ToList();
+                if ((rb.constraints & RigidbodyConstraints2D.FreezeRotation) == 0 && rb.angularVelocity != 0) rb.transform.Rotate(0, 0, rb.angularVelocity * dt);
+            }
+            var all = ActiveColliders(AllLayers).Select(c => (c, b: new Box(c.bounds), rb: c.attachedRigidbody != null)).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Count; i++)
             {
@@ -205,7 +228,7 @@ namespace UnityEngine
                 {
                     if (i == j || (all[j].rb && j < i)) continue;
                     var a = all[i]; var b = all[j];
-                    if (a.c.gameObject == b.c.gameObject) continue;
+                    if (ReferenceEquals(a.c.gameObject, b.c.gameObject)) continue;
                     bool solid = !a.c.isTrigger && !b.c.isTrigger;
                     if (solid ? Touches(a.b, b.b) : Overlaps(a.b, b.b)) now.Add((a.c, b.c));
                 }
@@ -215,6 +238,19 @@ namespace UnityEngine
             s_contacts.Clear();
             foreach (var p in now) s_contacts.Add(p);
         }
+
+        /// <summary>A collider's bounds as plain numbers, for the many comparisons of a step.</summary>
+        readonly struct Box
+        {
+            readonly float x0, y0, x1, y1;
+            public Box(Bounds b) { Vector3 mn = b.min, mx = b.max; x0 = mn.x; y0 = mn.y; x1 = mx.x; y1 = mx.y; }
+            public float Min(int axis) => axis == 0 ? x0 : y0;
+            public float Max(int axis) => axis == 0 ? x1 : y1;
+            public static bool Overlap(in Box a, in Box b) => a.x0 < b.x1 && a.x1 > b.x0 && a.y0 < b.y1 && a.y1 > b.y0;
+            public static bool Touch(in Box a, in Box b) => a.x0 <= b.x1 + Skin && a.x1 >= b.x0 - Skin && a.y0 <= b.y1 + Skin && a.y1 >= b.y0 - Skin;
+        }
+        static bool Overlaps(in Box a, in Box b) => Box.Overlap(a, b);
+        static bool Touches(in Box a, in Box b) => Box.Touch(a, b);
 
         static void Send((Collider2D a, Collider2D b) p, string phase)
         {
