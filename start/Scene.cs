@@ -32,7 +32,8 @@ namespace ProgramStart
             { typeof(Item), new[] { typeof(SpriteRenderer), typeof(BoxCollider2D) } },
             { typeof(Bullet), new[] { typeof(Rigidbody2D), typeof(SpriteRenderer), typeof(CircleCollider2D) } },
             { typeof(Wall), new[] { typeof(SpriteRenderer), typeof(BoxCollider2D) } },
-            { typeof(Trap), new[] { typeof(SpriteRenderer), typeof(Animator), typeof(BoxCollider2D) } },
+            { typeof(Trap), new[] { typeof(SimpleAnimation), typeof(SpriteRenderer), typeof(Animator), typeof(BoxCollider2D) } },
+            { typeof(Attack), new[] { typeof(BoxCollider2D) } },
         };
 
         public static void Build()
@@ -98,6 +99,7 @@ namespace ProgramStart
 
             foreach (var r in roots) Link(r, roots);
             foreach (var g in screens) if (g != null) Link(g, roots);
+            TriggerParts(s_assets);
             SceneObjects.Load(roots);
         }
 
