@@ -28,9 +28,10 @@ namespace ProgramStart
         }
 
         /// <summary>
-        /// The floor's own curtain, and what the floor builders copy: the rock block (a solid cell of 60 units on the ground layer,
-        /// scaled to its run of cells), and the goal marker of the scrolling rooms, a prefab of its own
-        /// (a room's children are cleared at each floor change).
+        /// The floor's own curtain; what the floor builders copy, as prefabs of their own (a room's
+        /// children are cleared at each floor change): the rock block (a solid cell of 60 units on the
+        /// ground layer, scaled to its run of cells) and the black fill, the goal marker of the
+        /// scrolling rooms, the boss shooter's car and rider; the endless battle's arena floor.
         /// </summary>
         static void FloorParts(GameObject root)
         {
@@ -39,25 +40,46 @@ namespace ProgramStart
             var curtain = new RuntimeAnimatorController { name = "floorNum" };
             curtain.AddTransition("nowLoadingStart", "nowLoadingWait");
             main.m_floorNumAnimator.runtimeAnimatorController = curtain;
-            var block = main.wallBase;
-            block.layer = (int)Maingame.LayerEnum.GroundBlock;
-            With<BoxCollider2D>(block).size = new Vector2(Maingame.BLOCKSIZE, Maingame.BLOCKSIZE);
+            main.wallBase = Prefab("wallBase", typeof(SpriteRenderer), typeof(BoxCollider2D));
+            main.wallBase.layer = (int)Maingame.LayerEnum.GroundBlock;
+            main.wallBase.GetComponent<BoxCollider2D>().size = new Vector2(Maingame.BLOCKSIZE, Maingame.BLOCKSIZE);
+            main.wallBaseBlack = Prefab("wallBaseBlack", typeof(SpriteRenderer));
             var goal = Prefab("targetPoint");
             foreach (var room in new MonoBehaviour[] { root.GetComponentInChildren<RiseRoom>(true), root.GetComponentInChildren<SideRoom>(true),
                 root.GetComponentInChildren<RiseRoomInfinity>(true), root.GetComponentInChildren<SideRoomInfinity>(true) })
                 Set(room, "m_targetPoint", goal);
+            var shooter = root.GetComponentInChildren<BossShooter>(true);
+            Set(shooter, "m_carAnimatorOriginal", Prefab("car", typeof(SpriteRenderer), typeof(Animator)).GetComponent<Animator>());
+            Set(shooter, "m_playerAnimatorOriginal", Prefab("carRider", typeof(SpriteRenderer), typeof(Animator)).GetComponent<Animator>());
+            // the arena's floor, below where its enemies appear (EnemyInfinity.SetEnemy: y down to -130)
+            var arena = Obj("arenaFloor", root.GetComponentInChildren<EnemyInfinity>(true).transform, typeof(BoxCollider2D));
+            arena.layer = (int)Maingame.LayerEnum.GroundBlock;
+            arena.transform.localPosition = new Vector3(0, -150 - Maingame.BLOCKSIZE / 2, 0);
+            arena.GetComponent<BoxCollider2D>().size = new Vector2(10 * Maingame.BLOCKSIZE, Maingame.BLOCKSIZE);
         }
 
         /// <summary>
-        /// Hit boxes and pick-ups sense what overlaps them and stop nothing: their colliders are
-        /// triggers. A pick-up is as big as the box it rests on the ground with (Item.Update).
+        /// Parts of what Link made: the hit boxes of enemies, traps and bullets and the pick-ups sense
+        /// what overlaps them and stop nothing (trigger colliders), a pick-up is as big as the box it
+        /// rests on the ground with (Item.Update); all the sub-weapon icons; the far wall pieces are
+        /// sprites that FarWallNull tints.
         /// </summary>
-        static void TriggerParts(GameObject assets)
+        static void LinkedFloorParts(List<GameObject> roots)
         {
-            foreach (var c in assets.GetComponentsInChildren<Attack>(true).Select(a => a.gameObject)
-                .Concat(assets.GetComponentsInChildren<Item>(true).Select(i => i.gameObject)).SelectMany(g => g.GetComponents<Collider2D>()))
-                c.isTrigger = true;
-            foreach (var item in assets.GetComponentsInChildren<Item>(true)) item.GetComponent<BoxCollider2D>().size = new Vector2(20, 20);
+            foreach (var hit in s_assets.GetComponentsInChildren<Attack>(true).Where(a => a.GetComponentInParent<Player>() == null))
+                With<BoxCollider2D>(hit.gameObject).isTrigger = true;
+            foreach (var item in s_assets.GetComponentsInChildren<Item>(true))
+            {
+                var box = item.GetComponent<BoxCollider2D>();
+                box.isTrigger = true;
+                box.size = new Vector2(20, 20);
+            }
+            // the sub-weapon icons go up to the car's flamethrower, 481
+            var inventory = roots.Select(r => r.GetComponent<Inventory>()).First(i => i != null);
+            var icons = inventory.m_subWeponIconSprite;
+            inventory.m_subWeponIconSprite = Enumerable.Range(0, Math.Max(icons.Length, 482)).Select(i => i < icons.Length ? icons[i] : new Sprite { name = "m_subWeponIconSprite" + i }).ToArray();
+            foreach (var wallNull in roots.SelectMany(r => r.GetComponentsInChildren<FarWallNull>(true)))
+                Set(wallNull, "m_farWallObjOriginal", Prefab("farWallObj", typeof(SimpleAnimation), typeof(SpriteRenderer), typeof(FarWallObj)).GetComponent<SimpleAnimation>());
         }
     }
 }

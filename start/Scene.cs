@@ -33,7 +33,6 @@ namespace ProgramStart
             { typeof(Bullet), new[] { typeof(Rigidbody2D), typeof(SpriteRenderer), typeof(CircleCollider2D) } },
             { typeof(Wall), new[] { typeof(SpriteRenderer), typeof(BoxCollider2D) } },
             { typeof(Trap), new[] { typeof(SimpleAnimation), typeof(SpriteRenderer), typeof(Animator), typeof(BoxCollider2D) } },
-            { typeof(Attack), new[] { typeof(BoxCollider2D) } },
         };
 
         public static void Build()
@@ -99,7 +98,7 @@ namespace ProgramStart
 
             foreach (var r in roots) Link(r, roots);
             foreach (var g in screens) if (g != null) Link(g, roots);
-            TriggerParts(s_assets);
+            LinkedFloorParts(roots);
             SceneObjects.Load(roots);
         }
 

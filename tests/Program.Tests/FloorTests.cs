@@ -14,8 +14,8 @@ namespace Program.Tests
     {
         Game m_game;
         static Maingame M => Maingame.I;
-        static bool InDungeon => GameManager.I.screenState != GameManager.ScreenEnum.ScreenChange && GameManager.I.screenState != GameManager.ScreenEnum.MainMenu
-            && GameManager.I.screenState != GameManager.ScreenEnum.Title;
+        static bool InDungeon => new[] { GameManager.ScreenEnum.Maingame, GameManager.ScreenEnum.RiseInfinity, GameManager.ScreenEnum.DownInfinity,
+            GameManager.ScreenEnum.SideInfinity, GameManager.ScreenEnum.EnemyInfinity }.Contains(GameManager.I.screenState);
         static bool Playing => InDungeon && M.m_isEndChangeFloor && M.state == Maingame.StateEnum.Game && Player.I.gameObject.activeSelf;
 
         public FloorTests() { Debug.Out = TextWriter.Null; }
@@ -38,10 +38,12 @@ namespace Program.Tests
             Until(() => Playing);
         }
 
+        static bool NextFloorButtonUp => M.m_NextFloorButton[0].activeSelf && M.m_NextFloorButton[0].GetComponent<UnityEngine.UI.Button>().interactable;
+
         /// <summary>After a clear: the next-floor button, then the next floor built and running.</summary>
         void NextFloor()
         {
-            Until(() => M.m_NextFloorButton[0].activeSelf);
+            Until(() => NextFloorButtonUp);
             m_game.Run("click Maingame.ChangeFloorNextButton");
             Until(() => Playing);
         }
@@ -87,6 +89,102 @@ namespace Program.Tests
             Assert.Equal(1, M.floorNum);
             Assert.Contains("Cave - Floor ２", m_game.Run("show"));
             Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void RiseRoomBuildsUpwardAndIsClearedAtItsTop()
+        {
+            Stage(2);
+            var side = M.GetComponentInChildren<SideRoom>();
+            Player.I.transform.position = new Vector3((side.m_targetXpos - 17) * 60, Player.I.transform.position.y, 0);
+            Until(() => NextFloorButtonUp);
+            // No stage's floor plan names a rise room: the next-floor button builds the floor type set here
+            M.floorType = Maingame.FloorType.Up;
+            m_game.Run("click Maingame.ChangeFloorNextButton");
+            Until(() => Playing);
+            var room = M.GetComponentInChildren<RiseRoom>();
+            Assert.Equal(Maingame.ClearTypeEnum.Vertical, M.clearType);
+            Assert.Equal(1, room.wallDirection);
+            var start = Player.I.transform.position.y;
+            var camera = Camera.main.transform.position.y;
+            m_game.Run("wait 120");
+            Assert.True(Camera.main.transform.position.y > camera, "the camera climbs");
+            Player.I.transform.position = new Vector3(Player.I.transform.position.x, (room.m_targetYpos - 17) * 60, 0);
+            NextFloor();
+            Assert.Equal(2, M.floorNum);
+            Assert.Equal(Maingame.FloorType.RandomRoom, M.floorType);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        /// <summary>From the village into an endless mode, as its facility button sends it.</summary>
+        void Endless(GameManager.ScreenEnum mode)
+        {
+            m_game = Start();
+            m_game.ToVillage();
+            GameManager.I.ScreenChange(mode);
+            Until(() => Playing);
+        }
+
+        /// <summary>The run ends when the scrolling view leaves the player behind: game over, with the best score kept.</summary>
+        [Theory]
+        [InlineData(GameManager.ScreenEnum.RiseInfinity, Maingame.FloorType.UpInfinity, 0, 600, "logRiseInfinity0")]
+        [InlineData(GameManager.ScreenEnum.DownInfinity, Maingame.FloorType.DownInfinity, 0, -120, "logDownInfinity0")]
+        [InlineData(GameManager.ScreenEnum.SideInfinity, Maingame.FloorType.RightInfinity, 1200, 0, "logRightInfinity0")]
+        public void EndlessScrollingRunEndsWhenTheViewLeavesThePlayer(GameManager.ScreenEnum mode, Maingame.FloorType floor, float dx, float dy, string record)
+        {
+            Endless(mode);
+            Assert.Equal(floor, M.floorType);
+            Func<float> score = () => floor == Maingame.FloorType.RightInfinity ? SideRoomInfinity.I.score : RiseRoomInfinity.I.score;
+            var start = score();
+            Player.I.transform.position += new Vector3(dx, dy, 0);
+            Until(() => M.state == Maingame.StateEnum.GameOver, 6000);
+            // the best score is the distance made when the run ended
+            var best = ES3.Load<float>(record, 0);
+            Assert.InRange(best, start + Math.Abs(dx + dy) - 30, score());
+            Assert.Contains("Score</color> " + StringWidthConverter.ConvertToFullWidth((best / 60f).ToString("F2")), m_game.Run("show"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void EndlessBattleCountsTheEnemiesDestroyedUntilThePlayerFalls()
+        {
+            Endless(GameManager.ScreenEnum.EnemyInfinity);
+            Assert.Equal(Maingame.ClearTypeEnum.EnemyInfinity, M.clearType);
+            Func<Enemy> spawned = () => EnemyManager.I.enemyObj.FirstOrDefault(e => e.gameObject.activeSelf && e.status.isEnemy && e.state != Enemy.StateEnum.Die);
+            Until(() => spawned() != null);
+            spawned().UpdateHP(-100000, Vector2.up);
+            Until(() => EnemyInfinity.I.score == 1);
+            m_game.Run("wait 2");
+            Assert.Equal("１", M.m_targetText.text);
+            // a fatal hit, as an enemy's or a bullet's would land
+            Player.I.UpdateHp(-Player.I.status.HP);
+            Until(() => M.state == Maingame.StateEnum.GameOver);
+            Assert.Equal(1, ES3.Load<int>("logEnemyInfinity0", 0));
+            Assert.Contains("Score</color> １", m_game.Run("show"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+        [Fact]
+        public void BossShooterEndsTheStageWhenTheBossFalls()
+        {
+            m_game = Start();
+            m_game.ToVillage();
+            m_game.Run("click MainMenu.PushShotCut false", "wait 30", "click MainMenuFacilittyButton.PushButton true", "wait 200");
+            // the stage select's debug buttons: every stage open, straight to the last floor
+            m_game.Run("click StageSelect.PushStageDebug", "click StageSelect.PushRight", "wait 60");
+            ((UnityEngine.UI.Toggle)typeof(StageSelect).GetField("m_bossDebugToggle", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(StageSelect.I)).isOn = true;
+            m_game.Run("click StageSelect.PushBossDebug", "click StageSelect.SelectStage");
+            Until(() => Playing);
+            Assert.Equal(15, M.floorNum);
+            Assert.Equal(Maingame.FloorType.BossShooter, M.floorType);
+            Assert.True(Player.I.isCar);
+            var boss = M.m_boss[0];
+            Assert.True(M.m_isBossStage && boss.status.isBoss);
+            boss.UpdateHP(-boss.status.HP, Vector2.up);
+            Until(() => M.floorNum == 16);
+            Assert.True(ES3.KeyExists("clearTime0_1"), "the stage's clear time is kept");
+            Assert.Equal(1, ES3.Load<long>("logWinNum", 0));
+            // the stage's closing event reads its text from data not shipped here (EventManager.StartEvent)
+            Assert.Empty(PlayerLoop.Exceptions.Where(e => !e.StackTrace.Contains("EventManager.StartEvent")));
         }
     }
 }
