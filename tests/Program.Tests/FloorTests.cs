@@ -134,6 +134,10 @@ namespace Program.Tests
         {
             Endless(mode);
             Assert.Equal(floor, M.floorType);
+            // endless traps hit by the score made (Trap.Init), not by the mode's stage number: at the start, by their kind alone
+            var traps = TrapManager.I.m_trap.Where(t => t.gameObject.activeSelf).ToList();
+            Assert.NotEmpty(traps);
+            Assert.All(traps, t => Assert.InRange(t.GetComponentInChildren<Attack>(true).status.attack, -60, 0));
             Func<float> score = () => floor == Maingame.FloorType.RightInfinity ? SideRoomInfinity.I.score : RiseRoomInfinity.I.score;
             var start = score();
             Player.I.transform.position += new Vector3(dx, dy, 0);
@@ -185,6 +189,43 @@ namespace Program.Tests
             Assert.Equal(1, ES3.Load<long>("logWinNum", 0));
             // the stage's closing event reads its text from data not shipped here (EventManager.StartEvent)
             Assert.Empty(PlayerLoop.Exceptions.Where(e => !e.StackTrace.Contains("EventManager.StartEvent")));
+        }
+
+        /// <summary>
+        /// A stage's wall kind (GameManager.StageNumToWallType) shapes its random rooms: the water and
+        /// wind kinds build one room and no corridors, the wind kind blows; and it picks the wall traps
+        /// (Maingame.CheckWallTrapStageSettings): needles everywhere, and the kind's own trap - lights
+        /// in the cave, terraces on castle walls, air where the water stands. Trap damage grows with
+        /// the stage (Trap.Init: a needle's 10 times stage/2 + 1).
+        /// </summary>
+        [Fact]
+        public void RandomRoomsTakeTheirPlanAndWallTrapsFromTheStagesWallKind()
+        {
+            m_game = Start();
+            m_game.ToVillage();
+            var needles = new[] { TrapManager.Type.Needle0, TrapManager.Type.Needle1, TrapManager.Type.NeedleDinamic0, TrapManager.Type.NeedleDinamic1 };
+            var water = new[] { TrapManager.Type.Water0, TrapManager.Type.Water1, TrapManager.Type.Water2 };
+            foreach (var (stage, own, oneRoom) in new[] {
+                (3, new[] { TrapManager.Type.CreateLight, TrapManager.Type.CreateLightSide }, false),
+                (4, new TrapManager.Type[0], true),
+                (6, new[] { TrapManager.Type.Terrace }, false),
+                (7, new[] { TrapManager.Type.Air }, true) })
+            {
+                GameManager.I.passNum[0] = stage;
+                GameManager.I.ScreenChange(GameManager.ScreenEnum.Maingame);
+                m_game.Run("wait 30");
+                Until(() => Playing);
+                Assert.Equal(Maingame.FloorType.RandomRoom, M.floorType);
+                var room = M.GetComponentInChildren<RandomRoom>();
+                Assert.Equal(oneRoom, !room.mapData.Any(column => column.Contains(2)));
+                Assert.Equal(stage == 4, M.wind != Vector2.zero);
+                var traps = TrapManager.I.m_trap.Where(t => t.gameObject.activeSelf).ToList();
+                var kinds = traps.Select(t => t.type).Distinct().ToList();
+                Assert.Subset(needles.Concat(own).Concat(stage == 7 ? water : new TrapManager.Type[0]).ToHashSet(), kinds.ToHashSet());
+                if (own.Length > 0) Assert.Contains(kinds, own.Contains);
+                Assert.All(traps.Where(t => t.type == TrapManager.Type.Needle0), t => Assert.Equal(-10 * (stage / 2f + 1), t.GetComponentInChildren<Attack>(true).status.attack));
+            }
+            Assert.Empty(PlayerLoop.Exceptions);
         }
     }
 }
