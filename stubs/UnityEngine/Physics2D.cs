@@ -50,7 +50,8 @@ namespace UnityEngine
         public Vector2 offset { get; set; }
         public PhysicsMaterial2D sharedMaterial { get; set; }
         public bool usedByEffector { get; set; }
-        public Rigidbody2D attachedRigidbody => GetComponentInParent<Rigidbody2D>();
+        /// <summary>The body on this object or above it; looking never adds one (not even to a placeholder).</summary>
+        public Rigidbody2D attachedRigidbody => GetComponentsInParent<Rigidbody2D>().FirstOrDefault();
         internal abstract Vector2 LocalSize { get; }
         public Bounds bounds
         {
