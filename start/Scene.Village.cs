@@ -24,10 +24,21 @@ namespace ProgramStart
             var root = Prefab("MainMenu", typeof(MainMenu));
             var t = root.transform;
             PlayerObj(t);
-            Obj("SelectChara", t, typeof(SelectCharactor));
+            var select = Obj("SelectChara", t, typeof(SelectCharactor), typeof(UnityEngine.UI.ToggleGroup)).GetComponent<SelectCharactor>();
+            // one toggle, image and animator a character, in one group; the status window's eleven numbers on two pages
+            foreach (var f in new[] { "m_toggle", "m_toggleRockIcon", "m_charaImage", "m_charaAnimator" }) SizeParts(select, f, 5);
+            SizeParts(select, "m_statusNum", 11);
+            SizeParts(select, "m_pageObj", 2);
+            SizeParts(select, "m_sideArrow", 2);
+            foreach (var toggle in Get<UnityEngine.UI.Toggle[]>(select, "m_toggle")) toggle.group = select.GetComponent<UnityEngine.UI.ToggleGroup>();
             Obj("SetRebirth", t, typeof(SetRebirth));
-            Obj("CharaEnhance", t, typeof(CharaEnhance));
-            Obj("Log", t, typeof(Log));
+            // a menu row for each upgrade kind
+            var enhance = Obj("CharaEnhance", t, typeof(CharaEnhance)).GetComponent<CharaEnhance>();
+            foreach (var f in new[] { "m_menu", "m_menuNameText", "m_menuLvText" }) SizeParts(enhance, f, CharaEnhance.ENHANCESTATUS[0].enhanceStatus.Length);
+            // two tabs: the records and the enemies
+            var log = Obj("Log", t, typeof(Log)).GetComponent<Log>();
+            SizeParts(log, "tab", 2);
+            SizeParts(log, "m_page", 2);
             Obj("facilityButton", t, typeof(MainMenuFacilittyButton), typeof(UnityEngine.UI.Button));
             Obj("buildUpButton", t, typeof(MainMenuBuildUpButton), typeof(UnityEngine.UI.Button));
             Obj("statusButton", t, typeof(StatusButton), typeof(UnityEngine.UI.Button));
@@ -53,6 +64,44 @@ namespace ProgramStart
             menu.m_endWall.size = new Vector2(100, 2000);
             menu.m_endWall.gameObject.layer = (int)Maingame.LayerEnum.GroundBlock;
             return root;
+        }
+
+        /// <summary>The character status view (persistent): eleven numbers on two pages.</summary>
+        static GameObject CheckStatusObj(GameObject g)
+        {
+            var status = g.GetComponent<CheckStatus>();
+            SizeParts(status, "m_statusNum", 11);
+            SizeParts(status, "m_pageObj", 2);
+            SizeParts(status, "m_sideArrow", 2);
+            return g;
+        }
+
+        /// <summary>The settings: the labels that name each setting in the chosen language.</summary>
+        static GameObject SettingsScreen()
+        {
+            var root = Prefab("Settings", typeof(Settings));
+            var keys = new[] { "SettingSEVolume", "SettingBGMVolume", "SettingScreenSize", "SettingFullScreen", "SettingInput", "SettingLanguage" };
+            Set(root.GetComponent<Settings>(), "m_text", keys.Select(k =>
+            {
+                var label = Obj(k, root.transform, typeof(TMPro.TextMeshProUGUI), typeof(LocalizedText));
+                label.GetComponent<LocalizedText>().key = k;
+                return label.GetComponent<TMPro.TextMeshProUGUI>();
+            }).ToArray());
+            return root;
+        }
+
+        /// <summary>Gives an array of placeholder parts the length that the screen holds.</summary>
+        static void SizeParts(Component owner, string field, int n)
+        {
+            var parts = Get<Array>(owner, field);
+            var type = parts.GetType().GetElementType();
+            var sized = Array.CreateInstance(type, n);
+            for (int i = 0; i < Math.Max(n, parts.Length); i++)
+            {
+                if (i >= n) UnityEngine.Object.DestroyImmediate(parts.GetValue(i) is Component c ? c.gameObject : (UnityEngine.Object)parts.GetValue(i));
+                else sized.SetValue(i < parts.Length ? parts.GetValue(i) : Placeholders.Make(type, field + i, owner.gameObject), i);
+            }
+            Set(owner, field, sized);
         }
     }
 }

@@ -69,7 +69,7 @@ namespace ProgramStart
             far.GetComponent<FarObjManager>().m_farObjOriginal = Prefab("farObj", typeof(SimpleAnimation), typeof(SpriteRenderer), typeof(FarObj)).GetComponent<SimpleAnimation>();
             Set(far.GetComponent<FarObjManager>(), "m_FarNull", Enumerable.Range(0, 4).Select(i => Obj("FarNull" + i, far.transform, typeof(FarNull)).GetComponent<FarNull>()).ToArray());
             Root("SpecialObjManager", typeof(SpecialObjManager));
-            Root("CheckStatus", typeof(CheckStatus));
+            CheckStatusObj(Root("CheckStatus", typeof(CheckStatus)));
             var gameManager = Root("GameManager", typeof(GameManager));
 
             // The loading curtain's controller: each animation hands on to the next when it has played once.
@@ -86,7 +86,7 @@ namespace ProgramStart
                 GameManager.ScreenEnum.SideInfinity, GameManager.ScreenEnum.DownInfinity })
                 screens[(int)e] = maingame;
             screens[(int)GameManager.ScreenEnum.StageSelect] = StageSelectScreen();
-            screens[(int)GameManager.ScreenEnum.Settings] = Prefab("Settings", typeof(Settings));
+            screens[(int)GameManager.ScreenEnum.Settings] = SettingsScreen();
             screens[(int)GameManager.ScreenEnum.BattleLog] = Prefab("BattleLog");
             var back = Obj("backButton", screens[(int)GameManager.ScreenEnum.BattleLog].transform, typeof(buttonScript));
             Set(back.GetComponent<buttonScript>(), "m_transitScreen", GameManager.ScreenEnum.Title);
