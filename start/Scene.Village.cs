@@ -52,6 +52,8 @@ namespace ProgramStart
             menu.ground.GetComponent<BoxCollider2D>().size = new Vector2(20000, 100);
             menu.m_endWall.size = new Vector2(100, 2000);
             menu.m_endWall.gameObject.layer = (int)Maingame.LayerEnum.GroundBlock;
+            // the facility and build buttons show their cursor (buttonScript) when selected
+            foreach (var b in new[] { "facilityButton", "buildUpButton" }) With<buttonScript>(t.Find(b).gameObject);
             return root;
         }
     }

@@ -78,7 +78,7 @@ namespace ProgramStart
             gameManager.GetComponent<GameManager>().m_nowloadingAnimator.runtimeAnimatorController = loading;
 
             var screens = new GameObject[(int)GameManager.ScreenEnum.Null];
-            screens[(int)GameManager.ScreenEnum.Title] = Prefab("Title", typeof(Title));
+            screens[(int)GameManager.ScreenEnum.Title] = TitleScreen();
             screens[(int)GameManager.ScreenEnum.MainMenu] = MainMenuScreen();
             var maingame = MaingameScreen();
             foreach (var e in new[] { GameManager.ScreenEnum.Maingame, GameManager.ScreenEnum.MaingameContinue, GameManager.ScreenEnum.DebugMaingame,
@@ -92,13 +92,24 @@ namespace ProgramStart
             Set(back.GetComponent<buttonScript>(), "m_transitScreen", GameManager.ScreenEnum.Title);
             screens[(int)GameManager.ScreenEnum.Event] = Prefab("Event");
             Obj("EventManager", screens[(int)GameManager.ScreenEnum.Event].transform, typeof(EventManager));
-            foreach (var (name, to) in new[] { ("settingsButton", GameManager.ScreenEnum.Settings), ("battleLogButton", GameManager.ScreenEnum.BattleLog) })
-                Set(Obj(name, screens[(int)GameManager.ScreenEnum.Title].transform, typeof(buttonScript)).GetComponent<buttonScript>(), "m_transitScreen", to);
             Set(gameManager.GetComponent<GameManager>(), "m_screenObjOriginal", screens);
 
             foreach (var r in roots) Link(r, roots);
             foreach (var g in screens) if (g != null) Link(g, roots);
+            foreach (var g in roots.Concat(screens.Where(g => g != null)))
+                foreach (var b in g.GetComponentsInChildren<buttonScript>(true)) With<ButtonScriptTrigger>(b.gameObject);
             SceneObjects.Load(roots);
+        }
+
+        /// <summary>The title: the confirmation window holding its No button, the settings and battle-log buttons.</summary>
+        static GameObject TitleScreen()
+        {
+            var root = Prefab("Title", typeof(Title));
+            var title = root.GetComponent<Title>();
+            title.m_confumeNoButton.transform.SetParent(title.m_confumeWindow.transform, false);
+            foreach (var (name, to) in new[] { ("settingsButton", GameManager.ScreenEnum.Settings), ("battleLogButton", GameManager.ScreenEnum.BattleLog) })
+                Set(Obj(name, root.transform, typeof(buttonScript)).GetComponent<buttonScript>(), "m_transitScreen", to);
+            return root;
         }
 
         /// <summary>The player as both the village and the dungeon hold it, found by the name "Player".</summary>
@@ -187,5 +198,15 @@ namespace ProgramStart
 
         static Component[] GetComponentsInChildren(this GameObject g, Type t, bool includeInactive)
             => g.GetComponentsInChildren<Component>(includeInactive).Where(t.IsInstanceOfType).ToArray();
+    }
+
+    /// <summary>
+    /// The event trigger that the editor puts beside a buttonScript: selecting the button shows its
+    /// cursor (buttonScript.Select), deselecting hides it.
+    /// </summary>
+    public class ButtonScriptTrigger : MonoBehaviour, ISelectHandler, IDeselectHandler
+    {
+        public void OnSelect(BaseEventData e) => GetComponent<buttonScript>().Select();
+        public void OnDeselect(BaseEventData e) => GetComponent<buttonScript>().DeSelect();
     }
 }
