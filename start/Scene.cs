@@ -96,7 +96,7 @@ namespace ProgramStart
 
             foreach (var r in roots) Link(r, roots);
             foreach (var g in screens) if (g != null) Link(g, roots);
-            foreach (var g in roots.Concat(screens.Where(g => g != null)))
+            foreach (var g in roots.Append(s_assets))
                 foreach (var b in g.GetComponentsInChildren<buttonScript>(true)) With<ButtonScriptTrigger>(b.gameObject);
             SceneObjects.Load(roots);
         }
