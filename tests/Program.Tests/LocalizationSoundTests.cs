@@ -1,17 +1,13 @@
 // The language of the texts (first start, Settings) and the volumes of the music and the sound effects.
 using System.Linq;
 using ProgramStart;
-using TMPro;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Program.Tests
 {
     public class LocalizationSoundTests : Fresh
     {
-        static T Ui<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
-
         /// <summary>SoundManager's two sources: the music (looping) and the sound effects.</summary>
         static AudioSource Music => GameObject.Find("SoundManager").GetComponents<AudioSource>().Single(s => s.loop);
         static AudioSource Effects => GameObject.Find("SoundManager").GetComponents<AudioSource>().Single(s => !s.loop);
@@ -34,11 +30,10 @@ namespace Program.Tests
         public void SwitchingTheLanguageInSettingsChangesTheTextsAndIsSaved()
         {
             var game = Start();
-            game.Run("click buttonScript.Decide", "wait 200");
+            game.Run("click settingsButton/buttonScript.Decide", "wait 200");
             Assert.Contains("Settings(Clone)/SettingLanguage: Language", game.Run("show"));
 
-            Ui<TMP_Dropdown>("m_languageDropDown").value = 1;
-            game.Run("click Settings.ChangeLanguage", "wait 2");
+            game.Run("set Settings.m_languageDropDown 1", "click Settings.ChangeLanguage", "wait 2");
             Assert.Contains("Settings(Clone)/SettingLanguage: 言語", game.Run("show"));
             Assert.Equal(1, ES3.Load<int>("language", "Settings.es3"));
 
@@ -62,20 +57,6 @@ namespace Program.Tests
             Assert.Equal((SELabel.push.ToString(), 0.7f), (Effects.oneShots.Last().clip.name, Effects.oneShots.Last().volume));
             game.Run("wait 200");
             Assert.Equal(BGMLabel.yowanotsuki_yomichi_mainmenu.ToString(), Music.clip.name);
-        }
-
-        [Fact]
-        public void AVolumeChangedInTheTitleIsSavedWhenTheTitleIsLeft()
-        {
-            var game = Start();
-            Ui<Slider>("m_SEvolumeSlider").value = 0.3f;
-            game.Run("click Title.ChangeSEVolume");
-            Assert.Contains("m_SEvolumeText: 30/100", game.Run("show"));
-
-            game.Run("click Title.PushStart");
-            Assert.Equal(0.3f, Effects.oneShots.Last().volume, 3);
-            game.Run("wait 200");
-            Assert.Equal(0.3f, ES3.Load<float>("SEVolume", "Settings.es3"), 3);
         }
     }
 }

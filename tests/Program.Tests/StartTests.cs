@@ -105,7 +105,8 @@ namespace Program.Tests
         {
             var game = ProgramStart.Game.Start("pad");
             game.ToVillage();
-            Assert.Equal("buildUpButton", Selected);
+            // at no facility yet: its two buttons are hidden, nothing is selected
+            Assert.Null(EventSystem.current.currentSelectedGameObject);
             // RB: the shortcut to the next facility on the right, the exit
             var shown = game.Run("joystick button 5", "wait 60", "show");
             Assert.Equal("facilityButton", Selected);

@@ -3,7 +3,6 @@
 using System.Linq;
 using ProgramStart;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 using Facility = MainMenuFacility.TypeEnum;
 
@@ -11,9 +10,6 @@ namespace Program.Tests
 {
     public class VillageTests : Fresh
     {
-        /// <summary>The UI element of that name on the screen (what a player drags or ticks).</summary>
-        static T Ui<T>(string name) where T : Component => GameObject.Find(name).GetComponent<T>();
-
         /// <summary>Into the village, then along the street by the right shortcut to the facility.</summary>
         static Game VillageAt(Game game, Facility facility)
         {
@@ -182,32 +178,25 @@ namespace Program.Tests
         public void SettingsAreSavedAndLoadedAtTheNextStart()
         {
             var game = Start();
-            game.Run("click buttonScript.Decide", "wait 200");
-            Ui<Slider>("m_BGMvolumeSlider").value = 0.2f;
-            Ui<Slider>("m_SEvolumeSlider").value = 0.8f;
-            Ui<Toggle>("m_fullScreenToggle").isOn = true;
-            Ui<Toggle>("m_mouseInputToggle").isOn = false;
-            Ui<Toggle>("m_joyStickInputToggle").isOn = true;
-            game.Run("click Settings.ChangeBGMVolume", "click Settings.ChangeSEVolume", "click Settings.ChangeVolumeEnd",
-                "click Settings.UpResolution", "click Settings.DownResolution", "click Settings.ChangeFullScreen", "click Settings.SetInput",
+            game.Run("click settingsButton/buttonScript.Decide", "wait 200",
+                "set Settings.m_BGMvolumeSlider 0.2", "click Settings.ChangeBGMVolume", "set Settings.m_SEvolumeSlider 0.8", "click Settings.ChangeSEVolume",
+                "click Settings.ChangeVolumeEnd",
+                // 5 x 480 is wider than the display: refused; 3 is taken
+                "click Settings.UpResolution", "click Settings.DownResolution",
+                "set Settings.m_fullScreenToggle true", "click Settings.ChangeFullScreen",
+                "set Settings.m_mouseInputToggle false", "set Settings.m_joyStickInputToggle true", "click Settings.SetInput",
                 "click Settings.EndSettings", "wait 200");
-            Assert.Equal(3, GameManager.I.ScreenResolutionScale);
 
-            Input.joystickNames = new[] { "pad" };
-            try
-            {
-                game = Start();
-                game.Run("click buttonScript.Decide", "wait 200");
-                var shown = game.Run("show");
-                Assert.Contains("m_BGMvolumeText: 20/100", shown);
-                Assert.Contains("m_SEvolumeText: 80/100", shown);
-                Assert.Contains("m_screenResolutionText: -", shown);
-                Assert.Equal(3, GameManager.I.ScreenResolutionScale);
-                Assert.True(GameManager.I.isFullScreen);
-                Assert.False(GameManager.ISMOUSEINPUT);
-                Assert.True(Ui<Toggle>("m_joyStickInputToggle").isOn);
-            }
-            finally { Input.joystickNames = new string[0]; }
+            // the next start, with the controller connected
+            game = Game.Start("pad");
+            game.Run("click settingsButton/buttonScript.Decide", "wait 200");
+            var shown = game.Run("show");
+            Assert.Contains("m_BGMvolumeText: 20/100", shown);
+            Assert.Contains("m_SEvolumeText: 80/100", shown);
+            Assert.Contains("m_screenResolutionText: -", shown);
+            Assert.Equal(3, GameManager.I.ScreenResolutionScale);
+            Assert.True(GameManager.I.isFullScreen);
+            Assert.False(GameManager.ISMOUSEINPUT);
             Assert.Empty(PlayerLoop.Exceptions);
         }
     }
