@@ -23,7 +23,30 @@ namespace ProgramStart
                 ("CheckScreenTouch", typeof(CheckScreenTouch)), ("TimeAttack", typeof(TimeAttack)), ("Dark", typeof(Dark)),
                 ("ExitGuide", typeof(ExitGuide)), ("StatusUI", typeof(StatusUI)) })
                 Obj(name, t, type);
+            FixedStageParts(root);
             return root;
+        }
+
+        /// <summary>The parts a fixed stage builds from: a wall cell (solid, 60 units, its extra sprite on a child) and items that the player touches.</summary>
+        static void FixedStageParts(GameObject root)
+        {
+            var wall = Prefab("Wall", typeof(Wall));
+            wall.layer = (int)Maingame.LayerEnum.GroundBlock;
+            wall.GetComponent<BoxCollider2D>().size = new Vector2(Maingame.BLOCKSIZE, Maingame.BLOCKSIZE);
+            Set(wall.GetComponent<Wall>(), "m_addSpriteRenderer", Obj("addSprite", wall.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
+            root.GetComponent<Maingame>().WallOriginal = wall.GetComponent<Wall>();
+            var item = Prefab("Item", typeof(Item)).GetComponent<BoxCollider2D>();
+            item.isTrigger = true;
+            item.size = new Vector2(40, 40);
+            Set(root.GetComponentInChildren<ItemManager>(true), "m_itemOriginal", item.GetComponent<Item>());
+            // a trap plays its kind as the state of its own SimpleAnimation
+            var trap = Prefab("Trap", typeof(SimpleAnimation), typeof(Trap));
+            Link(trap, new List<GameObject>());
+            Set(root.GetComponentInChildren<TrapManager>(true), "m_trapOriginal", trap.GetComponent<Trap>());
+            // the floor curtain hands on from its start to its wait, as the title's curtain does
+            var curtain = new RuntimeAnimatorController { name = "floorNum" };
+            curtain.AddTransition("nowLoadingStart", "nowLoadingWait");
+            root.GetComponent<Maingame>().m_floorNumAnimator.runtimeAnimatorController = curtain;
         }
     }
 }
