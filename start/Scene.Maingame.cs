@@ -27,7 +27,7 @@ namespace ProgramStart
             return root;
         }
 
-        /// <summary>The parts a fixed stage builds from: a wall cell (solid, 60 units, its extra sprite on a child) and items that the player touches.</summary>
+        /// <summary>What a floor is built from: a wall cell (solid, 60 units, its extra sprite on a child), items that the player touches, traps, and the floor curtain.</summary>
         static void FixedStageParts(GameObject root)
         {
             var wall = Prefab("Wall", typeof(Wall));
