@@ -34,6 +34,7 @@ namespace UnityEngine
         {
             var list = roots.ToList();
             foreach (var r in list) r.m_activeSelf = true;
+            GameObject.s_hierarchyVersion++;
             foreach (var r in list) PlayerLoop.Activated(r);
         }
 
@@ -86,7 +87,22 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public bool activeSelf => m_activeSelf;
-        public bool activeInHierarchy => !m_destroyed && m_activeSelf && (m_transform.m_parent == null || m_transform.m_parent.gameObject.activeInHierarchy);
+        // Cached until any object's active state, parent or life changes (s_hierarchyVersion).
+        internal static int s_hierarchyVersion;
+        int m_activeVersion = -1;
+        bool m_activeCached;
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (m_activeVersion != s_hierarchyVersion)
+                {
+                    m_activeCached = !m_destroyed && m_activeSelf && (m_transform.m_parent == null || m_transform.m_parent.gameObject.activeInHierarchy);
+                    m_activeVersion = s_hierarchyVersion;
+                }
+                return m_activeCached;
+            }
+        }
         public bool isStatic { get; set; }
         public bool CompareTag(string t) => tag == t;
 
@@ -95,6 +111,7 @@ namespace UnityEngine
             if (m_activeSelf == value) return;
             bool wasActive = activeInHierarchy;
             m_activeSelf = value;
+            s_hierarchyVersion++;
             if (!wasActive && activeInHierarchy) PlayerLoop.Activated(this);
             else if (wasActive && !activeInHierarchy) PlayerLoop.Deactivated(this);
         }

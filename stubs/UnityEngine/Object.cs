@@ -108,6 +108,7 @@ namespace UnityEngine
             {
                 var cgo = CloneHierarchy(child.gameObject, map);
                 SceneObjects.s_roots.Remove(cgo);
+                GameObject.s_hierarchyVersion++;
                 cgo.transform.m_parent = t;
                 t.m_children.Add(cgo.transform);
             }

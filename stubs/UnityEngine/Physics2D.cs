@@ -66,6 +66,8 @@ namespace UnityEngine
         public bool IsTouching(Collider2D other) => Physics2D.Overlaps(bounds, other.bounds);
         public bool IsTouchingLayers(int mask) => Physics2D.ActiveColliders(mask).Any(c => c != this && IsTouching(c));
         internal bool Live => this && enabled && gameObject.activeInHierarchy;
+        internal static readonly List<Collider2D> s_all = new List<Collider2D>();
+        protected Collider2D() { s_all.Add(this); }
     }
     public class BoxCollider2D : Collider2D
     {
@@ -147,12 +149,13 @@ namespace UnityEngine
         static bool Touches(Bounds a, Bounds b) => a.min.x <= b.max.x + Skin && a.max.x >= b.min.x - Skin && a.min.y <= b.max.y + Skin && a.max.y >= b.min.y - Skin;
         internal static bool Overlaps(Bounds a, Bounds b) => a.min.x < b.max.x && a.max.x > b.min.x && a.min.y < b.max.y && a.max.y > b.min.y;
 
+        static int s_pruned;
         internal static IEnumerable<Collider2D> ActiveColliders(int mask)
         {
-            foreach (var g in SceneObjects.AllActive())
-                if ((mask & (1 << g.layer)) != 0)
-                    foreach (var c in g.GetComponents<Collider2D>())
-                        if (c.enabled) yield return c;
+            if (Time.frameCount != s_pruned) { Collider2D.s_all.RemoveAll(c => c.m_destroyed); s_pruned = Time.frameCount; }
+            foreach (var c in Collider2D.s_all.ToArray())
+                if (!c.m_destroyed && c.enabled && c.gameObject != null && (mask & (1 << c.gameObject.layer)) != 0 && c.gameObject.activeInHierarchy && c.gameObject.m_components.Contains(c))
+                    yield return c;
         }
 
         /// <summary>

@@ -28,7 +28,7 @@ namespace UnityEngine
         public static void Reset()
         {
             SceneObjects.Clear();
-            s_behaviours.Clear(); s_coroutines.Clear(); s_destroyQueue.Clear(); s_invokes.Clear();
+            s_behaviours.Clear(); s_unstarted.Clear(); s_snapshot = null; s_coroutines.Clear(); s_destroyQueue.Clear(); s_invokes.Clear();
             Exceptions.Clear();
             Time.Reset(); Input.Reset();
             EventSystems.EventSystem.current = null;
@@ -52,17 +52,31 @@ namespace UnityEngine
 
         internal static void Call(MonoBehaviour mb, string name) => Invoke(mb, name, null);
 
+        static readonly Dictionary<MethodInfo, Func<MonoBehaviour, object, object>> s_callers = new Dictionary<MethodInfo, Func<MonoBehaviour, object, object>>();
+
+        // A compiled call of a message method: (behaviour, argument) -> its return value.
+        static Func<MonoBehaviour, object, object> Caller(MethodInfo m)
+        {
+            if (s_callers.TryGetValue(m, out var f)) return f;
+            var self = System.Linq.Expressions.Expression.Parameter(typeof(MonoBehaviour));
+            var arg = System.Linq.Expressions.Expression.Parameter(typeof(object));
+            var ps = m.GetParameters();
+            var call = System.Linq.Expressions.Expression.Call(System.Linq.Expressions.Expression.Convert(self, m.DeclaringType), m,
+                ps.Select(p => System.Linq.Expressions.Expression.Convert(arg, p.ParameterType)));
+            System.Linq.Expressions.Expression body = m.ReturnType == typeof(void)
+                ? System.Linq.Expressions.Expression.Block(call, System.Linq.Expressions.Expression.Constant(null))
+                : (System.Linq.Expressions.Expression)System.Linq.Expressions.Expression.Convert(call, typeof(object));
+            return s_callers[m] = System.Linq.Expressions.Expression.Lambda<Func<MonoBehaviour, object, object>>(body, self, arg).Compile();
+        }
+
         internal static void Invoke(MonoBehaviour mb, string name, object arg)
         {
             var m = Find(mb.GetType(), name);
             if (m == null) return;
-            try
-            {
-                var ps = m.GetParameters();
-                object r = m.Invoke(mb, ps.Length == 0 ? null : new[] { arg });
-                if (r is IEnumerator e) StartCoroutine(mb, e);
-            }
-            catch (TargetInvocationException ex) { Report(ex.InnerException); }
+            object r;
+            try { r = Caller(m)(mb, arg); }
+            catch (Exception ex) { Report(ex); return; }
+            if (r is IEnumerator e) StartCoroutine(mb, e);
         }
 
         public static void Report(Exception ex)
@@ -73,7 +87,7 @@ namespace UnityEngine
 
         static void Register(MonoBehaviour mb)
         {
-            if (!s_behaviours.Contains(mb)) { s_behaviours.Add(mb); s_orderDirty = true; }
+            s_behaviours.Add(mb); s_unstarted.Add(mb); s_unstartedDirty = s_orderDirty = true; s_snapshot = null;
         }
 
         static void Wake(MonoBehaviour mb)
@@ -126,6 +140,7 @@ namespace UnityEngine
         internal static void DestroyNow(Object o)
         {
             if (o.m_destroyed) return;
+            GameObject.s_hierarchyVersion++;
             if (o is GameObject go)
             {
                 foreach (var child in go.transform.m_children.ToArray()) DestroyNow(child.gameObject);
@@ -146,7 +161,7 @@ namespace UnityEngine
                 CancelInvoke(mb, null);
                 if (active && mb.m_enabledCalled) { mb.m_enabledCalled = false; Call(mb, "OnDisable"); }
                 if (mb.m_awoken) Call(mb, "OnDestroy");
-                s_behaviours.Remove(mb);
+                if (s_behaviours.Remove(mb)) s_snapshot = null;
             }
             c.m_destroyed = true;
         }
@@ -187,26 +202,47 @@ namespace UnityEngine
             if (s_orderDirty)
             {
                 var sorted = s_behaviours.Select((b, i) => (b, i))
-                    .OrderBy(x => x.b.GetType().GetCustomAttribute<DefaultExecutionOrder>(true)?.order ?? 0).ThenBy(x => x.i)
+                    .OrderBy(x => OrderOf(x.b.GetType())).ThenBy(x => x.i)
                     .Select(x => x.b).ToList();
                 s_behaviours.Clear(); s_behaviours.AddRange(sorted);
                 s_orderDirty = false;
+                s_snapshot = null;
             }
-            return s_behaviours.ToArray();
+            return s_snapshot ??= s_behaviours.ToArray();
+        }
+        static MonoBehaviour[] s_snapshot;
+
+        static readonly Dictionary<Type, int> s_order = new Dictionary<Type, int>();
+        static int OrderOf(Type t)
+        {
+            if (!s_order.TryGetValue(t, out var o)) s_order[t] = o = t.GetCustomAttribute<DefaultExecutionOrder>(true)?.order ?? 0;
+            return o;
         }
 
         static bool Runs(MonoBehaviour mb) => !mb.m_destroyed && mb.enabled && mb.gameObject != null && mb.gameObject.activeInHierarchy;
 
+        static readonly List<MonoBehaviour> s_unstarted = new List<MonoBehaviour>();
+        static bool s_unstartedDirty;
+
         static void RunStarts()
         {
-            foreach (var mb in Ordered())
-                if (!mb.m_started && Runs(mb)) { mb.m_started = true; Call(mb, "Start"); }
+            if (s_unstarted.Count == 0) return;
+            if (s_unstartedDirty)
+            {
+                var sorted = s_unstarted.Where(m => !m.m_destroyed && !m.m_started).Select((b, i) => (b, i)).OrderBy(x => OrderOf(x.b.GetType())).ThenBy(x => x.i).Select(x => x.b).ToList();
+                s_unstarted.Clear(); s_unstarted.AddRange(sorted);
+                s_unstartedDirty = false;
+            }
+            bool started = false;
+            foreach (var mb in s_unstarted.ToArray())
+                if (!mb.m_started && Runs(mb)) { mb.m_started = started = true; Call(mb, "Start"); }
+            if (started) s_unstarted.RemoveAll(mb => mb.m_started);
         }
 
         static void Each(string message)
         {
             foreach (var mb in Ordered())
-                if (mb.m_started && Runs(mb)) Call(mb, message);
+                if (mb.m_started && Find(mb.GetType(), message) != null && Runs(mb)) Call(mb, message);
         }
 
         /// <summary>Runs one frame of the player loop.</summary>

@@ -91,6 +91,7 @@ namespace UnityEngine
             bool wasActive = gameObject.activeInHierarchy;
             if (m_parent != null) m_parent.m_children.Remove(this); else SceneObjects.s_roots.Remove(gameObject);
             m_parent = p;
+            GameObject.s_hierarchyVersion++;
             if (p != null) p.m_children.Add(this); else SceneObjects.s_roots.Add(gameObject);
             if (worldPositionStays)
             {
