@@ -23,6 +23,11 @@ namespace ProgramStart
                 ("CheckScreenTouch", typeof(CheckScreenTouch)), ("TimeAttack", typeof(TimeAttack)), ("Dark", typeof(Dark)),
                 ("ExitGuide", typeof(ExitGuide)), ("StatusUI", typeof(StatusUI)) })
                 Obj(name, t, type);
+            // an item on the floor: a trigger the size of its sprite
+            var item = Prefab("Item", typeof(Item)).GetComponent<Item>();
+            item.GetComponent<BoxCollider2D>().isTrigger = true;
+            item.GetComponent<BoxCollider2D>().size = new Vector2(20, 20);
+            Set(root.GetComponentInChildren<ItemManager>(true), "m_itemOriginal", item);
             return root;
         }
     }

@@ -56,7 +56,7 @@ namespace ProgramStart
             Obj("Main Camera", camera.transform, typeof(Camera)).tag = "MainCamera";
             Root("ItemDataBase", typeof(ItemDataBase));
             Root("EnemyDataBase", typeof(EnemyDataBase));
-            Root("Inventory", typeof(Inventory), typeof(GetItemMessage));
+            InventoryParts(Root("Inventory", typeof(Inventory), typeof(GetItemMessage)).GetComponent<Inventory>());
             Root("Message", typeof(Message));
             Root("Tutorial", typeof(Tutorial));
             Root("EffectManager", typeof(EffectManager));
@@ -108,6 +108,23 @@ namespace ProgramStart
             var track = Obj("JumpTrack", player.transform, typeof(JumpTrack));
             Set(track.GetComponent<JumpTrack>(), "m_trackOriginal", Prefab("track", typeof(SpriteRenderer)));
             return player;
+        }
+
+        /// <summary>The inventory's prefab row (a UI element) and the skill panels of its detail window.</summary>
+        static void InventoryParts(Inventory inventory)
+        {
+            Set(inventory, "m_InventoryListTextOriginal", Prefab("InventoryListText", typeof(RectTransform), typeof(InventoryListText)).GetComponent<InventoryListText>());
+            foreach (var g in Get<GameObject[]>(inventory, "m_skillObj")) With<SkillPanel>(g);
+            // the windows hold their texts: the list window its rows and the other windows
+            void Under(string window, params string[] parts)
+            {
+                foreach (var part in parts) Get<Component>(inventory, part).transform.SetParent(Get<GameObject>(inventory, window).transform, false);
+            }
+            Under("m_confirmWindow", "m_confirmWindowText", "m_confirmWindowButtonText");
+            Under("m_detailWindow", "m_detailWindowItemName", "m_leftButtonText", "m_centerButtonText");
+            Under("m_itemListWindow", "m_InventoryListTextParent", "m_InventoryListCursor", "m_ListTitle", "m_inventorySizeText", "m_inventorySizeMaxText");
+            foreach (var w in new[] { "m_confirmWindow", "m_detailWindow", "m_nameWindow" })
+                Get<GameObject>(inventory, w).transform.SetParent(Get<GameObject>(inventory, "m_itemListWindow").transform, false);
         }
 
         /// <summary>A new object with the given components, under parent.</summary>
