@@ -166,6 +166,25 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TheAppraisalScrollNamesTheUnknownItemsInTheBag()
+        {
+            ES3.Save("ClearStageNum", 2);
+            ES3.Save("SelectStageNum", 3);
+            var game = OnFloor(Start());
+            Drop(game, new ItemStatus(Id("握り飯"), false, 0, false), new ItemStatus(Id("鑑定の巻物"), false, 0, false), new ItemStatus(Id("忍者刀"), false, 2, false));
+            var before = game.Run("click Inventory.ToggleInventory", "wait 1", "show");
+            Assert.DoesNotContain("Rice Ball", before);
+            Assert.Contains("m_nameText: <color=orange>Ninja Sword</color>", before);
+
+            Confirm(game, 3, 0);
+            var after = game.Run("click Inventory.ToggleInventory", "wait 1", "show");
+            Assert.Contains("m_nameText: Rice Ball", after);
+            Assert.Contains("m_nameText: Ninja Sword <color=#FF0548FF>+２</color>", after);
+            Assert.Equal(4, Inventory.I.itemList.Count);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
         public void TheToolShopSellsAnItemForMoney()
         {
             ES3.Save("lvToolShop", 1);
