@@ -1,6 +1,5 @@
 // Items: picked up from a dungeon floor, used, equipped, removed and dumped from the bag; bought
 // at the tool shop, appraised at the appraiser, carried to and from the house store and saved.
-using System.Collections.Generic;
 using System.Linq;
 using ProgramStart;
 using UnityEngine;
