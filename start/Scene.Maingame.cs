@@ -23,23 +23,42 @@ namespace ProgramStart
                 ("CheckScreenTouch", typeof(CheckScreenTouch)), ("TimeAttack", typeof(TimeAttack)), ("Dark", typeof(Dark)),
                 ("ExitGuide", typeof(ExitGuide)), ("StatusUI", typeof(StatusUI)) })
                 Obj(name, t, type);
+            FixedStageParts(root);
             FloorParts(root);
             return root;
         }
 
+        /// <summary>What a floor is built from: a wall cell (solid, 60 units, its extra sprite on a child), items that the player touches, traps, and the floor curtain.</summary>
+        static void FixedStageParts(GameObject root)
+        {
+            var wall = Prefab("Wall", typeof(Wall));
+            wall.layer = (int)Maingame.LayerEnum.GroundBlock;
+            wall.GetComponent<BoxCollider2D>().size = new Vector2(Maingame.BLOCKSIZE, Maingame.BLOCKSIZE);
+            Set(wall.GetComponent<Wall>(), "m_addSpriteRenderer", Obj("addSprite", wall.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
+            root.GetComponent<Maingame>().WallOriginal = wall.GetComponent<Wall>();
+            var item = Prefab("Item", typeof(Item)).GetComponent<BoxCollider2D>();
+            item.isTrigger = true;
+            item.size = new Vector2(40, 40);
+            Set(root.GetComponentInChildren<ItemManager>(true), "m_itemOriginal", item.GetComponent<Item>());
+            // a trap plays its kind as the state of its own SimpleAnimation
+            var trap = Prefab("Trap", typeof(SimpleAnimation), typeof(Trap));
+            Link(trap, new List<GameObject>());
+            Set(root.GetComponentInChildren<TrapManager>(true), "m_trapOriginal", trap.GetComponent<Trap>());
+            // the floor curtain hands on from its start to its wait, as the title's curtain does
+            var curtain = new RuntimeAnimatorController { name = "floorNum" };
+            curtain.AddTransition("nowLoadingStart", "nowLoadingWait");
+            root.GetComponent<Maingame>().m_floorNumAnimator.runtimeAnimatorController = curtain;
+        }
+
         /// <summary>
-        /// The floor's own curtain; what the floor builders copy, as prefabs of their own (a room's
-        /// children are cleared at each floor change): the rock block (a solid cell of 60 units on the
-        /// ground layer, scaled to its run of cells) and the black fill, the goal marker of the
-        /// scrolling rooms, the boss shooter's car and rider; the endless battle's arena floor.
+        /// What the floor builders copy, as prefabs of their own (a room's children are cleared at
+        /// each floor change): the rock block (a solid cell of 60 units on the ground layer, scaled to
+        /// its run of cells) and the black fill, the goal marker of the scrolling rooms, the boss
+        /// shooter's car and rider; and the endless battle's arena floor.
         /// </summary>
         static void FloorParts(GameObject root)
         {
             var main = root.GetComponent<Maingame>();
-            // the floor curtain plays as the screen curtain does: each animation hands on to the next
-            var curtain = new RuntimeAnimatorController { name = "floorNum" };
-            curtain.AddTransition("nowLoadingStart", "nowLoadingWait");
-            main.m_floorNumAnimator.runtimeAnimatorController = curtain;
             main.wallBase = Prefab("wallBase", typeof(SpriteRenderer), typeof(BoxCollider2D));
             main.wallBase.layer = (int)Maingame.LayerEnum.GroundBlock;
             main.wallBase.GetComponent<BoxCollider2D>().size = new Vector2(Maingame.BLOCKSIZE, Maingame.BLOCKSIZE);
@@ -59,21 +78,14 @@ namespace ProgramStart
         }
 
         /// <summary>
-        /// Parts of what Link made: the hit boxes of enemies, traps and bullets and the pick-ups sense
-        /// what overlaps them and stop nothing (trigger colliders), a pick-up is as big as the box it
-        /// rests on the ground with (Item.Update); all the sub-weapon icons; the far wall pieces are
-        /// sprites that FarWallNull tints.
+        /// Parts of what Link made: the hit boxes of enemies, traps and bullets sense what overlaps
+        /// them and stop nothing (trigger colliders); all the sub-weapon icons; the far wall pieces
+        /// are sprites that FarWallNull tints.
         /// </summary>
         static void LinkedFloorParts(List<GameObject> roots)
         {
             foreach (var hit in s_assets.GetComponentsInChildren<Attack>(true).Where(a => a.GetComponentInParent<Player>() == null))
                 With<BoxCollider2D>(hit.gameObject).isTrigger = true;
-            foreach (var item in s_assets.GetComponentsInChildren<Item>(true))
-            {
-                var box = item.GetComponent<BoxCollider2D>();
-                box.isTrigger = true;
-                box.size = new Vector2(20, 20);
-            }
             // the sub-weapon icons go up to the car's flamethrower, 481
             var inventory = roots.Select(r => r.GetComponent<Inventory>()).First(i => i != null);
             var icons = inventory.m_subWeponIconSprite;

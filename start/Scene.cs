@@ -32,7 +32,7 @@ namespace ProgramStart
             { typeof(Item), new[] { typeof(SpriteRenderer), typeof(BoxCollider2D) } },
             { typeof(Bullet), new[] { typeof(Rigidbody2D), typeof(SpriteRenderer), typeof(CircleCollider2D) } },
             { typeof(Wall), new[] { typeof(SpriteRenderer), typeof(BoxCollider2D) } },
-            { typeof(Trap), new[] { typeof(SimpleAnimation), typeof(SpriteRenderer), typeof(Animator), typeof(BoxCollider2D) } },
+            { typeof(Trap), new[] { typeof(SpriteRenderer), typeof(Animator), typeof(BoxCollider2D) } },
         };
 
         public static void Build()
@@ -56,7 +56,7 @@ namespace ProgramStart
             Obj("Main Camera", camera.transform, typeof(Camera)).tag = "MainCamera";
             Root("ItemDataBase", typeof(ItemDataBase));
             Root("EnemyDataBase", typeof(EnemyDataBase));
-            Root("Inventory", typeof(Inventory), typeof(GetItemMessage));
+            InventoryParts(Root("Inventory", typeof(Inventory), typeof(GetItemMessage)).GetComponent<Inventory>());
             Root("Message", typeof(Message));
             Root("Tutorial", typeof(Tutorial));
             Root("EffectManager", typeof(EffectManager));
@@ -69,7 +69,7 @@ namespace ProgramStart
             far.GetComponent<FarObjManager>().m_farObjOriginal = Prefab("farObj", typeof(SimpleAnimation), typeof(SpriteRenderer), typeof(FarObj)).GetComponent<SimpleAnimation>();
             Set(far.GetComponent<FarObjManager>(), "m_FarNull", Enumerable.Range(0, 4).Select(i => Obj("FarNull" + i, far.transform, typeof(FarNull)).GetComponent<FarNull>()).ToArray());
             Root("SpecialObjManager", typeof(SpecialObjManager));
-            Root("CheckStatus", typeof(CheckStatus));
+            CheckStatusObj(Root("CheckStatus", typeof(CheckStatus)));
             var gameManager = Root("GameManager", typeof(GameManager));
 
             // The loading curtain's controller: each animation hands on to the next when it has played once.
@@ -78,7 +78,7 @@ namespace ProgramStart
             gameManager.GetComponent<GameManager>().m_nowloadingAnimator.runtimeAnimatorController = loading;
 
             var screens = new GameObject[(int)GameManager.ScreenEnum.Null];
-            screens[(int)GameManager.ScreenEnum.Title] = Prefab("Title", typeof(Title));
+            screens[(int)GameManager.ScreenEnum.Title] = TitleScreen();
             screens[(int)GameManager.ScreenEnum.MainMenu] = MainMenuScreen();
             var maingame = MaingameScreen();
             foreach (var e in new[] { GameManager.ScreenEnum.Maingame, GameManager.ScreenEnum.MaingameContinue, GameManager.ScreenEnum.DebugMaingame,
@@ -86,20 +86,31 @@ namespace ProgramStart
                 GameManager.ScreenEnum.SideInfinity, GameManager.ScreenEnum.DownInfinity })
                 screens[(int)e] = maingame;
             screens[(int)GameManager.ScreenEnum.StageSelect] = StageSelectScreen();
-            screens[(int)GameManager.ScreenEnum.Settings] = Prefab("Settings", typeof(Settings));
+            screens[(int)GameManager.ScreenEnum.Settings] = SettingsScreen();
             screens[(int)GameManager.ScreenEnum.BattleLog] = Prefab("BattleLog");
             var back = Obj("backButton", screens[(int)GameManager.ScreenEnum.BattleLog].transform, typeof(buttonScript));
             Set(back.GetComponent<buttonScript>(), "m_transitScreen", GameManager.ScreenEnum.Title);
             screens[(int)GameManager.ScreenEnum.Event] = Prefab("Event");
             Obj("EventManager", screens[(int)GameManager.ScreenEnum.Event].transform, typeof(EventManager));
-            foreach (var (name, to) in new[] { ("settingsButton", GameManager.ScreenEnum.Settings), ("battleLogButton", GameManager.ScreenEnum.BattleLog) })
-                Set(Obj(name, screens[(int)GameManager.ScreenEnum.Title].transform, typeof(buttonScript)).GetComponent<buttonScript>(), "m_transitScreen", to);
             Set(gameManager.GetComponent<GameManager>(), "m_screenObjOriginal", screens);
 
             foreach (var r in roots) Link(r, roots);
             foreach (var g in screens) if (g != null) Link(g, roots);
+            foreach (var g in roots.Append(s_assets))
+                foreach (var b in g.GetComponentsInChildren<buttonScript>(true)) With<ButtonScriptTrigger>(b.gameObject);
             LinkedFloorParts(roots);
             SceneObjects.Load(roots);
+        }
+
+        /// <summary>The title: the confirmation window holding its No button, the settings and battle-log buttons.</summary>
+        static GameObject TitleScreen()
+        {
+            var root = Prefab("Title", typeof(Title));
+            var title = root.GetComponent<Title>();
+            title.m_confumeNoButton.transform.SetParent(title.m_confumeWindow.transform, false);
+            foreach (var (name, to) in new[] { ("settingsButton", GameManager.ScreenEnum.Settings), ("battleLogButton", GameManager.ScreenEnum.BattleLog) })
+                Set(Obj(name, root.transform, typeof(buttonScript)).GetComponent<buttonScript>(), "m_transitScreen", to);
+            return root;
         }
 
         /// <summary>The player as both the village and the dungeon hold it, found by the name "Player".</summary>
@@ -109,6 +120,23 @@ namespace ProgramStart
             var track = Obj("JumpTrack", player.transform, typeof(JumpTrack));
             Set(track.GetComponent<JumpTrack>(), "m_trackOriginal", Prefab("track", typeof(SpriteRenderer)));
             return player;
+        }
+
+        /// <summary>The inventory's prefab row (a UI element) and the skill panels of its detail window.</summary>
+        static void InventoryParts(Inventory inventory)
+        {
+            Set(inventory, "m_InventoryListTextOriginal", Prefab("InventoryListText", typeof(RectTransform), typeof(InventoryListText)).GetComponent<InventoryListText>());
+            foreach (var g in Get<GameObject[]>(inventory, "m_skillObj")) With<SkillPanel>(g);
+            // the windows hold their texts: the list window its rows and the other windows
+            void Under(string window, params string[] parts)
+            {
+                foreach (var part in parts) Get<Component>(inventory, part).transform.SetParent(Get<GameObject>(inventory, window).transform, false);
+            }
+            Under("m_confirmWindow", "m_confirmWindowText", "m_confirmWindowButtonText");
+            Under("m_detailWindow", "m_detailWindowItemName", "m_leftButtonText", "m_centerButtonText");
+            Under("m_itemListWindow", "m_InventoryListTextParent", "m_InventoryListCursor", "m_ListTitle", "m_inventorySizeText", "m_inventorySizeMaxText");
+            foreach (var w in new[] { "m_confirmWindow", "m_detailWindow", "m_nameWindow" })
+                Get<GameObject>(inventory, w).transform.SetParent(Get<GameObject>(inventory, "m_itemListWindow").transform, false);
         }
 
         /// <summary>A new object with the given components, under parent.</summary>
@@ -188,5 +216,15 @@ namespace ProgramStart
 
         static Component[] GetComponentsInChildren(this GameObject g, Type t, bool includeInactive)
             => g.GetComponentsInChildren<Component>(includeInactive).Where(t.IsInstanceOfType).ToArray();
+    }
+
+    /// <summary>
+    /// The event trigger that the editor puts beside a buttonScript: selecting the button shows its
+    /// cursor (buttonScript.Select), deselecting hides it.
+    /// </summary>
+    public class ButtonScriptTrigger : MonoBehaviour, ISelectHandler, IDeselectHandler
+    {
+        public void OnSelect(BaseEventData e) => GetComponent<buttonScript>().Select();
+        public void OnDeselect(BaseEventData e) => GetComponent<buttonScript>().DeSelect();
     }
 }

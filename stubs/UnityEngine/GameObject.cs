@@ -19,19 +19,12 @@ namespace UnityEngine
                 foreach (var g in Walk(r, includeInactive)) yield return g;
         }
         internal static IEnumerable<GameObject> AllActive() => All(false);
-        static IEnumerable<GameObject> Walk(GameObject root, bool includeInactive)
+        static IEnumerable<GameObject> Walk(GameObject g, bool includeInactive)
         {
-            // depth first, parents before their children, children in order (a stack, not nested iterators)
-            var stack = new Stack<GameObject>();
-            stack.Push(root);
-            while (stack.Count > 0)
-            {
-                var g = stack.Pop();
-                if (!g || (!includeInactive && !g.activeSelf)) continue;
-                yield return g;
-                var children = g.transform.m_children;
-                for (int i = children.Count - 1; i >= 0; i--) stack.Push(children[i].gameObject);
-            }
+            if (!g || (!includeInactive && !g.activeSelf)) yield break;
+            yield return g;
+            foreach (var c in g.transform.m_children.ToArray())
+                foreach (var x in Walk(c.gameObject, includeInactive)) yield return x;
         }
         /// <summary>
         /// Opens a scene: the given (inactive) roots become active together, so that every object is
@@ -41,6 +34,7 @@ namespace UnityEngine
         {
             var list = roots.ToList();
             foreach (var r in list) r.m_activeSelf = true;
+            GameObject.s_hierarchyVersion++;
             foreach (var r in list) PlayerLoop.Activated(r);
         }
 
@@ -93,7 +87,22 @@ namespace UnityEngine
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public bool activeSelf => m_activeSelf;
-        public bool activeInHierarchy => !m_destroyed && m_activeSelf && (m_transform.m_parent == null || m_transform.m_parent.gameObject.activeInHierarchy);
+        // Cached until any object's active state, parent or life changes (s_hierarchyVersion).
+        internal static int s_hierarchyVersion;
+        int m_activeVersion = -1;
+        bool m_activeCached;
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (m_activeVersion != s_hierarchyVersion)
+                {
+                    m_activeCached = !m_destroyed && m_activeSelf && (m_transform.m_parent == null || m_transform.m_parent.gameObject.activeInHierarchy);
+                    m_activeVersion = s_hierarchyVersion;
+                }
+                return m_activeCached;
+            }
+        }
         public bool isStatic { get; set; }
         public bool CompareTag(string t) => tag == t;
 
@@ -102,6 +111,7 @@ namespace UnityEngine
             if (m_activeSelf == value) return;
             bool wasActive = activeInHierarchy;
             m_activeSelf = value;
+            s_hierarchyVersion++;
             if (!wasActive && activeInHierarchy) PlayerLoop.Activated(this);
             else if (wasActive && !activeInHierarchy) PlayerLoop.Deactivated(this);
         }
