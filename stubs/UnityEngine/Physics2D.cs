@@ -165,7 +165,8 @@ namespace UnityEngine
         /// </summary>
         internal static void Simulate(float dt)
         {
-            var solids = ActiveColliders(AllLayers).Where(c => !c.isTrigger).ToList();
+            // each solid with its body, and the box of those without one (nothing moves them in this step)
+            var solids = ActiveColliders(AllLayers).Where(c => !c.isTrigger).Select(c => { var r = c.attachedRigidbody; return (c, rb: r, b: r == null ? new Box(c.bounds) : default); }).ToList();
             foreach (var g in SceneObjects.AllActive().ToList())
                 foreach (var rb in g.GetComponents<Rigidbody2D>())
                 {
@@ -175,7 +176,7 @@ namespace UnityEngine
                     if ((rb.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0;
                     if ((rb.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0;
                     var own = rb.bodyType == RigidbodyType2D.Dynamic ? g.GetComponentsInChildren<Collider2D>().Where(c => !c.isTrigger && c.enabled).ToList() : new List<Collider2D>();
-                    var others = own.Count == 0 ? null : solids.Where(c => !c.transform.IsChildOf(g.transform) && c.attachedRigidbody?.bodyType != RigidbodyType2D.Dynamic).ToList();
+                    var others = own.Count == 0 ? null : solids.Where(x => !x.c.transform.IsChildOf(g.transform) && x.rb?.bodyType != RigidbodyType2D.Dynamic).ToList();
                     for (int axis = 0; axis < 2; axis++)
                     {
                         float d = v[axis] * dt;
@@ -185,22 +186,26 @@ namespace UnityEngine
                         rb.transform.position = p;
                         if (others == null) continue;
                         foreach (var mine in own)
+                        {
+                            var a = new Box(mine.bounds);
                             foreach (var o in others)
                             {
-                                Bounds a = mine.bounds, b = o.bounds;
-                                if (!Overlaps(a, b)) continue;
-                                float push = d > 0 ? b.min[axis] - a.max[axis] : b.max[axis] - a.min[axis];
+                                var b = o.rb == null ? o.b : new Box(o.c.bounds);
+                                if (!Box.Overlap(a, b)) continue;
+                                float push = d > 0 ? b.Min(axis) - a.Max(axis) : b.Max(axis) - a.Min(axis);
                                 if (Math.Abs(push) > Math.Abs(d) + 1e-3f) continue; // was inside before this step: let it out
                                 p = rb.transform.position;
                                 p[axis] += push;
                                 rb.transform.position = p;
                                 v[axis] = 0;
                                 var vel = rb.velocity; vel[axis] = 0; rb.velocity = vel;
+                                a = new Box(mine.bounds);
                             }
+                        }
                     }
                     if ((rb.constraints & RigidbodyConstraints2D.FreezeRotation) == 0 && rb.angularVelocity != 0) rb.transform.Rotate(0, 0, rb.angularVelocity * dt);
                 }
-            var all = ActiveColliders(AllLayers).Select(c => (c, b: c.bounds, rb: c.attachedRigidbody != null)).ToList();
+            var all = ActiveColliders(AllLayers).Select(c => (c, b: new Box(c.bounds), rb: c.attachedRigidbody != null)).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Count; i++)
             {
@@ -209,15 +214,26 @@ namespace UnityEngine
                 {
                     if (i == j || (all[j].rb && j < i)) continue;
                     var a = all[i]; var b = all[j];
-                    if (a.c.gameObject == b.c.gameObject) continue;
+                    if (ReferenceEquals(a.c.gameObject, b.c.gameObject)) continue;
                     bool solid = !a.c.isTrigger && !b.c.isTrigger;
-                    if (solid ? Touches(a.b, b.b) : Overlaps(a.b, b.b)) now.Add((a.c, b.c));
+                    if (solid ? Box.Touch(a.b, b.b) : Box.Overlap(a.b, b.b)) now.Add((a.c, b.c));
                 }
             }
             foreach (var p in now) Send(p, s_contacts.Contains(p) ? "Stay" : "Enter");
             foreach (var p in s_contacts.ToList()) if (!now.Contains(p)) Send(p, "Exit");
             s_contacts.Clear();
             foreach (var p in now) s_contacts.Add(p);
+        }
+
+        /// <summary>A collider's bounds as plain numbers, for the many comparisons of a step (same tests as Overlaps and Touches).</summary>
+        readonly struct Box
+        {
+            readonly float x0, y0, x1, y1;
+            public Box(Bounds b) { Vector3 mn = b.min, mx = b.max; x0 = mn.x; y0 = mn.y; x1 = mx.x; y1 = mx.y; }
+            public float Min(int axis) => axis == 0 ? x0 : y0;
+            public float Max(int axis) => axis == 0 ? x1 : y1;
+            public static bool Overlap(in Box a, in Box b) => a.x0 < b.x1 && a.x1 > b.x0 && a.y0 < b.y1 && a.y1 > b.y0;
+            public static bool Touch(in Box a, in Box b) => a.x0 <= b.x1 + Skin && a.x1 >= b.x0 - Skin && a.y0 <= b.y1 + Skin && a.y1 >= b.y0 - Skin;
         }
 
         static void Send((Collider2D a, Collider2D b) p, string phase)
