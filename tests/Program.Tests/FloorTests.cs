@@ -79,9 +79,23 @@ namespace Program.Tests
             Assert.Equal(Maingame.FloorType.RandomRoom, M.floorType);
             Assert.Equal(Maingame.ClearTypeEnum.DestroyExit, M.clearType);
             Assert.Equal("出口鍵", ItemDataBase.data[Exit.status.itemDataBaseID].itemKey);
+            // locked: only a key floor's door key opens this exit
+            Player.I.transform.position = Exit.transform.position;
+            m_game.Run("wait 30");
+            Assert.Equal(Maingame.StateEnum.Game, M.state);
             DestroyEnemies();
             Until(() => M.clearType == Maingame.ClearTypeEnum.Exit);
             Assert.Equal("出口", ItemDataBase.data[Exit.status.itemDataBaseID].itemKey);
+            Player.I.transform.position = Exit.transform.position + Vector3.up * 120;
+            m_game.Run("wait 5");
+            Player.I.transform.position = Exit.transform.position;
+            Until(() => M.state == Maingame.StateEnum.ConfirmNextFloor);
+            // the floor stays until the player says yes
+            m_game.Run("click Maingame.NoNextFloor", "wait 10");
+            Assert.Equal(Maingame.StateEnum.Game, M.state);
+            Assert.Equal(0, M.floorNum);
+            Player.I.transform.position = Exit.transform.position + Vector3.up * 120;
+            m_game.Run("wait 5");
             Player.I.transform.position = Exit.transform.position;
             Until(() => M.state == Maingame.StateEnum.ConfirmNextFloor);
             m_game.Run("click Maingame.YesNextFloor");
@@ -225,6 +239,21 @@ namespace Program.Tests
                 if (own.Length > 0) Assert.Contains(kinds, own.Contains);
                 Assert.All(traps.Where(t => t.type == TrapManager.Type.Needle0), t => Assert.Equal(-10 * (stage / 2f + 1), t.GetComponentInChildren<Attack>(true).status.attack));
             }
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void SideRoomTakesAFifthOfTheHealthFromAPlayerLeftBehindAndRestartsThem()
+        {
+            Stage(2);
+            var start = Player.I.transform.position;
+            Assert.Equal(100, Player.I.status.HP);
+            // the view scrolls on; the player who stands still falls 250 behind it
+            Until(() => Player.I.status.HP < 100, 1200);
+            Assert.Equal(80, Player.I.status.HP);
+            Until(() => Playing);
+            Assert.Equal(start.x, Player.I.transform.position.x);
+            Assert.Equal(0, M.floorNum);
             Assert.Empty(PlayerLoop.Exceptions);
         }
     }
