@@ -119,7 +119,6 @@ namespace Program.Tests
             var room = M.GetComponentInChildren<RiseRoom>();
             Assert.Equal(Maingame.ClearTypeEnum.Vertical, M.clearType);
             Assert.Equal(1, room.wallDirection);
-            var start = Player.I.transform.position.y;
             var camera = Camera.main.transform.position.y;
             m_game.Run("wait 120");
             Assert.True(Camera.main.transform.position.y > camera, "the camera climbs");
@@ -181,6 +180,7 @@ namespace Program.Tests
             Assert.Contains("Score</color> １", m_game.Run("show"));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
         [Fact]
         public void BossShooterEndsTheStageWhenTheBossFalls()
         {
@@ -238,6 +238,13 @@ namespace Program.Tests
                 Assert.Subset(needles.Concat(own).Concat(stage == 7 ? water : new TrapManager.Type[0]).ToHashSet(), kinds.ToHashSet());
                 if (own.Length > 0) Assert.Contains(kinds, own.Contains);
                 Assert.All(traps.Where(t => t.type == TrapManager.Type.Needle0), t => Assert.Equal(-10 * (stage / 2f + 1), t.GetComponentInChildren<Attack>(true).status.attack));
+                if (stage == 3)
+                {
+                    // once the floor is in play, a light drops its torch beside it (Trap.CreateLight)
+                    var light = traps.First(t => t.type == TrapManager.Type.CreateLight || t.type == TrapManager.Type.CreateLightSide);
+                    Assert.Contains(ItemManager.I.itemObj, i => i.gameObject.activeSelf && ItemDataBase.data[i.status.itemDataBaseID].itemKey == "松明"
+                        && Math.Abs(i.transform.position.x - light.transform.position.x) < Maingame.BLOCKSIZE);
+                }
             }
             Assert.Empty(PlayerLoop.Exceptions);
         }
