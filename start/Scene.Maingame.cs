@@ -13,7 +13,7 @@ namespace ProgramStart
         {
             var root = Prefab("Maingame", typeof(Maingame));
             var t = root.transform;
-            PlayerObj(t);
+            PlayerParts(PlayerObj(t));
             foreach (var (name, type) in new[] {
                 ("EnemyManager", typeof(EnemyManager)), ("ItemManager", typeof(ItemManager)), ("TrapManager", typeof(TrapManager)),
                 ("BulletManager", typeof(BulletManager)), ("SoulManager", typeof(SoulManager)), ("MinimapObj", typeof(MiniMap)),
@@ -23,7 +23,75 @@ namespace ProgramStart
                 ("CheckScreenTouch", typeof(CheckScreenTouch)), ("TimeAttack", typeof(TimeAttack)), ("Dark", typeof(Dark)),
                 ("ExitGuide", typeof(ExitGuide)), ("StatusUI", typeof(StatusUI)) })
                 Obj(name, t, type);
+            FightPrefabs(t);
+            EnemyInfinityRoom(t.Find("EnemyInfinity"));
             return root;
+        }
+
+        /// <summary>
+        /// The player's hit boxes in the dungeon: the attack circle (Player.attack, attackCollider) and the
+        /// parry circle (m_parry), both triggers; the player applies its own gravity.
+        /// </summary>
+        static void PlayerParts(GameObject player)
+        {
+            var p = player.GetComponent<Player>();
+            player.GetComponent<Rigidbody2D>().gravityScale = 0;
+            var attack = Get<CircleCollider2D>(p, "attackCollider");
+            attack.isTrigger = true;
+            p.attack = attack.gameObject.AddComponent<Attack>();
+            var parry = Obj("Parry", player.transform, typeof(Parry), typeof(CircleCollider2D));
+            parry.GetComponent<CircleCollider2D>().isTrigger = true;
+            parry.GetComponent<CircleCollider2D>().radius = 30;
+            p.m_parry = parry.GetComponent<Parry>();
+        }
+
+        /// <summary>
+        /// The enemy and the bullet that EnemyManager and BulletManager copy: a body with its own gravity,
+        /// and an Attack child whose trigger is the hit box (enemy attacks and bullets land on layer 12,
+        /// the player's on 11, as Attack.Init sets).
+        /// </summary>
+        static void FightPrefabs(Transform maingame)
+        {
+            var enemy = Prefab("Enemy", typeof(Enemy));
+            enemy.GetComponent<Rigidbody2D>().gravityScale = 0;
+            enemy.GetComponent<BoxCollider2D>().size = new Vector2(40, 40);
+            enemy.GetComponent<Enemy>().status.abnormalConditionTimer = new float[50];
+            enemy.GetComponent<Enemy>().minimapIcon = Obj("minimapIcon", enemy.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+            var enemyAttack = Obj("Attack", enemy.transform, typeof(Attack), typeof(BoxCollider2D));
+            enemyAttack.GetComponent<BoxCollider2D>().isTrigger = true;
+            enemyAttack.GetComponent<BoxCollider2D>().size = new Vector2(30, 30);
+            Set(enemy.GetComponent<Enemy>(), "attack", enemyAttack.GetComponent<Attack>());
+            Set(maingame.Find("EnemyManager").GetComponent<EnemyManager>(), "m_enemyOriginal", enemy.GetComponent<Enemy>());
+
+            var bullet = Prefab("Bullet", typeof(Bullet));
+            var b = bullet.GetComponent<Bullet>();
+            bullet.GetComponent<Rigidbody2D>().gravityScale = 0;
+            bullet.GetComponent<CircleCollider2D>().isTrigger = true;
+            var hit = Obj("Attack", bullet.transform, typeof(Attack), typeof(PlayerAttack), typeof(CircleCollider2D));
+            hit.GetComponent<CircleCollider2D>().isTrigger = true;
+            b.m_attack = hit.GetComponent<Attack>();
+            b.m_attack.parent = bullet;
+            Set(b, "m_attackCollider", hit.GetComponent<CircleCollider2D>());
+            Set(b, "m_playerAttack", hit.GetComponent<PlayerAttack>());
+            Set(hit.GetComponent<PlayerAttack>(), "m_attack", b.m_attack);
+            Set(hit.GetComponent<PlayerAttack>(), "m_bullet", b);
+            Set(maingame.Find("BulletManager").GetComponent<BulletManager>(), "m_bulletOriginal", b);
+        }
+
+        /// <summary>The endless battle's arena: its falling floor below the spawn area and a wall on each side.</summary>
+        static void EnemyInfinityRoom(Transform room)
+        {
+            var floor = Obj("fallingFloor", room, typeof(Trap));
+            Set(room.GetComponent<EnemyInfinity>(), "m_fallingFloor", floor.GetComponent<Trap>());
+            foreach (var (g, pos, size) in new[] {
+                (floor, new Vector3(0, -180, 0), new Vector2(480, 60)),
+                (Obj("wallLeft", room, typeof(BoxCollider2D)), new Vector3(-210, 0, 0), new Vector2(60, 600)),
+                (Obj("wallRight", room, typeof(BoxCollider2D)), new Vector3(210, 0, 0), new Vector2(60, 600)) })
+            {
+                g.layer = (int)Maingame.LayerEnum.GroundBlock;
+                g.transform.localPosition = pos;
+                g.GetComponent<BoxCollider2D>().size = size;
+            }
         }
     }
 }

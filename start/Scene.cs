@@ -63,7 +63,7 @@ namespace ProgramStart
             Root("ParticleManager", typeof(ParticleManager));
             Root("DamageNumberManager", typeof(DamageNumberManager));
             Root("ScreenFlash", typeof(ScreenFlash));
-            Root("Combo", typeof(Combo));
+            Root("Combo", typeof(Animator), typeof(Combo));
             Root("BGObjManager", typeof(BGObjManager));
             var far = Root("FarObjManager", typeof(FarObjManager));
             far.GetComponent<FarObjManager>().m_farObjOriginal = Prefab("farObj", typeof(SimpleAnimation), typeof(SpriteRenderer), typeof(FarObj)).GetComponent<SimpleAnimation>();
