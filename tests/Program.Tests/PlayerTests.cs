@@ -1,0 +1,97 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using ProgramStart;
+using UnityEngine;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The endless battle (a floor that needs no map data) as the place where the player's and the
+    /// enemies' tests fight, with a pad connected so that JoyStickInput drives the player.
+    /// </summary>
+    public static class Arena
+    {
+        /// <summary>From the village into the endless battle; returns when the player stands on its floor, no longer invincible.</summary>
+        public static Game Enter()
+        {
+            var game = Game.Start("pad");
+            game.ToVillage();
+            GameManager.I.ScreenChange(GameManager.ScreenEnum.EnemyInfinity);
+            game.Until(() => GameManager.I.screenState == GameManager.ScreenEnum.EnemyInfinity && Maingame.I.state == Maingame.StateEnum.Game
+                && Player.I.state == Player.StateEnum.Ground && Player.I.m_invinceTime <= 0);
+            return game;
+        }
+
+        /// <summary>Runs frames until done holds (at most the given number).</summary>
+        public static void Until(this Game game, Func<bool> done, int frames = 1500)
+        {
+            for (int i = 0; i < frames && !done(); i++) game.Run("wait 1");
+            Assert.True(done(), "not reached in " + frames + " frames");
+        }
+
+        static string[] Stick(float x, float y) => new[] { "L_Stick_H=" + x.ToString(CultureInfo.InvariantCulture), "L_Stick_V=" + y.ToString(CultureInfo.InvariantCulture) };
+
+        /// <summary>A holds for the given frames with the stick at (x, y); then A is let go with the stick still held.</summary>
+        public static void Jump(this Game game, float x, float y, int frames = 3)
+        {
+            var stick = Stick(x, y);
+            for (int i = 0; i < frames; i++) game.Run("joystick button 0", stick[0], stick[1], "wait 1");
+            game.Run(stick[0], stick[1], "wait 1");
+        }
+
+        /// <summary>An enemy of that type set by EnemyManager at the player's position plus offset.</summary>
+        public static Enemy SetEnemy(EnemyStatus.TypeEnum type, float x, float y)
+        {
+            var p = Player.I.transform.position;
+            return EnemyManager.I.SetEnemy(new Vector2Int(Mathf.RoundToInt(p.x + x), Mathf.RoundToInt(p.y + y)), EnemyDataBase.data[(int)type]);
+        }
+
+        /// <summary>An enemy's knife thrown from the player's position plus offset, at the angle given.</summary>
+        public static Bullet Knife(float x, float y, float angle, float strength)
+        {
+            var before = UnityEngine.Object.FindObjectsOfType<Bullet>().ToList();
+            BulletManager.I.SetBullet(Bullet.TypeEnum.EnemyKnife0, (Vector2)Player.I.transform.position + new Vector2(x, y), angle, strength,
+                Bullet.MotionEnum.Straight, 0, AttackStatus.OwnerEnum.EnemyBullet, 0, false, new Color(0.5f, 0.5f, 0.5f, 1));
+            return UnityEngine.Object.FindObjectsOfType<Bullet>().First(b => b.type == Bullet.TypeEnum.EnemyKnife0 && !before.Contains(b));
+        }
+
+        public static bool Grounded => Player.I.state == Player.StateEnum.Ground;
+    }
+
+    public class PlayerTests : Fresh
+    {
+        [Fact]
+        public void MovesJumpsAndCutsAnEnemy()
+        {
+            var game = Arena.Enter();
+            var start = Player.I.transform.position;
+            game.Jump(0.3f, 0.4f);
+            Assert.Equal(Player.StateEnum.Jump, Player.I.state);
+            game.Until(() => Arena.Grounded);
+            Assert.True(Player.I.transform.position.x > start.x + 50 && Player.I.transform.position.y < start.y + 1);
+
+            var enemy = Arena.SetEnemy(EnemyStatus.TypeEnum.Hung0, 0, 100);
+            game.Jump(0, 1);
+            game.Until(() => enemy.status.HP < enemy.status.HPMax, 60);
+            Assert.Equal(Player.StateEnum.Attack, Player.I.state);
+            Assert.Equal(2, Maingame.I.battleLog.jumpNum);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ParryTurnsAnEnemyKnifeBack()
+        {
+            var game = Arena.Enter();
+            var hp = Player.I.status.HP;
+            var knife = Arena.Knife(150, 0, 180, 10);
+            game.Until(() => knife.transform.position.x - Player.I.transform.position.x < 35);
+            for (int i = 0; i < 10; i++) game.Run("joystick button 0", "wait 1");
+            Assert.Equal(AttackStatus.OwnerEnum.PlayerBullet, knife.m_attack.status.owner);
+            Assert.True(knife.m_rigidbody.velocity.x > 0);
+            Assert.Equal(hp, Player.I.status.HP);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+    }
+}
