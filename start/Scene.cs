@@ -107,6 +107,10 @@ namespace ProgramStart
             var root = Prefab("Title", typeof(Title));
             var title = root.GetComponent<Title>();
             title.m_confumeNoButton.transform.SetParent(title.m_confumeWindow.transform, false);
+            // the continue button takes the saved run up again
+            var cont = Obj("continueButton", root.transform, typeof(buttonScript));
+            Set(cont.GetComponent<buttonScript>(), "m_transitScreen", GameManager.ScreenEnum.MaingameContinue);
+            Set(title, "m_continueButton", cont);
             foreach (var (name, to) in new[] { ("settingsButton", GameManager.ScreenEnum.Settings), ("battleLogButton", GameManager.ScreenEnum.BattleLog) })
                 Set(Obj(name, root.transform, typeof(buttonScript)).GetComponent<buttonScript>(), "m_transitScreen", to);
             return root;

@@ -93,5 +93,60 @@ namespace Program.Tests
             Assert.Equal(hp, Player.I.status.HP);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void LevelsUpFromTheEnemiesItCutsDown()
+        {
+            var game = Arena.Enter();
+            // a charged jump straight up through a column of five spinning ninja (20 exp each)
+            for (int i = 0; i < 70; i++) game.Run("joystick button 0", "L_Stick_V=1", "wait 1");
+            Assert.True(Player.I.isTame);
+            var column = Enumerable.Range(0, 5).Select(i => Arena.SetEnemy(EnemyStatus.TypeEnum.Fly0, 0, 40 + 30 * i)).ToList();
+            game.Run("L_Stick_V=1", "wait 1");
+            game.Until(() => Player.I.status.Lv == 1, 400);
+            Assert.All(column, e => Assert.Equal(Enemy.StateEnum.Die, e.state));
+            Assert.Equal(120, Player.I.status.HPMax);
+            Assert.Contains("Reached level <color=yellow>２</color>!", game.Run("show"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void DiesAndTheGameIsOver()
+        {
+            var game = Arena.Enter();
+            Arena.Knife(60, 0, 180, 1000);
+            game.Until(() => Player.I.state == Player.StateEnum.Die, 60);
+            Assert.Equal(Maingame.StateEnum.GameOver, Maingame.I.state);
+            game.Until(() => Maingame.I.m_gameOverEffect.activeSelf, 400);
+            var shown = game.Run("show");
+            Assert.Contains("m_gameOverScore: <color=#FFFF80FF>Score</color> ０", shown);
+            Assert.Contains("m_recordScore: <color=#FFFF80FF>Best</color> ０", shown);
+            game.Run("click Maingame.GameOverEndButton", "wait 200");
+            Assert.Equal(GameManager.ScreenEnum.MainMenu, GameManager.I.screenState);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheSavedGameContinuesAfterARestart()
+        {
+            var game = Arena.Enter();
+            Arena.Knife(60, 0, 180, 10);
+            game.Until(() => Player.I.status.HP < 100, 60);
+            var hp = Player.I.status.HP;
+            // the floor is done: the next-floor window's Yes, then the save button of the floor change
+            game.Run("click Maingame.YesNextFloor", "wait 120", "click Maingame.ChangeFloorSaveButton", "wait 200");
+            Assert.Equal(GameManager.ScreenEnum.Title, GameManager.I.screenState);
+            Assert.Equal(1, ES3.Load<int>("floorNum"));
+
+            game = Game.Start("pad");
+            game.Run("click continueButton/buttonScript.Decide");
+            game.Until(() => GameManager.I.screenState == GameManager.ScreenEnum.Maingame && Maingame.I.state == Maingame.StateEnum.Game);
+            Assert.Equal(1, Maingame.I.floorNum);
+            Assert.Equal(99997, Maingame.I.stageNum);
+            Assert.Equal(hp, Player.I.status.HP);
+            Assert.Contains("m_hpText: " + hp + "<color=#FFFF80FF>/</color>100", game.Run("show"));
+            Assert.Equal(-1, ES3.Load<int>("floorNum"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
