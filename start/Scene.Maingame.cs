@@ -77,6 +77,11 @@ namespace ProgramStart
             Set(hit.GetComponent<PlayerAttack>(), "m_attack", b.m_attack);
             Set(hit.GetComponent<PlayerAttack>(), "m_bullet", b);
             Set(maingame.Find("BulletManager").GetComponent<BulletManager>(), "m_bulletOriginal", b);
+
+            // the boss shooter's car and its rider are prefabs it copies (its own children are cleared each floor)
+            var shooter = maingame.Find("BossShooter").GetComponent<BossShooter>();
+            Set(shooter, "m_carAnimatorOriginal", Prefab("car", typeof(Animator)).GetComponent<Animator>());
+            Set(shooter, "m_playerAnimatorOriginal", Prefab("carPlayer", typeof(Animator)).GetComponent<Animator>());
         }
 
         /// <summary>The endless battle's arena: its falling floor below the spawn area and a wall on each side.</summary>

@@ -38,6 +38,8 @@ namespace ProgramStart
         public static void Build()
         {
             Placeholders.ObjectArrayLength = 16;
+            // sprite tables as the editor filled them: the sub-weapon icons are indexed up to 481
+            Placeholders.AssetArrayLength = 512;
             s_assets = new GameObject("Assets");
             s_assets.SetActive(false);
             var roots = new List<GameObject>();

@@ -85,5 +85,26 @@ namespace Program.Tests
             Assert.Equal(Enemy.StateEnum.Active, boss.state);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void TheMistBossComesWithItsHandsAndFights()
+        {
+            // the stage select's own debug switches: every stage open, then the boss floor of the Mist
+            var game = Start();
+            game.ToVillage();
+            game.Run("click MainMenu.PushShotCut false", "wait 30", "click MainMenuFacilittyButton.PushButton true", "wait 200",
+                "click StageSelect.PushStageDebug", "wait 5", "click StageSelect.PushRight", "wait 30",
+                "set StageSelect.m_bossDebugToggle true", "click StageSelect.PushBossDebug", "click StageSelect.SelectStage");
+            game.Until(() => GameManager.I.screenState == GameManager.ScreenEnum.Maingame && Maingame.I.state == Maingame.StateEnum.Game);
+            Assert.Equal(Maingame.FloorType.BossShooter, Maingame.I.floorType);
+            Assert.True(Maingame.I.m_isBossStage);
+            Assert.Equal(EnemyStatus.TypeEnum.BossMoss, Maingame.I.m_boss[0].status.type);
+            var parts = EnemyManager.I.enemyObj.Where(e => e.gameObject.activeSelf).Select(e => e.status.type).ToList();
+            Assert.Equal(1, parts.Count(t => t == EnemyStatus.TypeEnum.BossMossHandL));
+            Assert.Equal(6, parts.Count(t => t == EnemyStatus.TypeEnum.BossMossHandS));
+            Assert.Contains("m_bossHpName: Moss Ninja", game.Run("show"));
+            game.Until(() => Player.I.status.HP < Player.I.status.HPMax, 900);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
