@@ -106,5 +106,24 @@ namespace Program.Tests
             game.Until(() => Player.I.status.HP < Player.I.status.HPMax, 900);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void ALockedBoxOpensOnlyWithAKey()
+        {
+            var game = Arena.Enter();
+            var box = Arena.SetEnemy(EnemyStatus.TypeEnum.Box1, 60, 30);
+            game.Jump(1, 0.2f);
+            game.Until(() => Arena.Grounded && Player.I.rigbody.velocity == Vector2.zero);
+            Assert.Contains("You need a chest key to open this.", game.Run("show"));
+            Assert.Equal(Enemy.StateEnum.Active, box.state);
+
+            Player.I.status.boxKeyNum = 1;
+            game.Jump(-1, 0.2f);
+            game.Until(() => box.state == Enemy.StateEnum.Die, 60);
+            Assert.Equal(0, Player.I.status.boxKeyNum);
+            game.Run("wait 20");
+            Assert.Equal(5, ItemManager.I.itemObj.Count(i => i.gameObject.activeSelf));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }

@@ -148,5 +148,58 @@ namespace Program.Tests
             Assert.Equal(-1, ES3.Load<int>("floorNum"));
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void AHitHurtsOnceAndTheInvincibilityAfterItHolds()
+        {
+            var game = Arena.Enter();
+            Arena.Knife(60, 0, 180, 10);
+            game.Until(() => Player.I.status.HP < 100, 60);
+            var hp = Player.I.status.HP;
+            Assert.InRange(hp, 90, 94);   // 10 against defence 10 (+ the sword's), scaled 0.8 to 1.2
+            Assert.True(Player.I.m_invinceTime > 0.9f);
+            Assert.Contains(DamageNumberManager.I.damageNumberObj, d => d.gameObject.activeSelf);
+            Assert.Contains("m_hpText: " + hp + "<color=#FFFF80FF>/</color>100", game.Run("show"));
+            Arena.Knife(60, 0, 180, 10);
+            game.Run("wait 40");
+            Assert.Equal(hp, Player.I.status.HP);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void AnExtraLifeTakesTheDeathAway()
+        {
+            var game = Arena.Enter();
+            Player.I.status.extraLife = 1;
+            Arena.Knife(60, 0, 180, 1000);
+            game.Until(() => Player.I.status.extraLife == 0, 60);
+            game.Run("wait 30");
+            Assert.Equal(Player.I.status.HPMax, Player.I.status.HP);
+            Assert.NotEqual(Player.StateEnum.Die, Player.I.state);
+            Assert.Equal(Maingame.StateEnum.Game, Maingame.I.state);
+            Assert.Contains("A decoy took the blow in your place!", game.Run("show"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheStickShowsTheJumpTrackAndStartPausesTheFloor()
+        {
+            var game = Arena.Enter();
+            game.Run("L_Stick_H=0.1", "wait 1");
+            Assert.False(Player.I.m_jumpTrack.gameObject.activeSelf);
+            game.Run("L_Stick_H=0.5", "wait 1");
+            Assert.True(Player.I.m_jumpTrack.gameObject.activeSelf);
+
+            game.Run("joystick button 6", "wait 1");
+            Assert.Equal(Maingame.StateEnum.Pause, Maingame.I.state);
+            Assert.Equal(0, Time.timeScale);
+            var pos = EnemyManager.I.enemyObj.First(e => e.gameObject.activeSelf).transform.position;
+            game.Run("wait 30");
+            Assert.Equal(pos, EnemyManager.I.enemyObj.First(e => e.gameObject.activeSelf).transform.position);
+            game.Run("wait 1", "joystick button 6", "wait 1");
+            Assert.Equal(Maingame.StateEnum.Game, Maingame.I.state);
+            Assert.Equal(1, Time.timeScale);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
