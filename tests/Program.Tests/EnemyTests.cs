@@ -87,7 +87,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void TheMistBossComesWithItsHandsAndFights()
+        public void TheMistBossFightsWithItsHandsAndItsFallClearsTheStage()
         {
             // the stage select's own debug switches: every stage open, then the boss floor of the Mist
             var game = Start();
@@ -99,11 +99,23 @@ namespace Program.Tests
             Assert.Equal(Maingame.FloorType.BossShooter, Maingame.I.floorType);
             Assert.True(Maingame.I.m_isBossStage);
             Assert.Equal(EnemyStatus.TypeEnum.BossMoss, Maingame.I.m_boss[0].status.type);
-            var parts = EnemyManager.I.enemyObj.Where(e => e.gameObject.activeSelf).Select(e => e.status.type).ToList();
-            Assert.Equal(1, parts.Count(t => t == EnemyStatus.TypeEnum.BossMossHandL));
-            Assert.Equal(6, parts.Count(t => t == EnemyStatus.TypeEnum.BossMossHandS));
+            var hands = EnemyManager.I.enemyObj.Where(e => e.gameObject.activeSelf && e != Maingame.I.m_boss[0]).ToList();
+            Assert.Equal(1, hands.Count(e => e.status.type == EnemyStatus.TypeEnum.BossMossHandL));
+            Assert.Equal(6, hands.Count(e => e.status.type == EnemyStatus.TypeEnum.BossMossHandS));
             Assert.Contains("m_bossHpName: Moss Ninja", game.Run("show"));
-            game.Until(() => Player.I.status.HP < Player.I.status.HPMax, 900);
+            // its hands come in from 500 to the right and keep to the boss as it runs along
+            var from = hands.Select(e => e.transform.position.x - Maingame.I.m_boss[0].transform.position.x).ToList();
+            game.Run("wait 60");
+            Assert.All(hands.Select((e, i) => (e.transform.position.x - Maingame.I.m_boss[0].transform.position.x) - from[i]), dx => Assert.True(dx < -10));
+
+            // the last boss falls (a super critical's damage): every boss reaches TrueDie, and the stage is cleared
+            var boss = Maingame.I.m_boss[0];
+            boss.UpdateHP(-99999999, Vector2.right, true, 2);
+            Assert.Equal(Enemy.StateEnum.TrueDie, boss.state);
+            game.Until(() => game.Run("show").Contains("All enemies defeated!"), 600);
+            game.Until(() => Maingame.I.floorNum == 16 && Maingame.I.state == Maingame.StateEnum.Event, 600);
+            game.Until(() => game.Run("show").Contains("m_serifText: You made it over the Misty Pass."), 300);
+            Assert.True(ES3.KeyExists("clearTime0_1"));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
