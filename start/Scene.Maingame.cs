@@ -78,6 +78,11 @@ namespace ProgramStart
             Set(hit.GetComponent<PlayerAttack>(), "m_bullet", b);
             Set(maingame.Find("BulletManager").GetComponent<BulletManager>(), "m_bulletOriginal", b);
 
+            // a soul that floats about the player for each equipped accessory
+            var soul = Prefab("Soul", typeof(Rigidbody2D), typeof(Soul));
+            soul.GetComponent<Rigidbody2D>().gravityScale = 0;
+            Set(maingame.Find("SoulManager").GetComponent<SoulManager>(), "m_soulOriginal", soul);
+
             // the boss shooter's car and its rider are prefabs it copies (its own children are cleared each floor)
             var shooter = maingame.Find("BossShooter").GetComponent<BossShooter>();
             Set(shooter, "m_carAnimatorOriginal", Prefab("car", typeof(Animator)).GetComponent<Animator>());

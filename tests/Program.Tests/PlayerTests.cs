@@ -201,5 +201,25 @@ namespace Program.Tests
             Assert.Equal(1, Time.timeScale);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void AnEquippedSoulFloatsAboutThePlayerAndFliesOffAtDeath()
+        {
+            var game = Arena.Enter();
+            var id = ItemDataBase.data.FindIndex(d => d.itemKey == "剛力の魂");
+            ItemManager.I.SetItem(new ItemStatus(id, false, 0, false, true, 0), Player.I.transform.position);
+            game.Run("wait 2", "click Inventory.ToggleInventory", "wait 1", "click Inventory.UpdateDetailWindow 2",
+                "click Inventory.OpenConfirmWindow 0", "click Inventory.CheckUseItem", "wait 10", "click Inventory.ToggleInventory", "wait 1");
+            Assert.True(Inventory.I.itemList[2].isEquip);
+            Assert.Contains(ItemData.Skill.PowerUp, Player.I.status.allSkillList);
+            var soul = Assert.Single(SoulManager.I.GetComponentsInChildren<Soul>());
+            game.Run("wait 60");
+            Assert.True(soul.transform.localPosition.magnitude < 80);
+
+            Arena.Knife(60, 0, 180, 1000);
+            game.Until(() => Player.I.state == Player.StateEnum.Die, 60);
+            game.Until(() => soul.transform.localPosition.y > 150, 600);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
