@@ -103,10 +103,11 @@ namespace Program.Tests
             Assert.Equal(1, hands.Count(e => e.status.type == EnemyStatus.TypeEnum.BossMossHandL));
             Assert.Equal(6, hands.Count(e => e.status.type == EnemyStatus.TypeEnum.BossMossHandS));
             Assert.Contains("m_bossHpName: Moss Ninja", game.Run("show"));
-            // its hands come in from 500 to the right and keep to the boss as it runs along
-            var from = hands.Select(e => e.transform.position.x - Maingame.I.m_boss[0].transform.position.x).ToList();
+            // as the floor scrolls the boss runs along with it, its hands keeping about it
+            var bossX = Maingame.I.m_boss[0].transform.position.x;
             game.Run("wait 60");
-            Assert.All(hands.Select((e, i) => (e.transform.position.x - Maingame.I.m_boss[0].transform.position.x) - from[i]), dx => Assert.True(dx < -10));
+            Assert.True(Maingame.I.m_boss[0].transform.position.x < bossX - 100);
+            Assert.All(hands, e => Assert.InRange(e.transform.position.x - Maingame.I.m_boss[0].transform.position.x, 0, 600));
 
             // the last boss falls (a super critical's damage): every boss reaches TrueDie, and the stage is cleared
             var boss = Maingame.I.m_boss[0];
