@@ -16,15 +16,9 @@ namespace Program.Tests
         static Game OnFloor(Game game)
         {
             game.ToDungeon();
-            // Until the first floor builds (its map data comes from another part of the work), the
-            // player is set on the unbuilt floor as the end of the floor change does.
-            if (Maingame.I.state != Maingame.StateEnum.Game)
-            {
-                PlayerLoop.Exceptions.Clear();
-                Player.I.gameObject.SetActive(true);
-                Player.I.StartPlayer();
-                Maingame.I.ChangeState(Maingame.StateEnum.Game);
-            }
+            // the first floor's map puts the player on the exit: stay on the floor
+            if (Maingame.I.state == Maingame.StateEnum.ConfirmNextFloor) game.Run("click Maingame.NoNextFloor", "wait 2");
+            Assert.Equal(Maingame.StateEnum.Game, Maingame.I.state);
             return game;
         }
 
