@@ -38,6 +38,8 @@ namespace ProgramStart
         public static void Build()
         {
             Placeholders.ObjectArrayLength = 16;
+            // sprite tables as the editor filled them: the sub-weapon icons are indexed up to 481
+            Placeholders.AssetArrayLength = 512;
             s_assets = new GameObject("Assets");
             s_assets.SetActive(false);
             var roots = new List<GameObject>();
@@ -63,7 +65,7 @@ namespace ProgramStart
             Root("ParticleManager", typeof(ParticleManager));
             Root("DamageNumberManager", typeof(DamageNumberManager));
             Root("ScreenFlash", typeof(ScreenFlash));
-            Root("Combo", typeof(Combo));
+            Root("Combo", typeof(Animator), typeof(Combo));
             Root("BGObjManager", typeof(BGObjManager));
             var far = Root("FarObjManager", typeof(FarObjManager));
             far.GetComponent<FarObjManager>().m_farObjOriginal = Prefab("farObj", typeof(SimpleAnimation), typeof(SpriteRenderer), typeof(FarObj)).GetComponent<SimpleAnimation>();
@@ -108,6 +110,10 @@ namespace ProgramStart
             var root = Prefab("Title", typeof(Title));
             var title = root.GetComponent<Title>();
             title.m_confumeNoButton.transform.SetParent(title.m_confumeWindow.transform, false);
+            // the continue button takes the saved run up again
+            var cont = Obj("continueButton", root.transform, typeof(buttonScript));
+            Set(cont.GetComponent<buttonScript>(), "m_transitScreen", GameManager.ScreenEnum.MaingameContinue);
+            Set(title, "m_continueButton", cont);
             foreach (var (name, to) in new[] { ("settingsButton", GameManager.ScreenEnum.Settings), ("battleLogButton", GameManager.ScreenEnum.BattleLog) })
                 Set(Obj(name, root.transform, typeof(buttonScript)).GetComponent<buttonScript>(), "m_transitScreen", to);
             return root;
