@@ -131,8 +131,7 @@ namespace ProgramStart
         /// <summary>
         /// What the floor builders copy, as prefabs of their own (a room's children are cleared at
         /// each floor change): the rock block (a solid cell of 60 units on the ground layer, scaled to
-        /// its run of cells) and the black fill, the goal marker of the scrolling rooms, the boss
-        /// shooter's car and rider; and the endless battle's arena floor.
+        /// its run of cells) and the black fill, and the goal marker of the scrolling rooms.
         /// </summary>
         static void FloorParts(GameObject root)
         {
@@ -145,25 +144,17 @@ namespace ProgramStart
             foreach (var room in new MonoBehaviour[] { root.GetComponentInChildren<RiseRoom>(true), root.GetComponentInChildren<SideRoom>(true),
                 root.GetComponentInChildren<RiseRoomInfinity>(true), root.GetComponentInChildren<SideRoomInfinity>(true) })
                 Set(room, "m_targetPoint", goal);
-            var shooter = root.GetComponentInChildren<BossShooter>(true);
-            Set(shooter, "m_carAnimatorOriginal", Prefab("car", typeof(SpriteRenderer), typeof(Animator)).GetComponent<Animator>());
-            Set(shooter, "m_playerAnimatorOriginal", Prefab("carRider", typeof(SpriteRenderer), typeof(Animator)).GetComponent<Animator>());
-            // the arena's floor, below where its enemies appear (EnemyInfinity.SetEnemy: y down to -130)
-            var arena = Obj("arenaFloor", root.GetComponentInChildren<EnemyInfinity>(true).transform, typeof(BoxCollider2D));
-            arena.layer = (int)Maingame.LayerEnum.GroundBlock;
-            arena.transform.localPosition = new Vector3(0, -150 - Maingame.BLOCKSIZE / 2, 0);
-            arena.GetComponent<BoxCollider2D>().size = new Vector2(10 * Maingame.BLOCKSIZE, Maingame.BLOCKSIZE);
         }
 
         /// <summary>
-        /// Parts of what Link made: the hit boxes of enemies, traps and bullets sense what overlaps
-        /// them and stop nothing (trigger colliders); all the sub-weapon icons; the far wall pieces
-        /// are sprites that FarWallNull tints.
+        /// Parts of what Link made: the hit boxes (Attack) of what is not the player sense what
+        /// overlaps them and stop nothing (trigger colliders; a trap's hit box is made here); all the
+        /// sub-weapon icons; the far wall pieces are sprites that FarWallNull tints.
         /// </summary>
         static void LinkedFloorParts(List<GameObject> roots)
         {
             foreach (var hit in s_assets.GetComponentsInChildren<Attack>(true).Where(a => a.GetComponentInParent<Player>() == null))
-                With<BoxCollider2D>(hit.gameObject).isTrigger = true;
+                (hit.GetComponent<Collider2D>() ?? hit.gameObject.AddComponent<BoxCollider2D>()).isTrigger = true;
             // the sub-weapon icons go up to the car's flamethrower, 481
             var inventory = roots.Select(r => r.GetComponent<Inventory>()).First(i => i != null);
             var icons = inventory.m_subWeponIconSprite;

@@ -254,10 +254,14 @@ namespace Program.Tests
         {
             Stage(2);
             var start = Player.I.transform.position;
-            Assert.Equal(100, Player.I.status.HP);
-            // the view scrolls on; the player who stands still falls 250 behind it
-            Until(() => Player.I.status.HP < 100, 1200);
-            Assert.Equal(80, Player.I.status.HP);
+            // the view scrolls on; the player who stands still falls 250 behind it and is taken off
+            int hp = 0;
+            for (int i = 0; i < 1200 && Player.I.gameObject.activeSelf; i++)
+            {
+                hp = Player.I.status.HP;
+                m_game.Run("wait 1");
+            }
+            Assert.Equal(hp - Player.I.status.HPMax / 5, Player.I.status.HP);
             Until(() => Playing);
             Assert.Equal(start.x, Player.I.transform.position.x);
             Assert.Equal(0, M.floorNum);
