@@ -201,8 +201,7 @@ namespace Program.Tests
             Until(() => M.floorNum == 16);
             Assert.True(ES3.KeyExists("clearTime0_1"), "the stage's clear time is kept");
             Assert.Equal(1, ES3.Load<long>("logWinNum", 0));
-            // the stage's closing event reads its text from data not shipped here (EventManager.StartEvent)
-            Assert.Empty(PlayerLoop.Exceptions.Where(e => !e.StackTrace.Contains("EventManager.StartEvent")));
+            Assert.Empty(PlayerLoop.Exceptions);
         }
 
         /// <summary>
