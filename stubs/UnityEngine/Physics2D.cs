@@ -18,6 +18,8 @@ namespace UnityEngine
 
     public class Rigidbody2D : Component
     {
+        internal static readonly List<Rigidbody2D> s_all = new List<Rigidbody2D>();
+        public Rigidbody2D() { s_all.Add(this); }
         public Vector2 velocity { get; set; }
         public float angularVelocity { get; set; }
         public float gravityScale { get; set; } = 1;
@@ -147,7 +149,6 @@ namespace UnityEngine
         static readonly HashSet<(Collider2D, Collider2D)> s_contacts = new HashSet<(Collider2D, Collider2D)>();
 
         const float Skin = 0.01f;
-        static bool Touches(Bounds a, Bounds b) => a.min.x <= b.max.x + Skin && a.max.x >= b.min.x - Skin && a.min.y <= b.max.y + Skin && a.max.y >= b.min.y - Skin;
         internal static bool Overlaps(Bounds a, Bounds b) => a.min.x < b.max.x && a.max.x > b.min.x && a.min.y < b.max.y && a.max.y > b.min.y;
 
         static int s_pruned;
@@ -167,44 +168,46 @@ namespace UnityEngine
         {
             // each solid with its body, and the box of those without one (nothing moves them in this step)
             var solids = ActiveColliders(AllLayers).Where(c => !c.isTrigger).Select(c => { var r = c.attachedRigidbody; return (c, rb: r, b: r == null ? new Box(c.bounds) : default); }).ToList();
-            foreach (var g in SceneObjects.AllActive().ToList())
-                foreach (var rb in g.GetComponents<Rigidbody2D>())
+            Rigidbody2D.s_all.RemoveAll(b => b.m_destroyed);
+            foreach (var rb in Rigidbody2D.s_all.ToArray())
+            {
+                var g = rb.gameObject;
+                if (rb.m_destroyed || g == null || !g.activeInHierarchy || !g.m_components.Contains(rb)) continue;
+                if (!rb.simulated || rb.bodyType == RigidbodyType2D.Static) continue;
+                if (rb.bodyType == RigidbodyType2D.Dynamic) rb.velocity += gravity * rb.gravityScale * dt;
+                var v = rb.velocity;
+                if ((rb.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0;
+                if ((rb.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0;
+                var own = rb.bodyType == RigidbodyType2D.Dynamic ? g.GetComponentsInChildren<Collider2D>().Where(c => !c.isTrigger && c.enabled).ToList() : new List<Collider2D>();
+                var others = own.Count == 0 ? null : solids.Where(x => !x.c.transform.IsChildOf(g.transform) && x.rb?.bodyType != RigidbodyType2D.Dynamic).ToList();
+                for (int axis = 0; axis < 2; axis++)
                 {
-                    if (!rb.simulated || rb.bodyType == RigidbodyType2D.Static) continue;
-                    if (rb.bodyType == RigidbodyType2D.Dynamic) rb.velocity += gravity * rb.gravityScale * dt;
-                    var v = rb.velocity;
-                    if ((rb.constraints & RigidbodyConstraints2D.FreezePositionX) != 0) v.x = 0;
-                    if ((rb.constraints & RigidbodyConstraints2D.FreezePositionY) != 0) v.y = 0;
-                    var own = rb.bodyType == RigidbodyType2D.Dynamic ? g.GetComponentsInChildren<Collider2D>().Where(c => !c.isTrigger && c.enabled).ToList() : new List<Collider2D>();
-                    var others = own.Count == 0 ? null : solids.Where(x => !x.c.transform.IsChildOf(g.transform) && x.rb?.bodyType != RigidbodyType2D.Dynamic).ToList();
-                    for (int axis = 0; axis < 2; axis++)
+                    float d = v[axis] * dt;
+                    if (d == 0) continue;
+                    var p = rb.transform.position;
+                    p[axis] += d;
+                    rb.transform.position = p;
+                    if (others == null) continue;
+                    foreach (var mine in own)
                     {
-                        float d = v[axis] * dt;
-                        if (d == 0) continue;
-                        var p = rb.transform.position;
-                        p[axis] += d;
-                        rb.transform.position = p;
-                        if (others == null) continue;
-                        foreach (var mine in own)
+                        var a = new Box(mine.bounds);
+                        foreach (var o in others)
                         {
-                            var a = new Box(mine.bounds);
-                            foreach (var o in others)
-                            {
-                                var b = o.rb == null ? o.b : new Box(o.c.bounds);
-                                if (!Box.Overlap(a, b)) continue;
-                                float push = d > 0 ? b.Min(axis) - a.Max(axis) : b.Max(axis) - a.Min(axis);
-                                if (Math.Abs(push) > Math.Abs(d) + 1e-3f) continue; // was inside before this step: let it out
-                                p = rb.transform.position;
-                                p[axis] += push;
-                                rb.transform.position = p;
-                                v[axis] = 0;
-                                var vel = rb.velocity; vel[axis] = 0; rb.velocity = vel;
-                                a = new Box(mine.bounds);
-                            }
+                            var b = o.rb == null ? o.b : new Box(o.c.bounds);
+                            if (!Box.Overlap(a, b)) continue;
+                            float push = d > 0 ? b.Min(axis) - a.Max(axis) : b.Max(axis) - a.Min(axis);
+                            if (Math.Abs(push) > Math.Abs(d) + 1e-3f) continue; // was inside before this step: let it out
+                            p = rb.transform.position;
+                            p[axis] += push;
+                            rb.transform.position = p;
+                            v[axis] = 0;
+                            var vel = rb.velocity; vel[axis] = 0; rb.velocity = vel;
+                            a = new Box(mine.bounds);
                         }
                     }
-                    if ((rb.constraints & RigidbodyConstraints2D.FreezeRotation) == 0 && rb.angularVelocity != 0) rb.transform.Rotate(0, 0, rb.angularVelocity * dt);
                 }
+                if ((rb.constraints & RigidbodyConstraints2D.FreezeRotation) == 0 && rb.angularVelocity != 0) rb.transform.Rotate(0, 0, rb.angularVelocity * dt);
+            }
             var all = ActiveColliders(AllLayers).Select(c => (c, b: new Box(c.bounds), rb: c.attachedRigidbody != null)).ToList();
             var now = new HashSet<(Collider2D, Collider2D)>();
             for (int i = 0; i < all.Count; i++)
@@ -225,7 +228,7 @@ namespace UnityEngine
             foreach (var p in now) s_contacts.Add(p);
         }
 
-        /// <summary>A collider's bounds as plain numbers, for the many comparisons of a step (same tests as Overlaps and Touches).</summary>
+        /// <summary>A collider's bounds as plain numbers, for the many comparisons of a step (Overlap as Overlaps; Touch also counts boxes within Skin of each other).</summary>
         readonly struct Box
         {
             readonly float x0, y0, x1, y1;
