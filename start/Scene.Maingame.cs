@@ -148,17 +148,14 @@ namespace ProgramStart
 
         /// <summary>
         /// Parts of what Link made: the hit boxes (Attack) of what is not the player sense what
-        /// overlaps them and stop nothing (trigger colliders; a trap's hit box is made here); all the
-        /// sub-weapon icons; the far wall pieces are sprites that FarWallNull tints.
+        /// overlaps them and stop nothing (trigger colliders; a trap's hit box is made here); the far
+        /// wall pieces are sprites that FarWallNull tints. (The sub-weapon icons, indexed up to 481, are
+        /// covered by Build's sprite tables of 512.)
         /// </summary>
         static void LinkedFloorParts(List<GameObject> roots)
         {
             foreach (var hit in s_assets.GetComponentsInChildren<Attack>(true).Where(a => a.GetComponentInParent<Player>() == null))
                 (hit.GetComponent<Collider2D>() ?? hit.gameObject.AddComponent<BoxCollider2D>()).isTrigger = true;
-            // the sub-weapon icons go up to the car's flamethrower, 481
-            var inventory = roots.Select(r => r.GetComponent<Inventory>()).First(i => i != null);
-            var icons = inventory.m_subWeponIconSprite;
-            inventory.m_subWeponIconSprite = Enumerable.Range(0, Math.Max(icons.Length, 482)).Select(i => i < icons.Length ? icons[i] : new Sprite { name = "m_subWeponIconSprite" + i }).ToArray();
             foreach (var wallNull in roots.SelectMany(r => r.GetComponentsInChildren<FarWallNull>(true)))
                 Set(wallNull, "m_farWallObjOriginal", Prefab("farWallObj", typeof(SimpleAnimation), typeof(SpriteRenderer), typeof(FarWallObj)).GetComponent<SimpleAnimation>());
         }
