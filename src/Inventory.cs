@@ -3768,7 +3768,7 @@ public class Inventory : MonoBehaviour
             }
 
             //スキルレベルに応じて弾を追加
-            int skillLv = Player.I.status.skillNum[((int)ItemData.Skill.SoundWaveCross - 1)];
+            int skillLv = Player.I.status.skillNum[(int)ItemData.Skill.SoundWaveCross];
             // Each 3 skill levels add a pair of side waves at ±30°, ±60° and ±90°. Within a band
             // the damage rises from 0.33× to 0.66× to full.
             if (skillLv == 2)
@@ -4119,7 +4119,7 @@ public class Inventory : MonoBehaviour
         bool isDisappear = true;
 
         // itemEffect = 1 + the ItemEffectUp skill level; it multiplies healing and durations.
-        int itemEffect = 1 + Player.I.status.skillNum[((int)ItemData.Skill.ItemEffectUp - 1)];
+        int itemEffect = 1 + Player.I.status.skillNum[(int)ItemData.Skill.ItemEffectUp];
         switch (ItemDataBase.data[itemList[m_selectItemNum].itemDataBaseID].itemKey)
         {
             //兵糧丸

@@ -85,7 +85,7 @@ public class MainMenu : MonoBehaviour
         // Scores are stored in frames and shown in seconds with two decimals, full-width. Example:
         // 3723 gives 62.05.
         m_riseInfinityScore.text = StringWidthConverter.ConvertToFullWidth((ES3.Load<float>("logRiseInfinity0", 0) / 60.0f).ToString("F2"));
-        m_sideInfinityScore.text = StringWidthConverter.ConvertToFullWidth((ES3.Load<float>("logSideInfinity0", 0) / 60.0f).ToString("F2"));
+        m_sideInfinityScore.text = StringWidthConverter.ConvertToFullWidth((ES3.Load<float>("logRightInfinity0", 0) / 60.0f).ToString("F2"));
         m_player.Init(GameManager.I.useChara, false);
         m_posNum.text = StringWidthConverter.ConvertToFullWidth(Inventory.I.CheckPosNum().ToString()) + "／" + StringWidthConverter.ConvertToFullWidth(Player.I.status.InventorySize.ToString());
         m_houseNum.text = StringWidthConverter.ConvertToFullWidth(Inventory.I.CheckHouseNum().ToString()) + "／" + StringWidthConverter.ConvertToFullWidth(Inventory.I.houseSize.ToString());

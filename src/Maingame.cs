@@ -279,7 +279,7 @@ public class Maingame : MonoBehaviour
         TimeAttack.TimeAttackTypeEnum _timeAttackType = TimeAttack.TimeAttackTypeEnum.None;
         // A stage at or below the best cleared stage runs with time attack. With no record saved
         // the default is -1, so none qualifies.
-        if(_stageNum <= ES3.Load<int>("ClearStageNum", -1))
+        if(stageNum <= ES3.Load<int>("ClearStageNum", -1))
             _timeAttackType = TimeAttack.TimeAttackTypeEnum.TimeAttack;
         m_timeAttack.Init(_timeAttackType, _timeAttackTime);
 
@@ -962,7 +962,7 @@ public class Maingame : MonoBehaviour
         if (!isTargetClear)
             CameraController.I.Move(_pos, 0);
 
-        cameraOldPos = CameraController.I.transform.position;
+        cameraOldPos = isTargetClear ? (Vector2)CameraController.I.transform.position : _pos;
 
         //ポーズ後にゲームに戻れなかった時の対策
         if (GameManager.ISJUMPWAIT && startTameIEnumerator==null && state==StateEnum.JumpWait)

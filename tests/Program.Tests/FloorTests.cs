@@ -142,7 +142,7 @@ namespace Program.Tests
         [Theory]
         [InlineData(GameManager.ScreenEnum.RiseInfinity, Maingame.FloorType.UpInfinity, 0, 600, "logRiseInfinity0")]
         [InlineData(GameManager.ScreenEnum.DownInfinity, Maingame.FloorType.DownInfinity, 0, -120, "logDownInfinity0")]
-        [InlineData(GameManager.ScreenEnum.SideInfinity, Maingame.FloorType.RightInfinity, 1200, 0, "logRightInfinity0")]
+        [InlineData(GameManager.ScreenEnum.SideInfinity, Maingame.FloorType.RightInfinity, 300, 0, "logRightInfinity0")]
         public void EndlessScrollingRunEndsWhenTheViewLeavesThePlayer(GameManager.ScreenEnum mode, Maingame.FloorType floor, float dx, float dy, string record)
         {
             Endless(mode);
@@ -157,9 +157,35 @@ namespace Program.Tests
             Until(() => M.state == Maingame.StateEnum.GameOver, 6000);
             // the best score is the distance made when the run ended
             var best = ES3.Load<float>(record, 0);
+            // the sideways view scrolls on by itself and overtakes a player who stands still
+            if (floor == Maingame.FloorType.RightInfinity) Assert.True(Camera.main.transform.position.x > Player.I.transform.position.x + 250);
             Assert.InRange(best, start + Math.Abs(dx + dy) - 30, score());
             Assert.Contains("Score</color> " + StringWidthConverter.ConvertToFullWidth((best / 60f).ToString("F2")), m_game.Run("show"));
+            // back in the village, the rising and the sideways runs show their best
+            m_game.Run("click Maingame.GameOverEndButton", "wait 200");
+            if (floor != Maingame.FloorType.DownInfinity)
+                Assert.Contains("InfinityScore: " + StringWidthConverter.ConvertToFullWidth((best / 60f).ToString("F2")), m_game.Run("show"));
             Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        /// <summary>A continued run is timed by the stage it plays, not by the stage number Init is passed.</summary>
+        [Fact]
+        public void AContinuedRunOfAnUnclearedStageIsNotTimed()
+        {
+            ES3.Save("ClearStageNum", 0);
+            m_game = Start();
+            m_game.ToVillage();
+            m_game.Run("click MainMenu.PushShotCut false", "wait 30", "click MainMenuFacilittyButton.PushButton true", "wait 200",
+                "click StageSelect.PushRight", "wait 60", "click StageSelect.SelectStage");
+            Until(() => Playing);
+            Assert.Equal(1, M.stageNum);
+            m_game.Run("click Maingame.YesNextFloor", "wait 120", "click Maingame.ChangeFloorSaveButton", "wait 200");
+            m_game = Start();
+            m_game.Run("click continueButton/buttonScript.Decide");
+            Until(() => Playing);
+            Assert.Equal(1, M.stageNum);
+            Assert.Equal(TimeAttack.TimeAttackTypeEnum.None, UnityEngine.Object.FindObjectOfType<TimeAttack>().timeAttackType);
+            Assert.DoesNotContain("m_timeAttackText", m_game.Run("show"));
         }
 
         [Fact]

@@ -136,6 +136,19 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TheApothecarysSoulMakesAHyoroganStronger()
+        {
+            var game = OnFloor(Start());
+            Drop(game, Judged("薬問屋の魂"));
+            Confirm(game, 2, 0);
+            Assert.True(Inventory.I.itemList[2].isEquip);
+            Player.I.status.HP = 1;
+            Assert.Contains("Use Hyorogan?", Confirm(game, 1, 0));
+            Assert.Contains("Recovered ６ tenths of your HP.", game.Run("show"));
+            Assert.Equal(1 + Mathf.FloorToInt(Player.I.status.HPMax * 0.3f) * 2, Player.I.status.HP);
+        }
+
+        [Fact]
         public void ACursedWeaponStaysOnAndOtherCharactersWeaponsDoNotGoOn()
         {
             var game = OnFloor(Start());
