@@ -55,7 +55,10 @@ namespace ProgramStart
             Root("SoundManager", typeof(SoundManager));
             Root("EventSystem", typeof(EventSystem), typeof(JoyStickInput));
             var camera = Root("CameraNull", typeof(CameraController));
-            Obj("Main Camera", camera.transform, typeof(Camera)).tag = "MainCamera";
+            var mainCamera = Obj("Main Camera", camera.transform, typeof(Camera));
+            mainCamera.tag = "MainCamera";
+            // the game draws into a render texture of its base resolution
+            mainCamera.GetComponent<Camera>().targetTexture = new RenderTexture(Settings.SCREEN_RESOLUTION_INIT.x, Settings.SCREEN_RESOLUTION_INIT.y, 24);
             Root("ItemDataBase", typeof(ItemDataBase));
             Root("EnemyDataBase", typeof(EnemyDataBase));
             InventoryParts(Root("Inventory", typeof(Inventory), typeof(GetItemMessage)).GetComponent<Inventory>());

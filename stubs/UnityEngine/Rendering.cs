@@ -207,23 +207,23 @@ namespace UnityEngine
         public float depth { get; set; }
         public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
         public RenderTexture targetTexture { get; set; }
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
-        // Orthographic mapping: world units to screen pixels.
-        float Scale => Screen.height / (2 * orthographicSize);
+        public int pixelWidth => targetTexture != null ? targetTexture.width : Screen.width;
+        public int pixelHeight => targetTexture != null ? targetTexture.height : Screen.height;
+        // Orthographic mapping: world units to the pixels of the target texture, else of the screen.
+        float Scale => pixelHeight / (2 * orthographicSize);
         public Vector3 WorldToScreenPoint(Vector3 p)
         {
             var d = p - transform.position;
-            return new Vector3(d.x * Scale + Screen.width / 2f, d.y * Scale + Screen.height / 2f, d.z);
+            return new Vector3(d.x * Scale + pixelWidth / 2f, d.y * Scale + pixelHeight / 2f, d.z);
         }
         public Vector3 ScreenToWorldPoint(Vector3 p)
         {
             var c = transform.position;
-            return new Vector3(c.x + (p.x - Screen.width / 2f) / Scale, c.y + (p.y - Screen.height / 2f) / Scale, c.z + p.z);
+            return new Vector3(c.x + (p.x - pixelWidth / 2f) / Scale, c.y + (p.y - pixelHeight / 2f) / Scale, c.z + p.z);
         }
-        public Vector3 WorldToViewportPoint(Vector3 p) { var s = WorldToScreenPoint(p); return new Vector3(s.x / Screen.width, s.y / Screen.height, s.z); }
-        public Vector3 ViewportToWorldPoint(Vector3 p) => ScreenToWorldPoint(new Vector3(p.x * Screen.width, p.y * Screen.height, p.z));
-        public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / Screen.width, p.y / Screen.height, p.z);
+        public Vector3 WorldToViewportPoint(Vector3 p) { var s = WorldToScreenPoint(p); return new Vector3(s.x / pixelWidth, s.y / pixelHeight, s.z); }
+        public Vector3 ViewportToWorldPoint(Vector3 p) => ScreenToWorldPoint(new Vector3(p.x * pixelWidth, p.y * pixelHeight, p.z));
+        public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z);
         public void Render() { }
     }
     /// <summary>Keys joined by straight lines.</summary>

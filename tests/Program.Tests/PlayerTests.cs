@@ -221,5 +221,20 @@ namespace Program.Tests
             game.Until(() => soul.transform.localPosition.y > 150, 600);
             Assert.Empty(PlayerLoop.Exceptions);
         }
+
+        [Fact]
+        public void AMouseJumpGoesTowardThePointer()
+        {
+            var game = Game.Start();
+            game.ToDungeon();
+            // No on the next-floor window, should the player have landed on the exit
+            game.Run("click Maingame.NoNextFloor");
+            game.Until(() => Maingame.I.state == Maingame.StateEnum.Game && Arena.Grounded);
+            // the left button pressed on the screen and let go, the pointer above the player
+            game.Run("pointer 960 800", "mouse 0", "wait 1", "click CheckScreenTouch.PushDown", "mouse 0", "wait 1", "wait 1", "click CheckScreenTouch.PushUp");
+            var v = Player.I.rigbody.velocity;
+            Assert.True(v.y > 0 && Mathf.Abs(v.x) < v.y / 10, "jump " + v);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
     }
 }
