@@ -24,6 +24,8 @@ namespace ProgramStart
                 ("ExitGuide", typeof(ExitGuide)), ("StatusUI", typeof(StatusUI)) })
                 Obj(name, t, type);
             FightPrefabs(t);
+            // the pause menu's status button, which opens the status view (CheckStatus)
+            Obj("statusButton", Get<GameObject>(root.GetComponent<Maingame>(), "m_pauseObj").transform, typeof(StatusButton), typeof(UnityEngine.UI.Button));
             EnemyInfinityRoom(t.Find("EnemyInfinity"));
             FixedStageParts(root);
             FloorParts(root);
@@ -118,9 +120,13 @@ namespace ProgramStart
             item.isTrigger = true;
             item.size = new Vector2(40, 40);
             Set(root.GetComponentInChildren<ItemManager>(true), "m_itemOriginal", item.GetComponent<Item>());
-            // a trap plays its kind as the state of its own SimpleAnimation
+            // a trap plays its kind as the state of its own SimpleAnimation; its hit box is the size of its
+            // tile, on the enemy attacks' layer (Attack.Init keeps a trap's layer)
             var trap = Prefab("Trap", typeof(SimpleAnimation), typeof(Trap));
             Link(trap, new List<GameObject>());
+            var trapHit = Get<Attack>(trap.GetComponent<Trap>(), "attack").gameObject;
+            trapHit.layer = (int)Maingame.LayerEnum.EnemyBullet;
+            trapHit.AddComponent<BoxCollider2D>().size = new Vector2(Maingame.BLOCKSIZE, Maingame.BLOCKSIZE);
             Set(root.GetComponentInChildren<TrapManager>(true), "m_trapOriginal", trap.GetComponent<Trap>());
             // the floor curtain hands on from its start to its wait, as the title's curtain does
             var curtain = new RuntimeAnimatorController { name = "floorNum" };
@@ -148,7 +154,7 @@ namespace ProgramStart
 
         /// <summary>
         /// Parts of what Link made: the hit boxes (Attack) of what is not the player sense what
-        /// overlaps them and stop nothing (trigger colliders; a trap's hit box is made here); the far
+        /// overlaps them and stop nothing (trigger colliders, made here where they have none); the far
         /// wall pieces are sprites that FarWallNull tints. (The sub-weapon icons, indexed up to 481, are
         /// covered by Build's sprite tables of 512.)
         /// </summary>

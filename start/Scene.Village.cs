@@ -30,8 +30,14 @@ namespace ProgramStart
             SizeParts(select, "m_statusNum", 11);
             SizeParts(select, "m_pageObj", 2);
             SizeParts(select, "m_sideArrow", 2);
-            foreach (var toggle in Get<UnityEngine.UI.Toggle[]>(select, "m_toggle")) toggle.group = select.GetComponent<UnityEngine.UI.ToggleGroup>();
-            Obj("SetRebirth", t, typeof(SetRebirth));
+            // each toggle's change calls ChangeCharactor, as the editor's event does (the screen's copies share the event: it calls the open one)
+            foreach (var toggle in Get<UnityEngine.UI.Toggle[]>(select, "m_toggle"))
+            {
+                toggle.group = select.GetComponent<UnityEngine.UI.ToggleGroup>();
+                toggle.onValueChanged.AddListener(_ => SelectCharactor.I.ChangeCharactor());
+            }
+            // a window that MainMenu.OpenRebirth opens
+            Obj("SetRebirth", t, typeof(SetRebirth)).SetActive(false);
             // a menu row for each upgrade kind
             var enhance = Obj("CharaEnhance", t, typeof(CharaEnhance)).GetComponent<CharaEnhance>();
             foreach (var f in new[] { "m_menu", "m_menuNameText", "m_menuLvText" }) SizeParts(enhance, f, CharaEnhance.ENHANCESTATUS[0].enhanceStatus.Length);
@@ -63,8 +69,11 @@ namespace ProgramStart
             menu.ground.GetComponent<BoxCollider2D>().size = new Vector2(20000, 100);
             menu.m_endWall.size = new Vector2(100, 2000);
             menu.m_endWall.gameObject.layer = (int)Maingame.LayerEnum.GroundBlock;
-            // the facility and build buttons show their cursor (buttonScript) when selected
+            // the facility and build buttons and the build confirmation's Yes/No show their cursor (buttonScript) when selected
             foreach (var b in new[] { "facilityButton", "buildUpButton" }) With<buttonScript>(t.Find(b).gameObject);
+            var build = t.Find("buildUpButton").GetComponent<MainMenuBuildUpButton>();
+            foreach (var b in new[] { build.m_confirmYesButton, build.m_confirmNoButton })
+                Set(With<buttonScript>(b.gameObject), "m_joyStickButtonImage", Placeholders.Make(typeof(UnityEngine.UI.Image), "m_joyStickButtonImage", b.gameObject));
             return root;
         }
 

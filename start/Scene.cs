@@ -89,9 +89,6 @@ namespace ProgramStart
                 screens[(int)e] = maingame;
             screens[(int)GameManager.ScreenEnum.StageSelect] = StageSelectScreen();
             screens[(int)GameManager.ScreenEnum.Settings] = SettingsScreen();
-            screens[(int)GameManager.ScreenEnum.BattleLog] = Prefab("BattleLog");
-            var back = Obj("backButton", screens[(int)GameManager.ScreenEnum.BattleLog].transform, typeof(buttonScript));
-            Set(back.GetComponent<buttonScript>(), "m_transitScreen", GameManager.ScreenEnum.Title);
             screens[(int)GameManager.ScreenEnum.Event] = Prefab("Event");
             Obj("EventManager", screens[(int)GameManager.ScreenEnum.Event].transform, typeof(EventManager));
             Set(gameManager.GetComponent<GameManager>(), "m_screenObjOriginal", screens);
@@ -104,7 +101,7 @@ namespace ProgramStart
             SceneObjects.Load(roots);
         }
 
-        /// <summary>The title: the confirmation window holding its No button, the settings and battle-log buttons.</summary>
+        /// <summary>The title: the confirmation window holding its No button, the settings and tutorial buttons.</summary>
         static GameObject TitleScreen()
         {
             var root = Prefab("Title", typeof(Title));
@@ -114,7 +111,7 @@ namespace ProgramStart
             var cont = Obj("continueButton", root.transform, typeof(buttonScript));
             Set(cont.GetComponent<buttonScript>(), "m_transitScreen", GameManager.ScreenEnum.MaingameContinue);
             Set(title, "m_continueButton", cont);
-            foreach (var (name, to) in new[] { ("settingsButton", GameManager.ScreenEnum.Settings), ("battleLogButton", GameManager.ScreenEnum.BattleLog) })
+            foreach (var (name, to) in new[] { ("settingsButton", GameManager.ScreenEnum.Settings), ("tutorialButton", GameManager.ScreenEnum.TutorialMaingame) })
                 Set(Obj(name, root.transform, typeof(buttonScript)).GetComponent<buttonScript>(), "m_transitScreen", to);
             return root;
         }
@@ -132,7 +129,9 @@ namespace ProgramStart
         static void InventoryParts(Inventory inventory)
         {
             Set(inventory, "m_InventoryListTextOriginal", Prefab("InventoryListText", typeof(RectTransform), typeof(InventoryListText)).GetComponent<InventoryListText>());
-            foreach (var g in Get<GameObject[]>(inventory, "m_skillObj")) With<SkillPanel>(g);
+            // a skill panel shows the skill's name; its description is a text of its own, in the panel's window
+            foreach (var panel in Get<GameObject[]>(inventory, "m_skillObj").Select(With<SkillPanel>))
+                Set(panel, "m_skillEx", Placeholders.Make(typeof(TMPro.TextMeshProUGUI), "m_skillEx", panel.m_skillExWindow));
             // the windows hold their texts: the list window its rows and the other windows
             void Under(string window, params string[] parts)
             {
