@@ -57,6 +57,17 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TutorialButtonStartsTheTutorialsFirstFloor()
+        {
+            var game = Start();
+            game.Run("click tutorialButton/buttonScript.Decide", "wait 300");
+            Assert.Equal(GameManager.ScreenEnum.TutorialMaingame, GameManager.I.screenState);
+            Assert.True(Maingame.I.isTutorial);
+            Assert.Equal(0, Maingame.I.floorNum);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
         public void PushEndQuitsAndEndsTheInput()
         {
             var game = Start();

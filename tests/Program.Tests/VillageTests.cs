@@ -92,14 +92,24 @@ namespace Program.Tests
             var game = VillageAt(Start(), Facility.SelectChara);
             game.Run("click MainMenuFacilittyButton.PushButton true", "wait 2");
             // the stick to the right (the toggle's change calls ChangeCharactor); the third character is locked
-            game.Run("click SelectCharactor.PushRight", "click SelectCharactor.ChangeCharactor", "wait 5");
-            game.Run("click SelectCharactor.PushRight", "click SelectCharactor.ChangeCharactor", "wait 5");
+            game.Run("click SelectCharactor.PushRight", "wait 5", "click SelectCharactor.PushRight", "wait 5");
             Assert.Contains("SelectChara/m_charaName: Geisha", game.Run("show"));
 
             game.Run("click SelectCharactor.PushBackButton", "click StatusButton.PushButton");
             Assert.Equal(Player.CharaEnum.Geisya, ES3.Load<Player.CharaEnum>("useChara"));
             Assert.Contains("CheckStatus/m_charaName: Geisha", game.Run("show"));
             Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        [Fact]
+        public void RebirthChosenStaysOnAtTheNextStart()
+        {
+            var game = Start();
+            game.ToVillage();
+            game.Run("click MainMenu.OpenRebirth", "wait 2", "click SetRebirth.ChangeRebirthNum 1", "click SetRebirth.PushBackButton");
+            Start().ToVillage();
+            Assert.Equal(1, MainMenu.I.rebirthNum);
+            Assert.Equal(1, ES3.Load("SelectStageRebirthNum", 0));
         }
 
         [Fact]
