@@ -1,6 +1,7 @@
 // Fixed stages (map data under Resources/mapdata), the tutorial, the end-of-stage events and the
-// time attack record. Every shipped map starts the player in the cell above the exit, so the
-// player drops onto it and the floor asks to go on; a test confirms and takes the next floor.
+// time attack record. A shipped map starts the player apart from the exit; a test takes the player
+// to the floor's items and then its exit (or fells the boss of a boss floor), confirms and takes the
+// next floor.
 using System.Linq;
 using System.Reflection;
 using ProgramStart;
@@ -11,10 +12,28 @@ namespace Program.Tests
 {
     public class FixedStageTests : Fresh
     {
-        /// <summary>Yes on the next-floor window, then (unless the stage ends there) the next-floor button.</summary>
+        /// <summary>
+        /// The player at each item of the floor, the exit last (keys open a locked exit), and Yes on the
+        /// next-floor window; a boss floor's boss felled instead. Then (unless the stage ends there) the
+        /// next-floor button.
+        /// </summary>
         static void NextFloor(Game game, bool last = false)
         {
-            game.Run("click Maingame.YesNextFloor", "wait 10");
+            if (Maingame.I.m_isBossStage)
+            {
+                var boss = Maingame.I.m_boss[0];
+                boss.UpdateHP(-boss.status.HP, Vector2.up);
+                for (int i = 0; i < 600 && Maingame.I.state != Maingame.StateEnum.Event; i++) game.Run("wait 1");
+            }
+            else
+            {
+                foreach (var item in ItemManager.I.itemObj.Where(i => i.gameObject.activeSelf).OrderBy(i => ItemDataBase.data[i.status.itemDataBaseID].type == ItemData.TypeEnum.Exit).ToList())
+                {
+                    Player.I.transform.position = item.transform.position;
+                    game.Run("wait 2");
+                }
+                game.Run("click Maingame.YesNextFloor", "wait 10");
+            }
             if (!last) game.Run("click Maingame.ChangeFloorNextButton", "wait 200");
         }
 
@@ -44,16 +63,16 @@ namespace Program.Tests
         {
             var game = Start();
             game.ToDungeon();
-            // 0_0: clear rule 240 (Exit), the start at cell (2,2), the exit at (2,3)
+            // 0_0: clear rule 240 (Exit), the start at cell (2,13), the exit at (4,4) up on a ledge
             Assert.Equal(Maingame.ClearTypeEnum.Exit, Maingame.I.clearType);
-            Assert.Equal(new Vector2(120, -180), Maingame.I.m_exitPos);
-            Assert.Equal(Maingame.StateEnum.ConfirmNextFloor, Maingame.I.state);
+            Assert.Equal(new Vector2(240, -240), Maingame.I.m_exitPos);
+            Assert.Equal(Maingame.StateEnum.Game, Maingame.I.state);
             Assert.Contains("m_floorNumTextUI: Moonlit Town - Floor １", game.Run("show"));
 
             NextFloor(game);
             Assert.Equal(1, Maingame.I.floorNum);
             Assert.Contains("m_floorNumTextUI: Moonlit Town - Floor ２", game.Run("show"));
-            Assert.Equal(Maingame.StateEnum.ConfirmNextFloor, Maingame.I.state);
+            Assert.Equal(Maingame.StateEnum.Game, Maingame.I.state);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
@@ -64,12 +83,13 @@ namespace Program.Tests
             // what a scene button (buttonScript) set to the tutorial screen does
             GameManager.I.ScreenChange(GameManager.ScreenEnum.TutorialMaingame);
             game.Run("wait 300");
+            // the tutorial's own maps t0..t6 and their exits, not the stage's 0_x
+            var exits = new[] { (13, 13), (4, 4), (4, 4), (13, 13), (11, 4), (11, 4), (2, 13) };
             for (int floor = 0; floor < 7; floor++)
             {
                 Assert.Equal(floor, Maingame.I.floorNum);
-                // the tutorial's own maps t0..t6 (exit at cell (3,3)), not the stage's 0_x
-                Assert.Equal(new Vector2(180, -180), Maingame.I.m_exitPos);
-                Assert.Equal(Maingame.StateEnum.ConfirmNextFloor, Maingame.I.state);
+                Assert.Equal(new Vector2(exits[floor].Item1 * 60, -exits[floor].Item2 * 60), Maingame.I.m_exitPos);
+                Assert.Equal(Maingame.StateEnum.Game, Maingame.I.state);
                 NextFloor(game, floor == 6);
             }
             Assert.Equal(Maingame.StateEnum.Event, Maingame.I.state);
@@ -142,21 +162,21 @@ namespace Program.Tests
             game.ToDungeon();
             var stage = Maingame.I.m_fixedStage;
             Assert.Equal(Maingame.FloorType.Fixd, Maingame.I.floorType);
-            // Mist_0's trap layers, at their cells; needles stand 30 up on the floor below them
+            // Mist_0's trap layers, at their cells; needles on the left wall (angle 1) stand 30 out of it
             var traps = TrapManager.I.m_trap.Where(t => t.gameObject.activeSelf).ToDictionary(t => (Vector2)t.transform.position, t => t);
             Assert.Equal(4, traps.Count);
-            // code 1 (Needle1) under a code 0 in the first layer becomes Needle0; a lone one stays
-            Assert.Equal(TrapManager.Type.Needle0, traps[new Vector2(240, -90)].type);
-            Assert.Equal(TrapManager.Type.Needle0, traps[new Vector2(240, -150)].type);
-            var needle1 = traps[new Vector2(300, -150)];
+            // code 1 (Needle1) under a code 0 in the first layer becomes Needle0; one under a code 1 stays
+            Assert.Equal(TrapManager.Type.Needle0, traps[new Vector2(30, -600)].type);
+            Assert.Equal(TrapManager.Type.Needle0, traps[new Vector2(30, -660)].type);
+            var needle1 = traps[new Vector2(30, -720)];
             Assert.Equal(TrapManager.Type.Needle1, needle1.type);
-            Assert.Equal(TrapManager.Type.Water0, traps[new Vector2(180, -180)].type); // code 32 in _trap2
+            Assert.Equal(TrapManager.Type.Water0, traps[new Vector2(420, -780)].type); // code 32 in _trap2
             // a trap on a fixed floor hits by the stage: Needle1's -30 times (1 / 2 + 1) on stage 1
             var attack = (Attack)typeof(Trap).GetField("attack", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(needle1);
             Assert.Equal(-45f, attack.status.attack);
             Assert.Equal(AttackStatus.AbnormalEnum.Poison, attack.status.abnormalCondition);
             // the Mist walls take sprite row 5: the wall under the exit, open above (1), is sprite 5 * 16 + 1
-            var under = stage.GetComponentsInChildren<Wall>().Single(w => w.transform.parent == stage.transform && (Vector2)w.transform.position == new Vector2(120, -240));
+            var under = stage.GetComponentsInChildren<Wall>().Single(w => w.transform.parent == stage.transform && (Vector2)w.transform.position == new Vector2(780, -840));
             Assert.Equal("m_wallSprite81", under.GetComponent<SpriteRenderer>().sprite.name);
             Assert.Empty(PlayerLoop.Exceptions);
         }

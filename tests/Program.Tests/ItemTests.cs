@@ -16,8 +16,6 @@ namespace Program.Tests
         static Game OnFloor(Game game)
         {
             game.ToDungeon();
-            // the first floor's map puts the player on the exit: stay on the floor
-            if (Maingame.I.state == Maingame.StateEnum.ConfirmNextFloor) game.Run("click Maingame.NoNextFloor", "wait 2");
             Assert.Equal(Maingame.StateEnum.Game, Maingame.I.state);
             return game;
         }
