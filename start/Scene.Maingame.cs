@@ -137,7 +137,7 @@ namespace ProgramStart
         /// <summary>
         /// What the floor builders copy, as prefabs of their own (a room's children are cleared at
         /// each floor change): the rock block (a solid cell of 60 units on the ground layer, scaled to
-        /// its run of cells) and the black fill, and the goal marker of the scrolling rooms.
+        /// its run of cells) and the black fill, and the goal marker of the scrolling rooms and fixed floors.
         /// </summary>
         static void FloorParts(GameObject root)
         {
@@ -148,7 +148,7 @@ namespace ProgramStart
             main.wallBaseBlack = Prefab("wallBaseBlack", typeof(SpriteRenderer));
             var goal = Prefab("targetPoint");
             foreach (var room in new MonoBehaviour[] { root.GetComponentInChildren<RiseRoom>(true), root.GetComponentInChildren<SideRoom>(true),
-                root.GetComponentInChildren<RiseRoomInfinity>(true), root.GetComponentInChildren<SideRoomInfinity>(true) })
+                root.GetComponentInChildren<RiseRoomInfinity>(true), root.GetComponentInChildren<SideRoomInfinity>(true), root.GetComponentInChildren<FixedStage>(true) })
                 Set(room, "m_targetPoint", goal);
         }
 
