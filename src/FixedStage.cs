@@ -1167,7 +1167,7 @@ public class FixedStage : MonoBehaviour
                         StartCoroutine(Restart());
                     }
                 }
-                if (Player.I.transform.position.y < (targetPos.y - 18) * 60 && !m_isClear
+                if (Player.I.transform.position.y < (targetPos.y + 18) * 60 && !m_isClear
                     && m_isTargetPoint)
                 {
                     m_isClear = true;
@@ -1175,7 +1175,7 @@ public class FixedStage : MonoBehaviour
                     m_chasePoint.isTargetClear = true;
                     m_chasePointSymmetry.isTargetClear = true;
                 }
-                if (Camera.main.transform.position.y < (targetPos.y - 19) * 60 && m_isTargetPoint)
+                if (Camera.main.transform.position.y < (targetPos.y + 19) * 60 && m_isTargetPoint)
                 {
                     Maingame.I.isTargetClear = true;
                 }
