@@ -63,6 +63,25 @@ namespace Program.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        /// <summary>A scroll-down floor (Misty Pass, map Mist_9) clears where the player passes its target point's row.</summary>
+        [Fact]
+        public void ScrollDownFloorIsClearedAtItsTargetPointsRow()
+        {
+            Stage(1);
+            while (M.clearType != Maingame.ClearTypeEnum.FixedDown)
+            {
+                m_game.Run("click Maingame.YesNextFloor", "wait 10", "click Maingame.ChangeFloorNextButton");
+                Until(() => Playing);
+            }
+            var goal = (M.m_fixedStage.targetPos.y + 18) * 60;
+            Player.I.transform.position = new Vector3(Player.I.transform.position.x, goal + 10, 0);
+            m_game.Run("wait 1");
+            Assert.False(M.isTargetClear || NextFloorButtonUp);
+            Player.I.transform.position = new Vector3(Player.I.transform.position.x, goal - 10, 0);
+            Until(() => NextFloorButtonUp);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         static Item Exit => ItemManager.I.itemObj.FirstOrDefault(i => i.gameObject.activeSelf && ItemDataBase.data[i.status.itemDataBaseID].type == ItemData.TypeEnum.Exit);
 
         /// <summary>What the player's hits do to every living enemy of the floor: take all its HP.</summary>
