@@ -227,8 +227,6 @@ namespace Program.Tests
         {
             var game = Game.Start();
             game.ToDungeon();
-            // No on the next-floor window, should the player have landed on the exit
-            game.Run("click Maingame.NoNextFloor");
             game.Until(() => Maingame.I.state == Maingame.StateEnum.Game && Arena.Grounded);
             // the left button pressed on the screen and let go, the pointer above the player
             game.Run("pointer 960 800", "mouse 0", "wait 1", "click CheckScreenTouch.PushDown", "mouse 0", "wait 1", "wait 1", "click CheckScreenTouch.PushUp");
