@@ -779,7 +779,7 @@ public class Maingame : MonoBehaviour
         }
 
         //周回も含めて一番早いタイムを記録
-        if (m_timeAttack.time < ES3.Load<float>("clearTime" + rebirthNum.ToString() + "_" + stageNum.ToString(), 100000000))
+        if (!I.isTutorial && m_timeAttack.time < ES3.Load<float>("clearTime" + rebirthNum.ToString() + "_" + stageNum.ToString(), 100000000))
         {
             ES3.Save<float>("clearTime" + rebirthNum.ToString() + "_" + stageNum.ToString(), m_timeAttack.time);
         }

@@ -98,8 +98,9 @@ namespace Program.Tests
             Assert.Contains("m_serifText: That is the end of the training.\n", pages[0]);
             Assert.Contains("m_serifText: Now, off you go.\n", pages[1]);
             Assert.Equal(GameManager.ScreenEnum.Title, GameManager.I.screenState);
-            // a tutorial records no cleared stage
+            // a tutorial records no cleared stage and no best time
             Assert.Equal(-1, ES3.Load("ClearStageNum", -1));
+            Assert.Equal(-1f, RecordOf(0));
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
