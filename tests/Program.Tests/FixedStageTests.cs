@@ -146,8 +146,8 @@ namespace Program.Tests
         public void MissingOptionalLayersPlaceNoTrapAndGiveExitsNoNumber()
         {
             var game = Start();
-            game.ToDungeon();
-            // 0_0 ships no _trap2.._trap4 or _number: they read as -1, not as trap 0 (Needle0) or exit 0
+            game.Run("click tutorialButton/buttonScript.Decide", "wait 300");
+            // t0 ships no _trap2.._trap4 or _number: they read as -1, not as trap 0 (Needle0) or exit 0
             var stage = Maingame.I.m_fixedStage;
             Assert.All(new[] { stage.trapData2, stage.trapData3, stage.trapData4, stage.numberData }, layer => Assert.All(layer.SelectMany(c => c), v => Assert.Equal(-1, v)));
             Assert.DoesNotContain(TrapManager.I.m_trap, t => t.gameObject.activeSelf);
