@@ -949,11 +949,11 @@ public class BGObjManager : MonoBehaviour {
         // Each pooled object carries every state, and the one played picks the prop. Starting at a
         // random normalized time keeps neighbouring props of the same type from swaying in step.
         m_obj[targetNum].GetComponent<SimpleAnimation>().PlayIndex((int)objNum);
-        // The prop animates even off-screen for its first frame. DelayCullingAnimation then sets
-        // the cull mode to CullCompletely.
+        // The prop animates even off-screen for its first frame. DelayCullingObj then sets the
+        // cull mode to CullCompletely.
         m_obj[targetNum].GetComponent<SimpleAnimation>().cullingMode = AnimatorCullingMode.AlwaysAnimate;
 
-        DelayCullingAnimation(targetNum);
+        StartCoroutine(DelayCullingObj(targetNum));
 
         // randPos is the depth jitter range. sortingNumDef falls in [0, 20) and is added to
         // sortingPos to give the z position.
@@ -1230,7 +1230,7 @@ public class BGObjManager : MonoBehaviour {
         m_breakObj[targetNum].GetComponent<SimpleAnimation>().PlayIndex((int)objNum);
         m_breakObj[targetNum].GetComponent<SimpleAnimation>().cullingMode = AnimatorCullingMode.AlwaysAnimate;
 
-        DelayCullingAnimation(targetNum);
+        StartCoroutine(DelayCullingAnimation(targetNum));
 
         // With randPos 1, the depth jitter is in [0, 1). A sortingPos of -100 places z between
         // -100 and -99. Because -100 is not above -100, the front-layer colour path is taken.
@@ -1339,6 +1339,14 @@ public class BGObjManager : MonoBehaviour {
 		yield return null;
         m_obj[_num].GetComponent<SimpleAnimation>().cullingMode = AnimatorCullingMode.CullCompletely;
         m_breakObj[_num].GetComponent<SimpleAnimation>().cullingMode = AnimatorCullingMode.CullCompletely;
+    }
+
+	/// <summary>
+	/// Waits one frame, then lets the prop's animator cull when unseen.
+	/// </summary>
+	private IEnumerator DelayCullingObj(int _num) {
+		yield return null;
+        m_obj[_num].GetComponent<SimpleAnimation>().cullingMode = AnimatorCullingMode.CullCompletely;
     }
 
 	//背景の色再現に使う
