@@ -399,9 +399,9 @@ public class BossShooter : MonoBehaviour
             for (int i = m_downWallPos + 1; i < m_upWallPos; i++)
             {
 
-                // These Water2 traps take the row (i * 60) as x and the column as y, and the x
-                // value has no wallDirection.
-                Vector2 pos = new Vector2(i * 60, (m_sideOffset + 1) * 60);
+                // These Water2 traps take the column as x, along wallDirection, and the row
+                // (i * 60) as y.
+                Vector2 pos = new Vector2((m_sideOffset + 1) * 60 * wallDirection, i * 60);
                 TrapManager.I.SetTrap(TrapManager.Type.Water2, pos, 1, 0, false);
             }
         }
