@@ -336,6 +336,7 @@ public class Bullet : MonoBehaviour
             case Bullet.MotionEnum.Curve:
 
                 transform.Rotate(new Vector3(0, 0, m_curveSpeed * Time.deltaTime));
+                m_rigidbody.velocity = Quaternion.Euler(0, 0, m_curveSpeed * Time.deltaTime) * m_rigidbody.velocity;
 
                 break;
             case Bullet.MotionEnum.Homing:
