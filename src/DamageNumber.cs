@@ -123,7 +123,7 @@ public class DamageNumber : MonoBehaviour
         // 演出の変更
         int animNum = 0;
         // Value 2 plays the third animation with no digits and never starts the part scatter, so
-        // m_partsNum never reaches zero and nothing here deactivates the object.
+        // m_partsNum never reaches zero and Death deactivates the object when its timer ends.
         if (m_isCritical == 2)
         {
             m_simpleAnimation.GetStateIndex(2).normalizedTime = 0;
@@ -266,5 +266,7 @@ public class DamageNumber : MonoBehaviour
 
             yield return null;
         }
+
+        this.gameObject.SetActive(false);
     }
 }
