@@ -187,9 +187,8 @@ public partial class Enemy : MonoBehaviour
 
 
                     case AttackStatus.AbnormalEnum.AttackDown:
-                        // Applied every frame, so the scale halves repeatedly while active and
-                        // heads toward zero rather than staying at 0.5.
-                        m_attackScale *= 0.5f;
+                        // Applied every frame, so the scale stays at 0.5 while active.
+                        m_attackScale = 0.5f;
                         break;
 
                     case AttackStatus.AbnormalEnum.Silence:
@@ -409,15 +408,15 @@ public partial class Enemy : MonoBehaviour
                     // Random checks are multiplied by frame time so the chance per second stays
                     // near constant across frame rates; this stomp fires when the player stands
                     // 100 to 250 units in front.
-                    if (_distance > -250 * _direction && _distance < -100 * _direction && UnityEngine.Random.Range(0f, 5f) * Time.deltaTime * 60 < 1) //短いとき
+                    if (_distance * _direction > -250 && _distance * _direction < -100 && UnityEngine.Random.Range(0f, 5f) * Time.deltaTime * 60 < 1) //短いとき
                     {
                         _actionState = 3;
                     }
-                    else if (Player.I.transform.position.x < transform.position.x + 50 * _direction && UnityEngine.Random.Range(0, 30f) * Time.deltaTime * 60 < 1 && _initPosx - transform.position.x > -350)
+                    else if (Player.I.transform.position.x < transform.position.x + 50 * _direction && UnityEngine.Random.Range(0, 30f) * Time.deltaTime * 60 < 1 && _initPosx - transform.position.x < 350)
                     {
                         _actionState = 1;
                     }
-                    else if (Player.I.transform.position.x > transform.position.x + 50 * _direction && UnityEngine.Random.Range(0, 10f) * Time.deltaTime * 60 < 1 && _initPosx - transform.position.x < 350)
+                    else if (Player.I.transform.position.x > transform.position.x + 50 * _direction && UnityEngine.Random.Range(0, 10f) * Time.deltaTime * 60 < 1 && _initPosx - transform.position.x > -350)
                     {
                         _actionState = 2;
                     }
