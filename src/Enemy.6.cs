@@ -30,7 +30,7 @@ public partial class Enemy : MonoBehaviour
 		RaycastHit2D _ray = Physics2D.Raycast(transform.position, Vector2.down, 300, 1 << 10);
 		if (_ray)
 		{
-			transform.position += Vector3.down * (60 - _ray.distance);
+			transform.position += Vector3.up * (60 - _ray.distance);
 		}
 		float _initYpos = transform.position.y;
 
