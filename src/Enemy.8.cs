@@ -137,9 +137,9 @@ public partial class Enemy : MonoBehaviour {
 			int _count = 0;
 			while(_count < 4) {
 				// Children are claimed only while parentTransform is null, so one child is never
-				// bound to two parents. There is no bound check on _count inside the scan, so a
-				// scan can claim more than four children. Those extra ones get no offset set here.
-				for (int i = 0; i < EnemyManager.I.enemyObj.Length; i++) {if (EnemyManager.I.enemyObj[i].gameObject.activeSelf && EnemyManager.I.enemyObj[i].status.type == EnemyStatus.TypeEnum.KiteChild && EnemyManager.I.enemyObj[i].parentTransform == null) {
+				// bound to two parents. The scan stops claiming once _count reaches four, so any
+				// extra children stay free for another parent.
+				for (int i = 0; i < EnemyManager.I.enemyObj.Length; i++) {if (_count < 4 && EnemyManager.I.enemyObj[i].gameObject.activeSelf && EnemyManager.I.enemyObj[i].status.type == EnemyStatus.TypeEnum.KiteChild && EnemyManager.I.enemyObj[i].parentTransform == null) {
 						EnemyManager.I.enemyObj[i].parentTransform = transform;
 						switch (_count) {
 							case 0:
