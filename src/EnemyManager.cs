@@ -1025,25 +1025,25 @@ public class EnemyManager : MonoBehaviour {
                             switch (UnityEngine.Random.Range(0, 4))
                             {
                                 case 0:
-                                    if (_mapData[_x][_y + 1] == 0)
+                                    if (_y + 1 < _mapData[_x].Length && _mapData[_x][_y + 1] == 0)
                                     {
                                         _surface = 0;
                                     }
                                     break;
                                 case 1:
-                                    if (_mapData[_x - 1][_y] == 0)
+                                    if (_x - 1 >= 0 && _mapData[_x - 1][_y] == 0)
                                     {
                                         _surface = 1;
                                     }
                                     break;
                                 case 2:
-                                    if (_mapData[_x][_y - 1] == 0)
+                                    if (_y - 1 >= 0 && _mapData[_x][_y - 1] == 0)
                                     {
                                         _surface = 2;
                                     }
                                     break;
                                 case 3:
-                                    if (_mapData[_x + 1][_y] == 0)
+                                    if (_x + 1 < _mapData.Length && _mapData[_x + 1][_y] == 0)
                                     {
                                         _surface = 3;
                                     }
