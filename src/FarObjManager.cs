@@ -210,6 +210,11 @@ public class FarObjManager : MonoBehaviour
 			case (Wall.TypeEnum.Well):
 			case (Wall.TypeEnum.Mist):
 			case (Wall.TypeEnum.Water):
+				if (m_GenerateActiveObj != null)
+				{
+					StopCoroutine(m_GenerateActiveObj);
+					m_GenerateActiveObj = null;
+				}
 				break;
 			default:
 				// Any running bird coroutine from an earlier stage is stopped so birds are not

@@ -270,6 +270,8 @@ namespace Program.Tests
                 (7, new[] { TrapManager.Type.Air }, true) })
             {
                 GameManager.I.passNum[0] = stage;
+                // each stage's room is drawn from its own seed, whatever the stage before it drew
+                UnityEngine.Random.InitState(stage);
                 GameManager.I.ScreenChange(GameManager.ScreenEnum.Maingame);
                 m_game.Run("wait 30");
                 Until(() => Playing);
