@@ -162,11 +162,13 @@ public class FarWallNull : MonoBehaviour
         //すべてのオブジェクトを消す
         for (int i = 0; i < 9; i++)
         {
-            // Destroy on a null slot does nothing, so the unfilled tail of each row is harmless
-            // here.
+            // Null slots in the unfilled tail of each row are skipped here.
             for (int k = 0; k < m_farWallObj[i].Length; k++)
             {
-                Destroy(m_farWallObj[i][k]);
+                if (m_farWallObj[i][k] != null)
+                {
+                    Destroy(m_farWallObj[i][k].gameObject);
+                }
             }
         }
     }
