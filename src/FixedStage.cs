@@ -206,8 +206,8 @@ public class FixedStage : MonoBehaviour
         // Every layer array is allocated with the same dimensions as the wall layer, so the other
         // CSVs must have at least as many rows and columns. int.Parse throws on any blank or
         // non-numeric cell.
-        HEIGHT = m_mapDataString[0].Length;
-        WIDTH = m_mapDataString.Count;
+        HEIGHT = m_mapDataString.Count;
+        WIDTH = m_mapDataString[0].Length;
         mapData = new int[WIDTH][];
         mapDataCheck = new int[WIDTH][];
         mapDataBase = new int[WIDTH][];
