@@ -3599,7 +3599,7 @@ public class Inventory : MonoBehaviour
                 case ItemData.TypeEnum.food:
                     isSubwepon = true;
                     //キャラが装備してはいけないならfalse
-                    if (!ItemDataBase.data[itemList[m_selectItemNum].itemDataBaseID].isUse[(int)GameManager.I.useChara])
+                    if (!ItemDataBase.data[itemList[itemNum].itemDataBaseID].isUse[(int)GameManager.I.useChara])
                     {
                         isSubwepon = false;
                     }

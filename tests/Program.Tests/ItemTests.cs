@@ -169,6 +169,17 @@ namespace Program.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        /// <summary>The sub-weapon key (X) steps past what the character cannot use.</summary>
+        [Fact]
+        public void TheSubWeaponKeySkipsOtherCharactersWeapons()
+        {
+            var game = OnFloor(Start());
+            Drop(game, new ItemStatus(Id("三味線"), false, 0, false));
+            game.Run("x", "wait 1", "wait 1", "x", "wait 1", "wait 1");
+            Assert.False(Inventory.I.itemList[2].isEquipSubwepon);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         [Fact]
         public void TheAppraisalScrollNamesTheUnknownItemsInTheBag()
         {
