@@ -732,8 +732,8 @@ public class JoyStickInput : MonoBehaviour
 
             case MainMenu.StateEnum.SelcetChara:
 
-                // Holding A, not just pressing it, also goes back.
-                if(Input.GetKeyDown("joystick button 6") || Input.GetKey("joystick button 0"))
+                // Pressing A also goes back.
+                if(Input.GetKeyDown("joystick button 6") || Input.GetKeyDown("joystick button 0"))
                 {
                     EventSystem.current.SetSelectedGameObject(null);
 
@@ -838,13 +838,13 @@ public class JoyStickInput : MonoBehaviour
                 }
                 else if(Input.GetAxis("Vertical") < -0.2 && m_stickRepeatTimer < 0f)
                 {
-                    // If the next menu entry is inactive, the index is stepped back, so this
+                    // If the next menu entry is inactive or missing, the index is stepped back, so this
                     // treats the first inactive entry as the end of the menu. The timer is still
                     // reset either way.
                     CharaEnhance.I.m_menuNum++;
 
 
-                    if(CharaEnhance.I.m_menu[CharaEnhance.I.m_menuNum].gameObject.activeSelf)
+                    if(CharaEnhance.I.m_menuNum < CharaEnhance.I.m_menu.Length && CharaEnhance.I.m_menu[CharaEnhance.I.m_menuNum].gameObject.activeSelf)
                     {
                         CharaEnhance.I.m_menu[CharaEnhance.I.m_menuNum].isOn = true;
                         CharaEnhance.I.ChangeMenu(CharaEnhance.I.m_menuNum);
@@ -1013,9 +1013,9 @@ public class JoyStickInput : MonoBehaviour
                     }
                     selectNum++;
 
-                    // This keeps the index below Count - 1, so moving down stops one short of the
+                    // This keeps the index below Count, so moving down stops at the
                     // last entry.
-                    if(selectNum < Log.I.enemyList.Count - 1)
+                    if(selectNum < Log.I.enemyList.Count)
                     {
                         Log.I.m_selectID = Log.I.enemyList[selectNum].m_id;
 

@@ -101,6 +101,16 @@ namespace Program.Tests
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
+        /// <summary>With a controller, B opens the character select while A is still held from a jump, and it stays open.</summary>
+        [Fact]
+        public void ThePadCharacterSelectStaysOpenWhileAIsHeld()
+        {
+            var game = VillageAt(ProgramStart.Game.Start("pad"), Facility.SelectChara);
+            game.Run("joystick button 0", "joystick button 1", "wait 1", "joystick button 0", "wait 1", "joystick button 0", "wait 1");
+            Assert.Equal(MainMenu.StateEnum.SelcetChara, MainMenu.I.state);
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
         [Fact]
         public void RebirthChosenStaysOnAtTheNextStart()
         {
@@ -167,6 +177,17 @@ namespace Program.Tests
             // an enemy never defeated is listed without its name
             game.Run("click Log.ChangeEnemyList " + second);
             Assert.Contains("Log/m_enemyNameText: ？？？", game.Run("show"));
+            Assert.Empty(PlayerLoop.Exceptions);
+        }
+
+        /// <summary>With a controller, the stick walks down the log's enemy list to its last row.</summary>
+        [Fact]
+        public void ThePadStickReachesTheLastRowOfTheEnemyLog()
+        {
+            var game = VillageAt(ProgramStart.Game.Start("pad"), Facility.BattleLog);
+            game.Run("joystick button 1", "wait 2");
+            for (int i = 0; i < Log.I.enemyList.Count; i++) game.Run("Vertical=-1", "wait 1", "wait 1");
+            Assert.Equal(Log.I.enemyList[^1].m_id, Log.I.m_selectID);
             Assert.Empty(PlayerLoop.Exceptions);
         }
 
