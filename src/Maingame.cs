@@ -911,14 +911,14 @@ public class Maingame : MonoBehaviour
                 _pos = new Vector2(_pos.x, Mathf.Max(_pos.y, cameraOldPos.y)) + Vector2.up * cameraScrollSpeed * Time.deltaTime;
                 break;
             case FloorType.Down:
-                // Max and then Min against the same cameraOldPos.y always give cameraOldPos.y. In
-                // Down scrolling the follow result has no vertical effect, and the camera only
-                // sinks by cameraScrollSpeed * deltaTime each frame.
-                _pos = new Vector2(_pos.x, Mathf.Max(_pos.y, cameraOldPos.y));
+                // Min against cameraOldPos.y keeps the camera from rising. In Down scrolling the
+                // camera follows the player down and also sinks by cameraScrollSpeed * deltaTime
+                // each frame.
+                _pos = new Vector2(_pos.x, Mathf.Min(_pos.y, cameraOldPos.y));
                 _pos = new Vector2(_pos.x, Mathf.Min(_pos.y, cameraOldPos.y)) - Vector2.up * cameraScrollSpeed * Time.deltaTime;
                 break;
             case FloorType.DownInfinity:
-                _pos = new Vector2(_pos.x, Mathf.Max(_pos.y, cameraOldPos.y));
+                _pos = new Vector2(_pos.x, Mathf.Min(_pos.y, cameraOldPos.y));
                 _pos = new Vector2(_pos.x, Mathf.Min(_pos.y, cameraOldPos.y)) - Vector2.up * cameraScrollSpeed * Time.deltaTime;
                 break;
             case FloorType.Right:
@@ -940,9 +940,9 @@ public class Maingame : MonoBehaviour
                         _pos = new Vector2(_pos.x, Mathf.Max(_pos.y, cameraOldPos.y)) + Vector2.up * cameraScrollSpeed * Time.deltaTime;
                         break;
                     case ClearTypeEnum.FixedDown:
-                        // Same as Down: y is pinned to the previous camera y before the scroll
+                        // Same as Down: y is capped at the previous camera y before the scroll
                         // step is subtracted.
-                        _pos = new Vector2(_pos.x, Mathf.Max(_pos.y, cameraOldPos.y));
+                        _pos = new Vector2(_pos.x, Mathf.Min(_pos.y, cameraOldPos.y));
                         _pos = new Vector2(_pos.x, Mathf.Min(_pos.y, cameraOldPos.y)) - Vector2.up * cameraScrollSpeed * Time.deltaTime;
                         break;
                     case ClearTypeEnum.FixedLeft:

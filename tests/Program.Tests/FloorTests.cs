@@ -73,6 +73,11 @@ namespace Program.Tests
                 m_game.Run("click Maingame.YesNextFloor", "wait 10", "click Maingame.ChangeFloorNextButton");
                 Until(() => Playing);
             }
+            // the view follows a player who falls faster than it scrolls
+            var view = CameraController.I.transform.position.y;
+            Player.I.transform.position += Vector3.down * 600;
+            m_game.Run("wait 1");
+            Assert.True(CameraController.I.transform.position.y < view - 300);
             var goal = (M.m_fixedStage.targetPos.y + 18) * 60;
             Player.I.transform.position = new Vector3(Player.I.transform.position.x, goal + 10, 0);
             m_game.Run("wait 1");
