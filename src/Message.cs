@@ -162,6 +162,7 @@ public class Message : MonoBehaviour
                         m_message[j] = m_message[j + 1];
                         m_isLong[j] = m_isLong[j + 1];
                     }
+                    m_message[m_message.Length - 1] = null;
                     _loopNum++;
                 }
                 StartMessage(m_message[0], m_isLong[0], _isWhite, true);
@@ -175,6 +176,7 @@ public class Message : MonoBehaviour
                         m_message[j] = m_message[j + 1];
                         m_isLong[j] = m_isLong[j + 1];
                     }
+                    m_message[m_message.Length - 1] = null;
                     _loopNum++;
                 }
                 _end = true;
