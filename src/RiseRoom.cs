@@ -367,13 +367,12 @@ public class RiseRoom : MonoBehaviour
             m_ischeckTrap = false;
         }
 
-        // Water uses unsigned y, (m_height + 1) * 60, unlike the other placements that multiply by
-        // wallDirection.
+        // Water uses y = (m_height + 1) * 60 * wallDirection, like the other placements.
         if(GameManager.I.StageNumToWallType(Maingame.I.stageNum) == Wall.TypeEnum.Water)
         {
             for (int _x = m_leftWallPos + 1; _x < m_rightWallPos; _x++)
             {
-                Vector2 _pos = new Vector2(_x*60, (m_height + 1) * 60);
+                Vector2 _pos = new Vector2(_x*60, (m_height + 1) * 60 * wallDirection);
 
                 TrapManager.I.SetTrap(TrapManager.Type.Water2, _pos, 1, 0, false);
             }
