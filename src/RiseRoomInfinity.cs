@@ -448,7 +448,7 @@ public class RiseRoomInfinity : MonoBehaviour
         {
             for (int i = m_leftWallPos + 1; i < m_rightWallPos; i++)
             {
-                Vector2 pos = new Vector2(i * 60, (m_height + 1) * 60);
+                Vector2 pos = new Vector2(i * 60, (m_height + 1) * 60 * wallDirection);
                 TrapManager.I.SetTrap(TrapManager.Type.Water2, pos);
             }
         }
