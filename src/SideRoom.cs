@@ -467,7 +467,7 @@ public class SideRoom : MonoBehaviour
             Vector2 _pos;
             for (int i = m_downWallPos + 1; i < m_upWallPos; i++)
             {
-                _pos = new Vector2((i * 60), (m_sideOffset + 1) * 60);
+                _pos = new Vector2((m_sideOffset + 1) * 60 * wallDirection, i * 60);
                 TrapManager.I.SetTrap(TrapManager.Type.Water2, _pos, 1f, 0, false);
             }
         }
