@@ -396,7 +396,7 @@ public class SideRoomInfinity : MonoBehaviour
         {
             for (int i = m_downWallPos + 1; i < m_upWallPos; i++)
             {
-                Vector2 _pos_2 = new Vector2(i * 60, (m_sideOffset + 1) * 60);
+                Vector2 _pos_2 = new Vector2((m_sideOffset + 1) * 60 * wallDirection, i * 60);
                 TrapManager.I.SetTrap(TrapManager.Type.Water2, _pos_2, 1f, 0, false);
             }
         }
@@ -544,7 +544,7 @@ public class SideRoomInfinity : MonoBehaviour
             GameObject _cube;
             _cube = Instantiate(m_targetPoint);
             _cube.transform.parent = gameObject.transform;
-            _cube.transform.position = new Vector3(m_sideOffset * 60, (m_upWallPos + m_downWallPos) / 2.0f * 60, -200);
+            _cube.transform.position = new Vector3(m_sideOffset * 60 * wallDirection, (m_upWallPos + m_downWallPos) / 2.0f * 60, -200);
         }
     }
     public float m_cameraScrollSpeed;
