@@ -265,9 +265,14 @@ public class Tutorial : MonoBehaviour
         {
             if (m_screen != GameManager.I.screenState)
             {
-                // Stopping the timer here keeps it from calling EndTutorial a second time.
+                // Stopping the timer here keeps it from calling EndTutorial a second time. The
+                // waiter stops too, and the hints it held are dropped: none was marked as seen, so
+                // each comes again when its screen next asks for it.
                 StopCoroutine(m_ienumerator);
                 StopAllCoroutines();
+                m_waitTutorialIEnumerator = null;
+                m_screenList.Clear();
+                m_specialList.Clear();
                 EndTutorial();
             }
             yield return null;
