@@ -914,11 +914,9 @@ public class Maingame : MonoBehaviour
                 // Min against cameraOldPos.y keeps the camera from rising. In Down scrolling the
                 // camera follows the player down and also sinks by cameraScrollSpeed * deltaTime
                 // each frame.
-                _pos = new Vector2(_pos.x, Mathf.Min(_pos.y, cameraOldPos.y));
                 _pos = new Vector2(_pos.x, Mathf.Min(_pos.y, cameraOldPos.y)) - Vector2.up * cameraScrollSpeed * Time.deltaTime;
                 break;
             case FloorType.DownInfinity:
-                _pos = new Vector2(_pos.x, Mathf.Min(_pos.y, cameraOldPos.y));
                 _pos = new Vector2(_pos.x, Mathf.Min(_pos.y, cameraOldPos.y)) - Vector2.up * cameraScrollSpeed * Time.deltaTime;
                 break;
             case FloorType.Right:
@@ -942,7 +940,6 @@ public class Maingame : MonoBehaviour
                     case ClearTypeEnum.FixedDown:
                         // Same as Down: y is capped at the previous camera y before the scroll
                         // step is subtracted.
-                        _pos = new Vector2(_pos.x, Mathf.Min(_pos.y, cameraOldPos.y));
                         _pos = new Vector2(_pos.x, Mathf.Min(_pos.y, cameraOldPos.y)) - Vector2.up * cameraScrollSpeed * Time.deltaTime;
                         break;
                     case ClearTypeEnum.FixedLeft:
