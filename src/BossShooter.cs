@@ -181,7 +181,7 @@ public class BossShooter : MonoBehaviour
             }
         }
 
-        yield return StartCoroutine(FarObjManager.I.Init((Vector2)new Vector2(xOffset, Player.I.transform.position.y - 0), -10 * wallDirection, (m_targetXpos + 5) * wallDirection, Maingame.I.StageNumToFloorType(), GameManager.I.StageNumToWallType(Maingame.I.stageNum)));
+        yield return StartCoroutine(FarObjManager.I.Init(new Vector2(xOffset, Player.I.transform.position.y - 0), -10 * wallDirection, (m_targetXpos + 5) * wallDirection, Maingame.I.StageNumToFloorType(), GameManager.I.StageNumToWallType(Maingame.I.stageNum)));
         yield return new WaitForSeconds(0.1f);
         Maingame.I.m_isEndChangeFloor = true;
         // The score baseline is the spawn x in scroll-direction units, so score starts at 0 and

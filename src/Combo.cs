@@ -63,19 +63,19 @@ public class Combo : MonoBehaviour
 			this.m_sEffect[1].SetActive(false);
 			this.m_lEffect[0].SetActive(true);
 			this.m_lEffect[1].SetActive(true);
-			this.m_lEffect[0].transform.rotation = Quaternion.Euler(0f, 0f, (float)UnityEngine.Random.Range(0, 360));
-			this.m_lEffect[1].transform.rotation = Quaternion.Euler(0f, 0f, (float)UnityEngine.Random.Range(0, 360));
+			this.m_lEffect[0].transform.rotation = Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(0, 360));
+			this.m_lEffect[1].transform.rotation = Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(0, 360));
 			this.m_lNum[0].sprite = this.m_lNumSprite[this.m_ComboNum % 10];
 			this.m_lNum[1].sprite = this.m_lNumSprite[this.m_ComboNum / 10];
 			// Small random offsets make each digit jitter; Random.Range with ints excludes the
 			// upper bound, so -7..7.
-			this.m_lNum[0].rectTransform.localPosition = new Vector3((float)UnityEngine.Random.Range(-7, 8), (float)UnityEngine.Random.Range(-7, 8), 0f);
-			this.m_lNum[1].rectTransform.localPosition = new Vector3((float)(UnityEngine.Random.Range(-7, 8) - 32), (float)UnityEngine.Random.Range(-7, 8), 0f);
+			this.m_lNum[0].rectTransform.localPosition = new Vector3(UnityEngine.Random.Range(-7, 8), UnityEngine.Random.Range(-7, 8), 0f);
+			this.m_lNum[1].rectTransform.localPosition = new Vector3(UnityEngine.Random.Range(-7, 8) - 32, UnityEngine.Random.Range(-7, 8), 0f);
 			// Effects sit midway between the two digits, so they must be placed after the digits
 			// have moved.
 			this.m_lEffect[0].transform.position = (this.m_lNum[0].transform.position + this.m_lNum[1].transform.position) / 2f;
 			this.m_lEffect[1].transform.position = this.m_lEffect[0].transform.position;
-			this.m_lzan.rectTransform.localPosition = new Vector3((float)(UnityEngine.Random.Range(-7, 8) + 28), (float)(UnityEngine.Random.Range(-7, 8) - 12), 0f);
+			this.m_lzan.rectTransform.localPosition = new Vector3(UnityEngine.Random.Range(-7, 8) + 28, UnityEngine.Random.Range(-7, 8) - 12, 0f);
 		}
 		else
 		{
@@ -85,15 +85,15 @@ public class Combo : MonoBehaviour
 			this.m_sEffect[1].SetActive(true);
 			this.m_lEffect[0].SetActive(false);
 			this.m_lEffect[1].SetActive(false);
-			this.m_sEffect[0].transform.rotation = Quaternion.Euler(0f, 0f, (float)UnityEngine.Random.Range(0, 360));
-			this.m_sEffect[1].transform.rotation = Quaternion.Euler(0f, 0f, (float)UnityEngine.Random.Range(0, 360));
+			this.m_sEffect[0].transform.rotation = Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(0, 360));
+			this.m_sEffect[1].transform.rotation = Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(0, 360));
 			// Below 10 the single-digit layout indexes m_sNumSprite by the count directly, so it
 			// needs at least 10 entries.
 			this.m_sNum.sprite = this.m_sNumSprite[this.m_ComboNum];
-			this.m_sNum.rectTransform.localPosition = new Vector3((float)UnityEngine.Random.Range(-5, 6), (float)UnityEngine.Random.Range(-5, 6), 0f);
+			this.m_sNum.rectTransform.localPosition = new Vector3(UnityEngine.Random.Range(-5, 6), UnityEngine.Random.Range(-5, 6), 0f);
 			this.m_sEffect[0].transform.position = this.m_sNum.transform.position;
 			this.m_sEffect[1].transform.position = this.m_sNum.transform.position;
-			this.m_szan.rectTransform.localPosition = new Vector3((float)(UnityEngine.Random.Range(-5, 6) + 18), (float)(UnityEngine.Random.Range(-5, 6) - 8), 0f);
+			this.m_szan.rectTransform.localPosition = new Vector3(UnityEngine.Random.Range(-5, 6) + 18, UnityEngine.Random.Range(-5, 6) - 8, 0f);
 		}
 		// Only one Timer may run; without this stop an older countdown would end the new combo
 		// early.
@@ -126,15 +126,15 @@ public class Combo : MonoBehaviour
 			this.m_sEffect[1].SetActive(false);
 			this.m_lEffect[0].SetActive(true);
 			this.m_lEffect[1].SetActive(true);
-			this.m_lEffect[0].transform.rotation = Quaternion.Euler(0f, 0f, (float)UnityEngine.Random.Range(0, 360));
-			this.m_lEffect[1].transform.rotation = Quaternion.Euler(0f, 0f, (float)UnityEngine.Random.Range(0, 360));
+			this.m_lEffect[0].transform.rotation = Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(0, 360));
+			this.m_lEffect[1].transform.rotation = Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(0, 360));
 			this.m_lNum[0].sprite = this.m_lNumSprite[this.m_ComboNum % 10];
 			this.m_lNum[1].sprite = this.m_lNumSprite[this.m_ComboNum / 10];
-			this.m_lNum[0].rectTransform.localPosition = new Vector3((float)UnityEngine.Random.Range(-7, 8), (float)UnityEngine.Random.Range(-7, 8), 0f);
-			this.m_lNum[1].rectTransform.localPosition = new Vector3((float)(UnityEngine.Random.Range(-7, 8) - 32), (float)UnityEngine.Random.Range(-7, 8), 0f);
+			this.m_lNum[0].rectTransform.localPosition = new Vector3(UnityEngine.Random.Range(-7, 8), UnityEngine.Random.Range(-7, 8), 0f);
+			this.m_lNum[1].rectTransform.localPosition = new Vector3(UnityEngine.Random.Range(-7, 8) - 32, UnityEngine.Random.Range(-7, 8), 0f);
 			this.m_lEffect[0].transform.position = (this.m_lNum[0].transform.position + this.m_lNum[1].transform.position) / 2f;
 			this.m_lEffect[1].transform.position = this.m_lEffect[0].transform.position;
-			this.m_lzan.rectTransform.localPosition = new Vector3((float)(UnityEngine.Random.Range(-7, 8) + 28), (float)(UnityEngine.Random.Range(-7, 8) - 12), 0f);
+			this.m_lzan.rectTransform.localPosition = new Vector3(UnityEngine.Random.Range(-7, 8) + 28, UnityEngine.Random.Range(-7, 8) - 12, 0f);
 		}
 		else
 		{
@@ -144,13 +144,13 @@ public class Combo : MonoBehaviour
 			this.m_sEffect[1].SetActive(true);
 			this.m_lEffect[0].SetActive(false);
 			this.m_lEffect[1].SetActive(false);
-			this.m_sEffect[0].transform.rotation = Quaternion.Euler(0f, 0f, (float)UnityEngine.Random.Range(0, 360));
-			this.m_sEffect[1].transform.rotation = Quaternion.Euler(0f, 0f, (float)UnityEngine.Random.Range(0, 360));
+			this.m_sEffect[0].transform.rotation = Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(0, 360));
+			this.m_sEffect[1].transform.rotation = Quaternion.Euler(0f, 0f, UnityEngine.Random.Range(0, 360));
 			this.m_sNum.sprite = this.m_sNumSprite[this.m_ComboNum];
-			this.m_sNum.rectTransform.localPosition = new Vector3((float)UnityEngine.Random.Range(-5, 6), (float)UnityEngine.Random.Range(-5, 6), 0f);
+			this.m_sNum.rectTransform.localPosition = new Vector3(UnityEngine.Random.Range(-5, 6), UnityEngine.Random.Range(-5, 6), 0f);
 			this.m_sEffect[0].transform.position = this.m_sNum.transform.position;
 			this.m_sEffect[1].transform.position = this.m_sNum.transform.position;
-			this.m_szan.rectTransform.localPosition = new Vector3((float)(UnityEngine.Random.Range(-5, 6) + 18), (float)(UnityEngine.Random.Range(-5, 6) - 8), 0f);
+			this.m_szan.rectTransform.localPosition = new Vector3(UnityEngine.Random.Range(-5, 6) + 18, UnityEngine.Random.Range(-5, 6) - 8, 0f);
 		}
 		if (this.m_IEnumerator != null)
 		{

@@ -247,7 +247,7 @@ public partial class Enemy : MonoBehaviour
                     if (Random.Range(0f, 10f) < 60 * Time.deltaTime * m_speedScale)
                     {
                         Vector2 _customerPos = Player.I.transform.position;
-                        Vector2 _bulletDir = (Vector2)(_customerPos - (Vector2)this.transform.position).normalized;
+                        Vector2 _bulletDir = (_customerPos - (Vector2)transform.position).normalized;
                         BulletManager.I.SetBullet(Bullet.TypeEnum.EnemyBat, this.transform.position,
                             Mathf.Atan2(_bulletDir.y, _bulletDir.x) * Mathf.Rad2Deg, this.status.attack, Bullet.MotionEnum.Acceleration, 0, AttackStatus.OwnerEnum.EnemyBullet,
                             default, default, new Color(0.5f, 0.5f, 0.5f, 1), status.abnormalCondition, status.abnormalConditionTime, 1, 0);
@@ -409,7 +409,7 @@ public partial class Enemy : MonoBehaviour
                         // The shot fires once, when state 3 is entered. It is three sound shots:
                         // one aimed at the player and two more at +30° and -30°.
                         Vector2 _customerPos = Player.I.transform.position;
-                        Vector2 _bulletDir = (Vector2)(_customerPos - (Vector2)this.transform.position).normalized;
+                        Vector2 _bulletDir = (_customerPos - (Vector2)transform.position).normalized;
                         BulletManager.I.SetBullet(Bullet.TypeEnum.EnemySound, this.transform.position,
                             Mathf.Atan2(_bulletDir.y, _bulletDir.x) * Mathf.Rad2Deg, this.status.attack, Bullet.MotionEnum.Straight, 0, AttackStatus.OwnerEnum.EnemyBullet,
                             default, default, new Color(0.5f, 0.5f, 0.5f, 1), status.abnormalCondition, status.abnormalConditionTime, 1, 0);

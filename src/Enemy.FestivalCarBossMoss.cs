@@ -382,7 +382,7 @@ public partial class Enemy : MonoBehaviour
 			_timer += Time.deltaTime;
 			if (UnityEngine.Random.Range(0f, 5f) < 60 * Time.deltaTime)
 			{
-				EffectManager.I.StartEffect(EffectManager.effectType.Explosion, transform.position + (Vector3)new Vector3(Random.Range(-80, 80), Random.Range(-80, 80), -300), Vector3.one * Random.Range(1f, 0.5f), 0);
+				EffectManager.I.StartEffect(EffectManager.effectType.Explosion, transform.position + new Vector3(Random.Range(-80, 80), Random.Range(-80, 80), -300), Vector3.one * Random.Range(1f, 0.5f), 0);
 				CameraController.I.Shake(20, 0.2f);
 				ParticleManager.I.StartEffect(ParticleManager.TypeEnum.JumpFume, transform.position - Vector3.forward * 10 + Vector3.down * 60 + Vector3.left * UnityEngine.Random.Range(-10f, 10f), Vector3.one * UnityEngine.Random.Range(1f, 2f), 90, 2, null);
 				switch (UnityEngine.Random.Range(0, 3))
@@ -447,7 +447,7 @@ public partial class Enemy : MonoBehaviour
 
 			if (UnityEngine.Random.Range(0f, 5f) < 60 * Time.deltaTime)
 			{
-				EffectManager.I.StartEffect(EffectManager.effectType.Explosion, transform.position + (Vector3)new Vector3(Random.Range(-80, 80), Random.Range(-80, 80), -300), Vector3.one * Random.Range(1f, 0.5f), 0);
+				EffectManager.I.StartEffect(EffectManager.effectType.Explosion, transform.position + new Vector3(Random.Range(-80, 80), Random.Range(-80, 80), -300), Vector3.one * Random.Range(1f, 0.5f), 0);
 				CameraController.I.Shake(20, 0.2f);
 				ParticleManager.I.StartEffect(ParticleManager.TypeEnum.JumpFume, transform.position - Vector3.forward * 10 + Vector3.down * 60 + Vector3.left * UnityEngine.Random.Range(-10f, 10f), Vector3.one * UnityEngine.Random.Range(1f, 2f), 90, 2, null);
 				switch (UnityEngine.Random.Range(0, 3))
@@ -467,7 +467,7 @@ public partial class Enemy : MonoBehaviour
 		}
 		for (int i = 0; i < 10; i++)
 		{
-			EffectManager.I.StartEffect(EffectManager.effectType.Explosion, transform.position + (Vector3)new Vector3(Random.Range(-100, 100), Random.Range(-100, 100), -300), Vector3.one * Random.Range(1f, 0.5f), 0);
+			EffectManager.I.StartEffect(EffectManager.effectType.Explosion, transform.position + new Vector3(Random.Range(-100, 100), Random.Range(-100, 100), -300), Vector3.one * Random.Range(1f, 0.5f), 0);
 		}
 		// rigbody2D velocity is cleared before hiding, so the body does not carry momentum.
 		rigbody2D.velocity = Vector2.zero;

@@ -266,7 +266,7 @@ public partial class Enemy : MonoBehaviour
 
         // The HP bar z of -501 places it in front of the sprites. Its x scale follows the enemy's
         // facing sign so the bar mirrors with the body.
-        m_hpObj.transform.localPosition = (Vector3Int)(new Vector3Int(status.hpBarPos.x, status.hpBarPos.y, -501));
+        m_hpObj.transform.localPosition = new Vector3Int(status.hpBarPos.x, status.hpBarPos.y, -501);
         m_hpObj.SetActive(false);
         m_hpObj.transform.localScale = new Vector3(transform.localScale.x, 1, 1);
 
@@ -458,7 +458,7 @@ public partial class Enemy : MonoBehaviour
             float _redbarscale = Mathf.Lerp(3.4f * m_dispHP / status.HPMax, 3.4f * (status.HP) / status.HPMax, _time / _endTime);
             m_hpBar.transform.localScale = new Vector3(_redbarscale, 1, 1);
 
-            m_hpObj.transform.localPosition = new Vector3((float)status.hpBarPos.x, (float)status.hpBarPos.y, 0);
+            m_hpObj.transform.localPosition = new Vector3(status.hpBarPos.x, status.hpBarPos.y, 0);
             // The world position is snapped to whole units. The z offset by status.id keeps
             // overlapping bars of different enemies from z-fighting.
             m_hpObj.transform.position = new Vector3(Mathf.RoundToInt(m_hpObj.transform.position.x), Mathf.RoundToInt(m_hpObj.transform.position.y), -501 - status.id * 0.5f);
@@ -479,7 +479,7 @@ public partial class Enemy : MonoBehaviour
         while (_time < _endTime)
         {
 
-            m_hpObj.transform.localPosition = new Vector3((float)status.hpBarPos.x, (float)status.hpBarPos.y, 0);
+            m_hpObj.transform.localPosition = new Vector3(status.hpBarPos.x, status.hpBarPos.y, 0);
             m_hpObj.transform.position = new Vector3(Mathf.RoundToInt(m_hpObj.transform.position.x), Mathf.RoundToInt(m_hpObj.transform.position.y), -501 - status.id * 0.5f);
             m_hpObj.transform.localScale = new Vector3(this.transform.localScale.x, 1, 1);
             _time += Time.deltaTime;

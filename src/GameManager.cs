@@ -248,7 +248,7 @@ public class GameManager : MonoBehaviour
         //解像度設定
         if (isFullScreen)
         {
-            float aspect = (float)Display.main.systemWidth / (float)Display.main.systemHeight;
+            float aspect = Display.main.systemWidth / (float)Display.main.systemHeight;
             int scaleX = Mathf.FloorToInt(Display.main.systemWidth / Settings.SCREEN_RESOLUTION_INIT.x);
             int scaleY = Mathf.FloorToInt(Display.main.systemHeight / Settings.SCREEN_RESOLUTION_INIT.y);
 

@@ -47,17 +47,17 @@ public class JumpTrack : MonoBehaviour
 		{
 			// Standard projectile formula at time t = i*0.025 + phase, e.g. dot 10 is about 0.25 s
 			// ahead. Positions are local to this object.
-			float num2 = (float)i * 0.025f + num;
+			float num2 = i * 0.025f + num;
 			float x = num2 * _vector.x * _speed;
 			float y = _vector.y * _speed * num2 - 0.5f * _gravity * Mathf.Pow(num2, 2f);
-			float z = (float)i * 0.05f;
+			float z = i * 0.05f;
 			this.m_track[i].transform.localPosition = new Vector3(x, y, z);
 			switch (_type)
 			{
 			case 0:
 				// Dots within m_visibleDistance get zero alpha so the arc starts clear of the
 				// character. Any _type other than 0 or 1 leaves the colours unchanged.
-				if (((Vector2)this.m_track[i].transform.localPosition).magnitude < (float)this.m_visibleDistance)
+				if (((Vector2)this.m_track[i].transform.localPosition).magnitude < m_visibleDistance)
 				{
 					this.m_trackSpriteRenderer[i].color = new Color(0.5f, 0.5f, 0.5f, 0f);
 				}
@@ -67,7 +67,7 @@ public class JumpTrack : MonoBehaviour
 				}
 				break;
 			case 1:
-				if (((Vector2)this.m_track[i].transform.localPosition).magnitude < (float)this.m_visibleDistance)
+				if (((Vector2)this.m_track[i].transform.localPosition).magnitude < m_visibleDistance)
 				{
 					this.m_trackSpriteRenderer[i].color = new Color(0.5f, 0f, 0.1f, 0f);
 				}

@@ -120,7 +120,7 @@ public class MainMenuFacility : MonoBehaviour
                     // index 1. For example, Smith at level 5 of 10 with 5 sprites gives 5/10*4 =
                     // 2. Endless modes have a cap of 1, so level 1 goes straight to the last
                     // sprite.
-                    m_objNum = Mathf.Max(1, Mathf.FloorToInt((float)lv / (float)MainMenuBuildUpButton.I.BuildUpMaxLv() * (m_onSprite.Length - 1)));
+                    m_objNum = Mathf.Max(1, Mathf.FloorToInt(lv / (float)MainMenuBuildUpButton.I.BuildUpMaxLv() * (m_onSprite.Length - 1)));
                 }
 
                 bool isRightView = false;
@@ -157,7 +157,7 @@ public class MainMenuFacility : MonoBehaviour
                 else
                 {
                     isSelect = true;
-                    m_objNum = Mathf.Max(1, Mathf.FloorToInt((float)lv / (float)MainMenuBuildUpButton.I.BuildUpMaxLv() * (m_onSprite.Length - 1)));
+                    m_objNum = Mathf.Max(1, Mathf.FloorToInt(lv / (float)MainMenuBuildUpButton.I.BuildUpMaxLv() * (m_onSprite.Length - 1)));
                 }
 
                 bool isRightView2 = false;
@@ -193,7 +193,7 @@ public class MainMenuFacility : MonoBehaviour
                 else
                 {
                     isSelect = true;
-                    m_objNum = Mathf.Max(1, Mathf.FloorToInt((float)lv / (float)MainMenuBuildUpButton.I.BuildUpMaxLv() * (m_onSprite.Length - 1)));
+                    m_objNum = Mathf.Max(1, Mathf.FloorToInt(lv / (float)MainMenuBuildUpButton.I.BuildUpMaxLv() * (m_onSprite.Length - 1)));
                 }
 
                 bool isRightView3 = false;
@@ -230,7 +230,7 @@ public class MainMenuFacility : MonoBehaviour
                 else
                 {
                     isSelect = true;
-                    m_objNum = Mathf.Max(1, Mathf.FloorToInt((float)lv / (float)MainMenuBuildUpButton.I.BuildUpMaxLv() * (m_onSprite.Length - 1)));
+                    m_objNum = Mathf.Max(1, Mathf.FloorToInt(lv / (float)MainMenuBuildUpButton.I.BuildUpMaxLv() * (m_onSprite.Length - 1)));
                 }
 
                 bool isRightView4 = false;
@@ -267,7 +267,7 @@ public class MainMenuFacility : MonoBehaviour
                 else
                 {
                     isSelect = true;
-                    m_objNum = Mathf.Max(1, Mathf.FloorToInt((float)lv / (float)MainMenuBuildUpButton.I.BuildUpMaxLv() * (m_onSprite.Length - 1)));
+                    m_objNum = Mathf.Max(1, Mathf.FloorToInt(lv / (float)MainMenuBuildUpButton.I.BuildUpMaxLv() * (m_onSprite.Length - 1)));
                 }
 
                 bool isRightView5 = false;
@@ -303,7 +303,7 @@ public class MainMenuFacility : MonoBehaviour
                 else
                 {
                     isSelect = true;
-                    m_objNum = Mathf.Max(1, Mathf.FloorToInt((float)lv / (float)MainMenuBuildUpButton.I.BuildUpMaxLv() * (m_onSprite.Length - 1)));
+                    m_objNum = Mathf.Max(1, Mathf.FloorToInt(lv / (float)MainMenuBuildUpButton.I.BuildUpMaxLv() * (m_onSprite.Length - 1)));
                 }
 
                 bool isRightView6 = false;
@@ -339,7 +339,7 @@ public class MainMenuFacility : MonoBehaviour
                 else
                 {
                     isSelect = true;
-                    m_objNum = Mathf.Max(1,Mathf.FloorToInt((float)lv / (float)MainMenuBuildUpButton.I.BuildUpMaxLv()*(m_onSprite.Length-1)));
+                    m_objNum = Mathf.Max(1,Mathf.FloorToInt(lv / (float)MainMenuBuildUpButton.I.BuildUpMaxLv()*(m_onSprite.Length-1)));
                 }
 
                 bool isRightView7 = false;
@@ -382,7 +382,7 @@ public class MainMenuFacility : MonoBehaviour
                 else
                 {
                     isSelect = true;
-                    m_objNum = Mathf.Max(1, Mathf.FloorToInt((float)lv / (float)MainMenuBuildUpButton.I.BuildUpMaxLv() * (m_onSprite.Length - 1)));
+                    m_objNum = Mathf.Max(1, Mathf.FloorToInt(lv / (float)MainMenuBuildUpButton.I.BuildUpMaxLv() * (m_onSprite.Length - 1)));
                 }
 
                 bool isRightView8 = false;
@@ -419,7 +419,7 @@ public class MainMenuFacility : MonoBehaviour
                 else
                 {
                     isSelect = true;
-                    m_objNum = Mathf.Max(1, Mathf.FloorToInt((float)lv / (float)MainMenuBuildUpButton.I.BuildUpMaxLv() * (m_onSprite.Length - 1)));
+                    m_objNum = Mathf.Max(1, Mathf.FloorToInt(lv / (float)MainMenuBuildUpButton.I.BuildUpMaxLv() * (m_onSprite.Length - 1)));
                 }
 
                 bool isRightView9 = false;

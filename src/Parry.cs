@@ -50,8 +50,8 @@ public class Parry : MonoBehaviour
 		CameraController.I.Shake(20f, 0.1f);
 		Bullet.TypeEnum bulletType = Bullet.TypeEnum.Knife0;
 		Player.I.UseItemAnimation(Player.I.transform.localScale, ItemData.TypeEnum.subWepon);
-		EffectManager.I.StartEffect(EffectManager.effectType.Critical1, component.transform.position - Vector3.forward * 10f, Vector3.one, (float)UnityEngine.Random.Range(-60, 60), true, null);
-		EffectManager.I.StartEffect(EffectManager.effectType.LightSmall, component.transform.position + Vector3.forward * (-Maingame.BULLETZPOS + 10f), new Vector3((float)(UnityEngine.Random.Range(0, 2) * 2 - 1), 1f, 1f), (float)UnityEngine.Random.Range(0, 90), true, null);
+		EffectManager.I.StartEffect(EffectManager.effectType.Critical1, component.transform.position - Vector3.forward * 10f, Vector3.one, UnityEngine.Random.Range(-60, 60), true, null);
+		EffectManager.I.StartEffect(EffectManager.effectType.LightSmall, component.transform.position + Vector3.forward * (-Maingame.BULLETZPOS + 10f), new Vector3(UnityEngine.Random.Range(0, 2) * 2 - 1, 1f, 1f), UnityEngine.Random.Range(0, 90), true, null);
 		// Maps each enemy projectile to a player bullet type; any type not listed is simply erased
 		// instead of reflected.
 		switch (component.type)

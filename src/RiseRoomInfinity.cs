@@ -90,7 +90,7 @@ public class RiseRoomInfinity : MonoBehaviour
         if (type == Wall.TypeEnum.Wind)
         {
             // The y part is never negative, so the wind never pushes downward.
-            var dir = new Vector2((float)Random.Range(-100, 100), (float)Random.Range(0, 20)).normalized;
+            var dir = new Vector2(Random.Range(-100, 100), Random.Range(0, 20)).normalized;
             Maingame.I.wind = dir * Maingame.WINDPOWER;
             GameManager.I.ChangeParticleFogSetting(dir * 500f, 50f, 100f);
         }
@@ -598,7 +598,7 @@ public class RiseRoomInfinity : MonoBehaviour
         {
             GameObject gameObject2 = Instantiate(m_targetPoint);
             gameObject2.transform.parent = this.gameObject.transform;
-            gameObject2.transform.position = new Vector3((float)(m_rightWallPos + m_leftWallPos) / 2f * 60f, m_height * 60 * wallDirection, -200f);
+            gameObject2.transform.position = new Vector3((m_rightWallPos + m_leftWallPos) / 2f * 60f, m_height * 60 * wallDirection, -200f);
             gameObject2.transform.rotation = Quaternion.Euler(0f, 0f, (wallDirection - 1) * 90);
         }
     }

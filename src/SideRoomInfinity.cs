@@ -614,7 +614,7 @@ public class SideRoomInfinity : MonoBehaviour
             }
             else
             {
-                m_cameraScrollSpeed = ((float)score/100f )+ 20;
+                m_cameraScrollSpeed = (score / 100f )+ 20;
             }
         }
 

@@ -118,7 +118,7 @@ public class StatusUI : MonoBehaviour {
         //　テキスト部分を中央基準で再配置
         m_hpText.rectTransform.localPosition = new Vector3(Mathf.RoundToInt(11 + width / 2.0f), 6, 0);
         m_hpTextShadow.rectTransform.localPosition = m_hpText.rectTransform.localPosition + Vector3.right;
-        m_faceAnimator.SetFloat("hpRatio", (float)Player.I.status.HP / (float)Player.I.status.HPMax);
+        m_faceAnimator.SetFloat("hpRatio", Player.I.status.HP / (float)Player.I.status.HPMax);
     }
 
     /// <summary>
@@ -172,11 +172,11 @@ public class StatusUI : MonoBehaviour {
                 }
                 break;
             case FaceEnum.Attack:
-                m_faceAnimator.SetFloat("hpRatio", (float)Player.I.status.HP / (float)Player.I.status.HPMax);
+                m_faceAnimator.SetFloat("hpRatio", Player.I.status.HP / (float)Player.I.status.HPMax);
                 m_faceAnimator.Play("attack", 0, 0f);
                 break;
             case FaceEnum.Damage:
-                m_faceAnimator.SetFloat("hpRatio", (float)Player.I.status.HP / (float)Player.I.status.HPMax);
+                m_faceAnimator.SetFloat("hpRatio", Player.I.status.HP / (float)Player.I.status.HPMax);
                 m_faceAnimator.Play("damage", 0, 0f);
                 break;
         }
@@ -332,7 +332,7 @@ public class StatusUI : MonoBehaviour {
         }
         m_fireBarBase.rectTransform.sizeDelta = new Vector2(width + 22, 12);
         // Width is fixed at 100 and scaled by /200, so fire 100 fills 0.5.
-        m_fireBar.fillAmount = ((float)Player.I.status.fire) / 100.0f * (width / 200.0f);
+        m_fireBar.fillAmount = Player.I.status.fire / 100.0f * (width / 200.0f);
         m_fireBarGray.fillAmount = m_fireBar.fillAmount;
     }
 

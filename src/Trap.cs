@@ -101,15 +101,15 @@ public class Trap : MonoBehaviour
 		}
 		// Depth scaling, for example stage 6 gives 6 / 2 + 1 = 4, so the default -10 becomes -40.
 		// Integer stageNum is cast first, so odd stages give halves.
-		float addNum = (float)Maingame.I.stageNum / 2f + 1f;
+		float addNum = Maingame.I.stageNum / 2f + 1f;
 		Maingame.FloorType floorType = Maingame.I.StageNumToFloorType();
 		if (floorType == Maingame.FloorType.UpInfinity || floorType == Maingame.FloorType.DownInfinity)
 		{
-			addNum = (float)RiseRoomInfinity.I.score / 100f + 1f;
+			addNum = RiseRoomInfinity.I.score / 100f + 1f;
 		}
 		else if (floorType == Maingame.FloorType.RightInfinity || floorType == Maingame.FloorType.LeftInfinity)
 		{
-			addNum = (float)SideRoomInfinity.I.score / 100f + 1f;
+			addNum = SideRoomInfinity.I.score / 100f + 1f;
 		}
 		this.attack.Init(new AttackStatus(attack * addNum, attackNum, AttackStatus.OwnerEnum.Trap, false, ab, abLength, isAttackStay, false), true);
 		bool isCheckErace = _isCheckErace;
@@ -485,7 +485,7 @@ public class Trap : MonoBehaviour
 			bool flag = timer > 40f;
 			if (flag)
 			{
-				timer = (float)UnityEngine.Random.Range(0, 30);
+				timer = UnityEngine.Random.Range(0, 30);
 				ItemManager.I.SetItem(new ItemStatus(ItemDataBase.I.ItemKeyToID("松明"), false, 0, false, false, 0, ItemData.Skill.Null, ItemData.Skill.Null, ItemData.Skill.Null, ItemData.Skill.Null, ItemData.Skill.Null, false, -1), base.transform.position + _offsetPos, false, true, -1);
 			}
 			timer += Time.deltaTime;
