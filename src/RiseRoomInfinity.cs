@@ -188,14 +188,14 @@ public class RiseRoomInfinity : MonoBehaviour
                 }
                 m_wallBase[jj].SetActive(true);
                 m_wallBaseBlack[jj].SetActive(true);
-                GameObject gameObject = m_wallBase[jj];
-                GameObject gameObject2 = m_wallBaseBlack[jj];
-                gameObject.transform.parent = this.gameObject.transform;
-                gameObject.transform.position = new Vector3(3000f, i * 60 * wallDirection, -100f);
-                gameObject.transform.localScale = new Vector3(30f, 1f, 1f);
-                gameObject2.transform.parent = this.gameObject.transform;
-                gameObject2.transform.position = new Vector3(3000f, i*60 * wallDirection, -100f);
-                gameObject2.transform.localScale = new Vector3(30f, 1f, 1f);
+                GameObject wallBase = m_wallBase[jj];
+                GameObject wallBaseBlack = m_wallBaseBlack[jj];
+                wallBase.transform.parent = this.gameObject.transform;
+                wallBase.transform.position = new Vector3(3000f, i * 60 * wallDirection, -100f);
+                wallBase.transform.localScale = new Vector3(30f, 1f, 1f);
+                wallBaseBlack.transform.parent = this.gameObject.transform;
+                wallBaseBlack.transform.position = new Vector3(3000f, i*60 * wallDirection, -100f);
+                wallBaseBlack.transform.localScale = new Vector3(30f, 1f, 1f);
             }
         }
 
@@ -299,21 +299,21 @@ public class RiseRoomInfinity : MonoBehaviour
         }
 
         //--------------------左の壁----------------------
-        int num = 0;
+        int slot = 0;
         for (int j = 0; j < m_wallBase.Length; j++)
         {
             if (!m_wallBase[j].activeSelf)
             {
-                num = j;
+                slot = j;
                 break;
             }
         }
-        m_wallBase[num].SetActive(true);
-        m_wallBaseBlack[num].SetActive(true);
-        var obj4 = m_wallBase[num];
-        var obj5 = m_wallBaseBlack[num];
-        obj4.transform.parent = gameObject.transform;
-        obj5.transform.parent = gameObject.transform;
+        m_wallBase[slot].SetActive(true);
+        m_wallBaseBlack[slot].SetActive(true);
+        var wallBase = m_wallBase[slot];
+        var wallBaseBlack = m_wallBaseBlack[slot];
+        wallBase.transform.parent = gameObject.transform;
+        wallBaseBlack.transform.parent = gameObject.transform;
         // A special wall appears at a 1 in 40 chance and only if the same column in the previous
         // row is solid. The base is then pushed out one more cell to make room for it, and the
         // cell is marked 3.
@@ -323,44 +323,44 @@ public class RiseRoomInfinity : MonoBehaviour
             {
                 if (!m_wall[j].gameObject.activeSelf)
                 {
-                    num = j;
+                    slot = j;
                     break;
                 }
             }
-            m_wall[num].gameObject.SetActive(true);
-            var wall2 = m_wall[num];
+            m_wall[slot].gameObject.SetActive(true);
+            var wall2 = m_wall[slot];
             wall2.transform.parent = gameObject.transform;
             wall2.transform.position = new Vector3(m_leftWallPos * 60, (m_height + 1) * 60 * wallDirection, -100.5f);
             wall2.InitSpecial();
-            obj4.transform.position = new Vector3((m_leftWallPos - 8) * 60, (m_height + 1) * 60 * wallDirection, -100f);
-            obj5.transform.position = new Vector3((m_leftWallPos - 9) * 60, (m_height + 1) * 60 * wallDirection, -100f);
+            wallBase.transform.position = new Vector3((m_leftWallPos - 8) * 60, (m_height + 1) * 60 * wallDirection, -100f);
+            wallBaseBlack.transform.position = new Vector3((m_leftWallPos - 9) * 60, (m_height + 1) * 60 * wallDirection, -100f);
 
             m_mapData[2][m_leftWallPos] = 3;
         }
         else
         {
-            obj4.transform.position = new Vector3((m_leftWallPos - 7) * 60, (m_height + 1) * 60 * wallDirection, -100f);
-            obj5.transform.position = new Vector3((m_leftWallPos - 8) * 60, (m_height + 1) * 60 * wallDirection, -100f);
+            wallBase.transform.position = new Vector3((m_leftWallPos - 7) * 60, (m_height + 1) * 60 * wallDirection, -100f);
+            wallBaseBlack.transform.position = new Vector3((m_leftWallPos - 8) * 60, (m_height + 1) * 60 * wallDirection, -100f);
         }
 
-        obj4.transform.localScale = new Vector3(15f, 1f, 1f);
-        obj5.transform.localScale = new Vector3(15f, 1f, 1f);
+        wallBase.transform.localScale = new Vector3(15f, 1f, 1f);
+        wallBaseBlack.transform.localScale = new Vector3(15f, 1f, 1f);
 
         //--------------------右の壁------------------------
         for (int j = 0; j < m_wallBase.Length; j++)
         {
             if (!m_wallBase[j].activeSelf)
             {
-                num = j;
+                slot = j;
                 break;
             }
         }
-        m_wallBase[num].SetActive(true);
-        m_wallBaseBlack[num].SetActive(true);
-        obj4 = m_wallBase[num];
-        obj5 = m_wallBaseBlack[num];
-        obj4.transform.parent = gameObject.transform;
-        obj5.transform.parent = gameObject.transform;
+        m_wallBase[slot].SetActive(true);
+        m_wallBaseBlack[slot].SetActive(true);
+        wallBase = m_wallBase[slot];
+        wallBaseBlack = m_wallBaseBlack[slot];
+        wallBase.transform.parent = gameObject.transform;
+        wallBaseBlack.transform.parent = gameObject.transform;
         // This is the mirror of the left wall: the base sits seven cells outward, or eight when a
         // special wall takes the edge cell.
         if (Random.Range(0, 40) == 0 && m_mapData[1][m_rightWallPos] == 0 && Maingame.I.WallOriginal.IsSpecial())
@@ -369,51 +369,51 @@ public class RiseRoomInfinity : MonoBehaviour
             {
                 if (!m_wall[j].gameObject.activeSelf)
                 {
-                    num = j;
+                    slot = j;
                     break;
                 }
             }
-            m_wall[num].gameObject.SetActive(true);
-            var wall3 = m_wall[num];
+            m_wall[slot].gameObject.SetActive(true);
+            var wall3 = m_wall[slot];
             wall3.transform.parent = gameObject.transform;
             wall3.transform.position = new Vector3(m_rightWallPos * 60, (m_height + 1) * 60 * wallDirection, -100.5f);
             wall3.InitSpecial();
-            obj4.transform.position = new Vector3((m_rightWallPos + 8) * 60, (m_height + 1) * 60 * wallDirection, -100f);
-            obj5.transform.position = new Vector3((m_rightWallPos + 9) * 60, (m_height + 1) * 60 * wallDirection, -100f);
+            wallBase.transform.position = new Vector3((m_rightWallPos + 8) * 60, (m_height + 1) * 60 * wallDirection, -100f);
+            wallBaseBlack.transform.position = new Vector3((m_rightWallPos + 9) * 60, (m_height + 1) * 60 * wallDirection, -100f);
             m_mapData[2][m_rightWallPos] = 3;
         }
         else
         {
-            obj4.transform.position = new Vector3((m_rightWallPos + 7) * 60, (m_height + 1) * 60 * wallDirection, -100f);
-            obj5.transform.position = new Vector3((m_rightWallPos + 8) * 60, (m_height + 1) * 60 * wallDirection, -100f);
+            wallBase.transform.position = new Vector3((m_rightWallPos + 7) * 60, (m_height + 1) * 60 * wallDirection, -100f);
+            wallBaseBlack.transform.position = new Vector3((m_rightWallPos + 8) * 60, (m_height + 1) * 60 * wallDirection, -100f);
         }
-        obj4.transform.localScale = new Vector3(15f, 1f, 1f);
-        obj5.transform.localScale = new Vector3(15f, 1f, 1f);
+        wallBase.transform.localScale = new Vector3(15f, 1f, 1f);
+        wallBaseBlack.transform.localScale = new Vector3(15f, 1f, 1f);
 
 
         //-------------------------足場-------------------------
         if (m_rightWallPos - m_leftWallPos >= 4 && Random.Range(0, 3) == 0 && m_height > m_startHurdleYpos)
         {
-            int num3 = Random.Range(m_leftWallPos + 2, m_rightWallPos - 1);
+            int islandX = Random.Range(m_leftWallPos + 2, m_rightWallPos - 1);
             if (m_islandXPos != -1)
             {
-                num3 = m_islandXPos;
+                islandX = m_islandXPos;
             }
-            m_mapData[2][num3] = 0;
+            m_mapData[2][islandX] = 0;
             for (int j = 0; j < m_wallBase.Length; j++)
             {
                 if (!m_wallBase[j].activeSelf)
                 {
-                    num = j;
+                    slot = j;
                     break;
                 }
             }
-            m_wallBase[num].SetActive(true);
-            obj4 = m_wallBase[num];
-            obj4.transform.parent = gameObject.transform;
-            obj4.transform.position = new Vector3(num3 * 60, (m_height + 1) * 60 * wallDirection, -100f);
-            obj4.transform.localScale = new Vector3(1f, 1f, 1f);
-            m_islandXPos = num3;
+            m_wallBase[slot].SetActive(true);
+            wallBase = m_wallBase[slot];
+            wallBase.transform.parent = gameObject.transform;
+            wallBase.transform.position = new Vector3(islandX * 60, (m_height + 1) * 60 * wallDirection, -100f);
+            wallBase.transform.localScale = new Vector3(1f, 1f, 1f);
+            m_islandXPos = islandX;
         }
         else
         {
@@ -426,10 +426,10 @@ public class RiseRoomInfinity : MonoBehaviour
         {
             m_mapData[2][(int)m_playerStartOffset.x] = 0;
 
-            obj4 = Instantiate(Maingame.I.wallBase);
-            obj4.transform.parent = gameObject.transform;
-            obj4.transform.position = new Vector3((int)m_playerStartOffset.x * 60, (m_height + 1)*60 * wallDirection, -100f);
-            obj4.transform.localScale = new Vector3(1f, 1f, 1f);
+            wallBase = Instantiate(Maingame.I.wallBase);
+            wallBase.transform.parent = gameObject.transform;
+            wallBase.transform.position = new Vector3((int)m_playerStartOffset.x * 60, (m_height + 1)*60 * wallDirection, -100f);
+            wallBase.transform.localScale = new Vector3(1f, 1f, 1f);
         }
 
 
@@ -463,12 +463,12 @@ public class RiseRoomInfinity : MonoBehaviour
         // An item appears at a 1 in 5 chance, and only in an open cell of the new row.
         if (Random.Range(0, nn) == 0 && m_height > m_startHurdleYpos)
         {
-            var num5 = Random.Range(m_leftWallPos + 1, m_rightWallPos);
-            if (m_mapData[2][num5] != 0)
+            var dropX = Random.Range(m_leftWallPos + 1, m_rightWallPos);
+            if (m_mapData[2][dropX] != 0)
             {
                 ItemManager.I.SetItem(
                     Inventory.I.DropItem(Inventory.DropItemType.Stage, EnemyStatus.TypeEnum.Fly0),
-                    new Vector2Int(num5 * 60, (m_height + 1) * 60 * wallDirection),
+                    new Vector2Int(dropX * 60, (m_height + 1) * 60 * wallDirection),
                     false);
             }
         }
@@ -512,13 +512,13 @@ public class RiseRoomInfinity : MonoBehaviour
                     m_checkData[l][k] = m_mapData[1 + k - 1][j + l - 1];
                 }
             }
-            int num6 = 0;
+            int around = 0;
             // Row 1 + wallDirection is the next row in the travel direction, so bit 1 always means
             // "ahead" whether climbing or falling. The bits are ahead 1, right 2, behind 4 and
             // left 8; e.g. open cells ahead and to the left give 9.
             if (m_mapData[1 + wallDirection][j] != 0)
             {
-                num6++;
+                around++;
                 if (m_height > m_startHurdleYpos && m_mapData[1 + wallDirection][j] == 1)
                 {
                     TrapManager.I.CheckWallTrapInfinity(0, new Vector2(j, m_height * wallDirection));
@@ -527,7 +527,7 @@ public class RiseRoomInfinity : MonoBehaviour
             }
             if (m_mapData[1][j + 1] != 0)
             {
-                num6 += 2;
+                around += 2;
                 if (m_height > m_startHurdleYpos && m_mapData[1][j + 1] == 1)
                 {
                     TrapManager.I.CheckWallTrapInfinity(1, new Vector2(j, m_height * wallDirection));
@@ -536,7 +536,7 @@ public class RiseRoomInfinity : MonoBehaviour
             }
             if (m_mapData[1 - wallDirection][j] != 0)
             {
-                num6 += 4;
+                around += 4;
                 if (m_height > m_startHurdleYpos && m_mapData[1 - wallDirection][j] == 1)
                 {
                     TrapManager.I.CheckWallTrapInfinity(2, new Vector2(j, m_height * wallDirection));
@@ -545,35 +545,35 @@ public class RiseRoomInfinity : MonoBehaviour
             }
             if (m_mapData[1][j - 1] != 0)
             {
-                num6 += 8;
+                around += 8;
                 if (m_height > m_startHurdleYpos && m_mapData[1][j - 1] == 1)
                 {
                     TrapManager.I.CheckWallTrapInfinity(3, new Vector2(j, m_height * wallDirection));
                     EnemyManager.I.CheckWallEnemy(3, j, -m_height * wallDirection, Vector2.zero, Vector2.zero);
                 }
             }
-            // num7 uses the same bit layout for the diagonal neighbours, ahead-left, ahead-right,
+            // aroundDiagonal uses the same bit layout for the diagonal neighbours, ahead-left, ahead-right,
             // behind-right and behind-left, so the tile can pick its corner shape.
-            var num7 = 0;
+            var aroundDiagonal = 0;
             if (m_mapData[1 + wallDirection][j - 1] != 0)
             {
-                num7 = 1;
+                aroundDiagonal = 1;
             }
             if (m_mapData[1 + wallDirection][j + 1] != 0)
             {
-                num7 += 2;
+                aroundDiagonal += 2;
             }
             if (m_mapData[1 - wallDirection][j + 1] != 0)
             {
-                num7 += 4;
+                aroundDiagonal += 4;
             }
             if (m_mapData[1 - wallDirection][j - 1] != 0)
             {
-                num7 += 8;
+                aroundDiagonal += 8;
             }
-            // A solid cell with no open orthogonal neighbour gets no tile, even if num7 shows an
+            // A solid cell with no open orthogonal neighbour gets no tile, even if aroundDiagonal shows an
             // open diagonal.
-            if (num6 == 0)
+            if (around == 0)
             {
                 continue;
             }
@@ -581,25 +581,24 @@ public class RiseRoomInfinity : MonoBehaviour
             {
                 if (!m_wall[n].gameObject.activeSelf)
                 {
-                    num = n;
+                    slot = n;
                     break;
                 }
             }
-            m_wall[num].gameObject.SetActive(true);
-            var wall = m_wall[num];
+            m_wall[slot].gameObject.SetActive(true);
+            var wall = m_wall[slot];
             wall.transform.parent = gameObject.transform;
             wall.transform.position = new Vector3(j * 60, m_height * 60 * wallDirection, -101f);
-            wall.Init(num6, GameManager.I.StageNumToWallType(Maingame.I.stageNum), num7, 4, false);
-            int num8 = Maingame.I.stageNum;
+            wall.Init(around, GameManager.I.StageNumToWallType(Maingame.I.stageNum), aroundDiagonal, 4, false);
         }
 
         //-------------------目標到達地点--------------------
         if (m_height == m_targetYpos - 18 && Maingame.I.clearType == Maingame.ClearTypeEnum.Vertical)
         {
-            GameObject gameObject2 = Instantiate(m_targetPoint);
-            gameObject2.transform.parent = this.gameObject.transform;
-            gameObject2.transform.position = new Vector3((m_rightWallPos + m_leftWallPos) / 2f * 60f, m_height * 60 * wallDirection, -200f);
-            gameObject2.transform.rotation = Quaternion.Euler(0f, 0f, (wallDirection - 1) * 90);
+            GameObject goal = Instantiate(m_targetPoint);
+            goal.transform.parent = this.gameObject.transform;
+            goal.transform.position = new Vector3((m_rightWallPos + m_leftWallPos) / 2f * 60f, m_height * 60 * wallDirection, -200f);
+            goal.transform.rotation = Quaternion.Euler(0f, 0f, (wallDirection - 1) * 90);
         }
     }
 
