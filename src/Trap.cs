@@ -94,8 +94,7 @@ public class Trap : MonoBehaviour
 		}
 		// Only exactly zero keeps the default, so passing 0 cannot make a trap harmless; kinds
 		// with an attack of 0 get it from the switch.
-		bool flag = _trapAttack != 0f;
-		if (flag)
+		if (_trapAttack != 0f)
 		{
 			attack = _trapAttack;
 		}
@@ -117,16 +116,14 @@ public class Trap : MonoBehaviour
 		{
 			base.StartCoroutine(this.CheckErace());
 		}
-		bool flag2 = isFlipX;
-		if (flag2)
+		if (isFlipX)
 		{
 			this.m_sprite.flipX = (UnityEngine.Random.Range(0, 2) == 0);
 		}
 		Color color = BGObjManager.I.OffsetColor(GameManager.I.StageNumToWallType(Maingame.I.stageNum));
 		// Lerp clamps t to the range 0 to 1, so a negative z gives pure grey. With z above -100 a
 		// z of 50 gives t = 0.5; the /300 branch has a gentler slope for a z of -100 or lower.
-		bool flag3 = this.m_subSprite.transform.position.z > -100f;
-		if (flag3)
+		if (this.m_subSprite.transform.position.z > -100f)
 		{
 			this.m_subSprite.color = Color.Lerp(new Color(0.5f, 0.5f, 0.5f, 1f), color, this.m_subSprite.transform.position.z / 100f);
 		}
@@ -181,14 +178,12 @@ public class Trap : MonoBehaviour
 		// clip restarts from zero. The wait only counts while the clip is at its end.
 		while (this.gameObject.activeSelf)
 		{
-			bool flag = time > this.m_replayTime;
-			if (flag)
+			if (time > this.m_replayTime)
 			{
 				this.m_simpleAnimation.GetStateIndex((int)this.type).normalizedTime = 0f;
 				time = 0f;
 			}
-			bool flag2 = this.m_simpleAnimation.GetStateIndex((int)this.type).normalizedTime >= 1f;
-			if (flag2)
+			if (this.m_simpleAnimation.GetStateIndex((int)this.type).normalizedTime >= 1f)
 			{
 				time += Time.deltaTime;
 			}
@@ -207,10 +202,9 @@ public class Trap : MonoBehaviour
 		// Surface index from rotation: 0, 1, 2 or 3 for 0, 90, 180 or 270 degrees. It sets the
 		// bullet angle, and the sprite flips on the side walls.
 		int surface = Mathf.RoundToInt(base.transform.eulerAngles.z / 90f);
-		int num = surface;
-		if (num != 1)
+		if (surface != 1)
 		{
-			if (num == 3)
+			if (surface == 3)
 			{
 				this.m_sprite.flipX = false;
 			}
@@ -233,12 +227,11 @@ public class Trap : MonoBehaviour
 		{
 			// State 0 idles until the player is within 300 units and the delay has passed, state 1
 			// fires, and state 2 plays the clip out and returns to 0.
-			num = state;
-			if (num != 0)
+			if (state != 0)
 			{
-				if (num != 1)
+				if (state != 1)
 				{
-					if (num == 2)
+					if (state == 2)
 					{
 						if (this.m_simpleAnimation.GetStateIndex((int)this.type).normalizedTime >= 1f)
 						{
@@ -252,22 +245,19 @@ public class Trap : MonoBehaviour
 				{
 					// Once the clip passes this point it is frozen on the burning frame while
 					// bullets are emitted.
-					bool flag = this.m_simpleAnimation.GetStateIndex((int)this.type).time >= 0.16666667f && !isAttackCheck;
-					if (flag)
+					if (this.m_simpleAnimation.GetStateIndex((int)this.type).time >= 0.16666667f && !isAttackCheck)
 					{
 						isAttackCheck = true;
 						this.m_simpleAnimation.GetStateIndex((int)this.type).speed = 0f;
 						this.m_simpleAnimation.GetStateIndex((int)this.type).time = 0.18333334f;
 					}
-					bool flag2 = isAttackCheck;
-					if (flag2)
+					if (isAttackCheck)
 					{
 						attackTimer += Time.deltaTime;
 						attackLengthPlusTimer += Time.deltaTime;
 						// Fires every 0.2 s. Triggering sets attackTimer to 1, so the first bullet
 						// goes out on the first frame of burning.
-						bool flag3 = (double)attackTimer >= 0.2;
-						if (flag3)
+						if ((double)attackTimer >= 0.2)
 						{
 							float pow = 200f;
 							BulletManager.I.SetBullet(Bullet.TypeEnum.EnemyFire, base.transform.position + base.transform.up * 10f, 90 + surface * 90, -this.attack.status.attack, Bullet.MotionEnum.Straight, 0f, AttackStatus.OwnerEnum.EnemyBullet, 0, false, new Color(0.5f, 0.5f, 0.5f, 1f), this.attack.status.abnormalCondition, this.attack.status.abnormalConditionTime, 1f, pow);
@@ -275,8 +265,7 @@ public class Trap : MonoBehaviour
 						}
 						// The burst lasts a random 0.5 to 2 s, chosen once per trap, not per
 						// burst.
-						bool flag4 = attackLengthPlusTimer > attackLengthPlusInit;
-						if (flag4)
+						if (attackLengthPlusTimer > attackLengthPlusInit)
 						{
 							state = 2;
 							time = 0f;
@@ -288,12 +277,10 @@ public class Trap : MonoBehaviour
 			}
 			else
 			{
-				bool flag5 = Vector2.Distance(base.transform.position, Player.I.transform.position) < 300f;
-				if (flag5)
+				if (Vector2.Distance(base.transform.position, Player.I.transform.position) < 300f)
 				{
 					time += Time.deltaTime;
-					bool flag6 = time > this.m_replayTime;
-					if (flag6)
+					if (time > this.m_replayTime)
 					{
 						this.m_simpleAnimation.GetStateIndex((int)this.type).normalizedTime = 0f;
 						this.m_simpleAnimation.GetStateIndex((int)this.type).speed = 1f;
@@ -342,17 +329,15 @@ public class Trap : MonoBehaviour
 		// its facing; the player must be on the outward side.
 		while (!isAttack)
 		{
-			int num = surface;
-			if (num != 0)
+			if (surface != 0)
 			{
-				if (num != 1)
+				if (surface != 1)
 				{
-					if (num != 2)
+					if (surface != 2)
 					{
-						if (num == 3)
+						if (surface == 3)
 						{
-							bool flag = Mathf.Abs(base.transform.position.y - Player.I.transform.position.y) < 50f && base.transform.position.x < Player.I.transform.position.x && Player.I.transform.position.x - base.transform.position.x < 200f;
-							if (flag)
+							if (Mathf.Abs(base.transform.position.y - Player.I.transform.position.y) < 50f && base.transform.position.x < Player.I.transform.position.x && Player.I.transform.position.x - base.transform.position.x < 200f)
 							{
 								isAttack = true;
 							}
@@ -360,8 +345,7 @@ public class Trap : MonoBehaviour
 					}
 					else
 					{
-						bool flag2 = Mathf.Abs(base.transform.position.x - Player.I.transform.position.x) < 50f && base.transform.position.y > Player.I.transform.position.y && base.transform.position.y - Player.I.transform.position.y < 200f;
-						if (flag2)
+						if (Mathf.Abs(base.transform.position.x - Player.I.transform.position.x) < 50f && base.transform.position.y > Player.I.transform.position.y && base.transform.position.y - Player.I.transform.position.y < 200f)
 						{
 							isAttack = true;
 						}
@@ -369,8 +353,7 @@ public class Trap : MonoBehaviour
 				}
 				else
 				{
-					bool flag3 = Mathf.Abs(base.transform.position.y - Player.I.transform.position.y) < 50f && base.transform.position.x > Player.I.transform.position.x && base.transform.position.x - Player.I.transform.position.x < 200f;
-					if (flag3)
+					if (Mathf.Abs(base.transform.position.y - Player.I.transform.position.y) < 50f && base.transform.position.x > Player.I.transform.position.x && base.transform.position.x - Player.I.transform.position.x < 200f)
 					{
 						isAttack = true;
 					}
@@ -378,8 +361,7 @@ public class Trap : MonoBehaviour
 			}
 			else
 			{
-				bool flag4 = Mathf.Abs(base.transform.position.x - Player.I.transform.position.x) < 50f && base.transform.position.y < Player.I.transform.position.y && Player.I.transform.position.y - base.transform.position.y < 200f;
-				if (flag4)
+				if (Mathf.Abs(base.transform.position.x - Player.I.transform.position.x) < 50f && base.transform.position.y < Player.I.transform.position.y && Player.I.transform.position.y - base.transform.position.y < 200f)
 				{
 					isAttack = true;
 				}
@@ -411,17 +393,14 @@ public class Trap : MonoBehaviour
 		float time = 0f;
 		for (;;)
 		{
-			int num = state;
-			if (num != 0)
+			if (state != 0)
 			{
-				if (num == 1)
+				if (state == 1)
 				{
-					bool flag = Vector2.Distance(base.transform.position, Player.I.transform.position) > 60f;
-					if (flag)
+					if (Vector2.Distance(base.transform.position, Player.I.transform.position) > 60f)
 					{
 						time += Time.deltaTime;
-						bool flag2 = visibleTime < time;
-						if (flag2)
+						if (visibleTime < time)
 						{
 							this.type = TrapManager.Type.vanishStoneVisible;
 							this.m_simpleAnimation.PlayIndex((int)this.type);
@@ -436,8 +415,7 @@ public class Trap : MonoBehaviour
 			else
 			{
 				time += Time.deltaTime;
-				bool flag3 = vanishTime < time;
-				if (flag3)
+				if (vanishTime < time)
 				{
 					this.type = TrapManager.Type.vanishStoneVanish;
 					this.m_simpleAnimation.PlayIndex((int)this.type);
@@ -448,8 +426,7 @@ public class Trap : MonoBehaviour
 				}
 				// Index 27 is read directly rather than through this.type. Once that clip nears
 				// its end, the stone returns to its idle animation.
-				bool flag4 = (double)this.m_simpleAnimation.GetStateIndex(27).normalizedTime > 0.98;
-				if (flag4)
+				if ((double)this.m_simpleAnimation.GetStateIndex(27).normalizedTime > 0.98)
 				{
 					this.type = TrapManager.Type.vanishStone;
 					this.m_simpleAnimation.PlayIndex((int)this.type);
@@ -482,8 +459,7 @@ public class Trap : MonoBehaviour
 		float timer = 40f;
 		for (;;)
 		{
-			bool flag = timer > 40f;
-			if (flag)
+			if (timer > 40f)
 			{
 				timer = UnityEngine.Random.Range(0, 30);
 				ItemManager.I.SetItem(new ItemStatus(ItemDataBase.I.ItemKeyToID("松明"), false, 0, false, false, 0, ItemData.Skill.Null, ItemData.Skill.Null, ItemData.Skill.Null, ItemData.Skill.Null, ItemData.Skill.Null, false, -1), base.transform.position + _offsetPos, false, true, -1);
@@ -500,8 +476,7 @@ public class Trap : MonoBehaviour
 		while (true)
 		{
 			timer += Time.deltaTime;
-			bool flag = timer > 0.5f;
-			if (flag)
+			if (timer > 0.5f)
 			{
 				timer = 0f;
 				// Pushed forward 10 units on z so the bubbles draw in front of the trap.
