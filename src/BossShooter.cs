@@ -288,11 +288,11 @@ public class BossShooter : MonoBehaviour
         m_wallBase[index].SetActive(true);
         m_wallBaseBlack[index].SetActive(true);
 
-        var obj = m_wallBase[index];
-        var objB = m_wallBaseBlack[index];
+        var wallBase = m_wallBase[index];
+        var wallBaseBlack = m_wallBaseBlack[index];
 
-        obj.transform.parent = base.gameObject.transform;
-        objB.transform.parent = base.gameObject.transform;
+        wallBase.transform.parent = base.gameObject.transform;
+        wallBaseBlack.transform.parent = base.gameObject.transform;
 
 
 
@@ -312,26 +312,26 @@ public class BossShooter : MonoBehaviour
             }
 
             m_wall[index].gameObject.SetActive(true);
-            Wall obj2 = m_wall[index];
-            obj2.transform.parent = base.gameObject.transform;
+            Wall specialWall = m_wall[index];
+            specialWall.transform.parent = base.gameObject.transform;
             // Worked position: m_sideOffset = 10, m_downWallPos = 18, wallDirection = 1 gives x =
             // 660 and y = 1080, on a 60-unit grid.
-            obj2.transform.position = new Vector3((m_sideOffset + 1) * 60 * wallDirection, m_downWallPos * 60, -100.5f);
-            obj2.InitSpecial();
+            specialWall.transform.position = new Vector3((m_sideOffset + 1) * 60 * wallDirection, m_downWallPos * 60, -100.5f);
+            specialWall.InitSpecial();
 
-            obj.transform.position = new Vector3((m_sideOffset + 1) * 60 * wallDirection, (m_downWallPos - 8) * 60, -100);
-            objB.transform.position = new Vector3((m_sideOffset + 1) * 60 * wallDirection, (m_downWallPos - 9) * 60, -100);
+            wallBase.transform.position = new Vector3((m_sideOffset + 1) * 60 * wallDirection, (m_downWallPos - 8) * 60, -100);
+            wallBaseBlack.transform.position = new Vector3((m_sideOffset + 1) * 60 * wallDirection, (m_downWallPos - 9) * 60, -100);
             m_mapData[2][m_downWallPos] = 3;
         }
         else
         {
-            obj.transform.position = new Vector3((m_sideOffset + 1) * 60 * wallDirection, (m_downWallPos - 7) * 60, -100);//下地にあわせて召喚
-            objB.transform.position = new Vector3((m_sideOffset + 1) * 60 * wallDirection, (m_downWallPos - 8) * 60, -100);//下地にあわせて召喚
+            wallBase.transform.position = new Vector3((m_sideOffset + 1) * 60 * wallDirection, (m_downWallPos - 7) * 60, -100);//下地にあわせて召喚
+            wallBaseBlack.transform.position = new Vector3((m_sideOffset + 1) * 60 * wallDirection, (m_downWallPos - 8) * 60, -100);//下地にあわせて召喚
         }
         // A 15-high base at (m_downWallPos - 7) * 60 fills the ground downward from just under the
         // floor row.
-        obj.transform.localScale = new Vector3(1, 15, 1);
-        objB.transform.localScale = new Vector3(1, 15, 1);
+        wallBase.transform.localScale = new Vector3(1, 15, 1);
+        wallBaseBlack.transform.localScale = new Vector3(1, 15, 1);
 
 
 

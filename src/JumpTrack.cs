@@ -42,14 +42,14 @@ public class JumpTrack : MonoBehaviour
 		}
 		// The phase cycles through 0..0.025, one dot spacing, every 0.125 s of real time, so the
 		// dots appear to flow along the arc even while time is paused.
-		float num = Mathf.Repeat(Time.realtimeSinceStartup * 0.2f, 0.025f);
+		float phase = Mathf.Repeat(Time.realtimeSinceStartup * 0.2f, 0.025f);
 		for (int i = 0; i < 60; i++)
 		{
 			// Standard projectile formula at time t = i*0.025 + phase, e.g. dot 10 is about 0.25 s
 			// ahead. Positions are local to this object.
-			float num2 = i * 0.025f + num;
-			float x = num2 * _vector.x * _speed;
-			float y = _vector.y * _speed * num2 - 0.5f * _gravity * Mathf.Pow(num2, 2f);
+			float t = i * 0.025f + phase;
+			float x = t * _vector.x * _speed;
+			float y = _vector.y * _speed * t - 0.5f * _gravity * Mathf.Pow(t, 2f);
 			float z = i * 0.05f;
 			this.m_track[i].transform.localPosition = new Vector3(x, y, z);
 			switch (_type)

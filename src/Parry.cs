@@ -34,13 +34,13 @@ public class Parry : MonoBehaviour
 	private void OnTriggerStay2D(Collider2D _col)
 	{
 		// Assumes the collider's transform has a parent; Bullet is looked up on the parent.
-		Bullet component = _col.transform.parent.GetComponent<Bullet>();
-		if (component == null)
+		Bullet bullet = _col.transform.parent.GetComponent<Bullet>();
+		if (bullet == null)
 		{
 			return;
 		}
 		// Only enemy bullets are reflected; isBreak 3 is excluded.
-		if (component.m_attack.status.owner != AttackStatus.OwnerEnum.EnemyBullet || component.m_attack.status.isBreak == 3)
+		if (bullet.m_attack.status.owner != AttackStatus.OwnerEnum.EnemyBullet || bullet.m_attack.status.isBreak == 3)
 		{
 			return;
 		}
@@ -50,11 +50,11 @@ public class Parry : MonoBehaviour
 		CameraController.I.Shake(20f, 0.1f);
 		Bullet.TypeEnum bulletType = Bullet.TypeEnum.Knife0;
 		Player.I.UseItemAnimation(Player.I.transform.localScale, ItemData.TypeEnum.subWepon);
-		EffectManager.I.StartEffect(EffectManager.effectType.Critical1, component.transform.position - Vector3.forward * 10f, Vector3.one, UnityEngine.Random.Range(-60, 60), true, null);
-		EffectManager.I.StartEffect(EffectManager.effectType.LightSmall, component.transform.position + Vector3.forward * (-Maingame.BULLETZPOS + 10f), new Vector3(UnityEngine.Random.Range(0, 2) * 2 - 1, 1f, 1f), UnityEngine.Random.Range(0, 90), true, null);
+		EffectManager.I.StartEffect(EffectManager.effectType.Critical1, bullet.transform.position - Vector3.forward * 10f, Vector3.one, UnityEngine.Random.Range(-60, 60), true, null);
+		EffectManager.I.StartEffect(EffectManager.effectType.LightSmall, bullet.transform.position + Vector3.forward * (-Maingame.BULLETZPOS + 10f), new Vector3(UnityEngine.Random.Range(0, 2) * 2 - 1, 1f, 1f), UnityEngine.Random.Range(0, 90), true, null);
 		// Maps each enemy projectile to a player bullet type; any type not listed is simply erased
 		// instead of reflected.
-		switch (component.type)
+		switch (bullet.type)
 		{
 		case Bullet.TypeEnum.EnemyKnife0:
 			bulletType = Bullet.TypeEnum.Knife0;
@@ -78,14 +78,14 @@ public class Parry : MonoBehaviour
 			bulletType = Bullet.TypeEnum.Syuriken1;
 			break;
 		default:
-			component.EraceBullet(false);
+			bullet.EraceBullet(false);
 			return;
 		}
 		// Turning 180 degrees sends the bullet back the way it came.
-		component.transform.Rotate(new Vector3(0f, 0f, 180f));
+		bullet.transform.Rotate(new Vector3(0f, 0f, 180f));
 		// The reflected bullet becomes a player bullet whose power is the player's sub-attack
 		// minus the bullet's own attack, and it keeps the bullet's status effect and duration.
-		component.Init(bulletType, Player.I.status.subAttack - component.m_attack.status.attack, 500f, Bullet.MotionEnum.Straight, 0f, AttackStatus.OwnerEnum.PlayerBullet, 0, false, new Color(0.5f, 0.5f, 0.5f, 1f), component.m_attack.status.abnormalCondition, component.m_attack.status.abnormalConditionTime, true);
+		bullet.Init(bulletType, Player.I.status.subAttack - bullet.m_attack.status.attack, 500f, Bullet.MotionEnum.Straight, 0f, AttackStatus.OwnerEnum.PlayerBullet, 0, false, new Color(0.5f, 0.5f, 0.5f, 1f), bullet.m_attack.status.abnormalCondition, bullet.m_attack.status.abnormalConditionTime, true);
 	}
 
 	public float parryTime;
