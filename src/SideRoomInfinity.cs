@@ -532,7 +532,6 @@ public class SideRoomInfinity : MonoBehaviour
                     // after the new column [2] has been written.
                     _wall1.transform.position = new Vector3(m_sideOffset * 60 * wallDirection, i * 60, -101);
                     _wall1.Init(_arround, GameManager.I.StageNumToWallType(Maingame.I.stageNum), _arround2, 4, false);
-                    var _stageNum = Maingame.I.stageNum; //ステージ数
                 }
             }
 
