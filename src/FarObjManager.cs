@@ -203,6 +203,13 @@ public class FarObjManager : MonoBehaviour
 		//静的オブジェクトの配置
 		yield return StartCoroutine(SetObjStatic(_wallType));
 
+		// Any running bird coroutine from an earlier stage is stopped, so birds are neither
+		// spawned twice as fast nor carried into a stage that has none.
+		if (m_GenerateActiveObj != null)
+		{
+			StopCoroutine(m_GenerateActiveObj);
+			m_GenerateActiveObj = null;
+		}
 		//動的オブジェクト配置開始
 		switch (_wallType)
 		{
@@ -210,19 +217,8 @@ public class FarObjManager : MonoBehaviour
 			case (Wall.TypeEnum.Well):
 			case (Wall.TypeEnum.Mist):
 			case (Wall.TypeEnum.Water):
-				if (m_GenerateActiveObj != null)
-				{
-					StopCoroutine(m_GenerateActiveObj);
-					m_GenerateActiveObj = null;
-				}
 				break;
 			default:
-				// Any running bird coroutine from an earlier stage is stopped so birds are not
-				// spawned twice as fast.
-				if (m_GenerateActiveObj != null)
-				{
-					StopCoroutine(m_GenerateActiveObj);
-				}
 				//動的オブジェクト
 				m_GenerateActiveObj = GenerateActiveObj(_wallType);
 				StartCoroutine(m_GenerateActiveObj);
